@@ -1,0 +1,304 @@
+using UnityEngine;
+using UnityEngine.Advertisements;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+using System.Runtime.InteropServices;
+using UnityEngine.Networking;
+using Utils;
+
+////////////////////////////////////////////   ENUMS   /////////////////////////////////////////////////
+
+public enum CarID
+{
+    motocross2 = 1,
+    sportscar = 2,
+    monster = 3,
+    offroad_sheriff = 4,
+    formula = 5
+};
+
+////////////////////////////////////////////   SCRIPTS   ///////////////////////////////////////////////
+
+namespace Unity
+{
+    [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+    public class GeneratedNetworkCode
+    {
+        public static int[] _ReadArrayInt32_None(NetworkReader reader)
+        {
+            int num = (int)reader.ReadUInt16();
+            if (num == 0)
+            {
+                return new int[0];
+            }
+            int[] array = new int[num];
+            for (int i = 0; i < num; i++)
+            {
+                array[i] = (int)reader.ReadPackedUInt32();
+            }
+            return array;
+        }
+
+        public static void _WriteArrayInt32_None(NetworkWriter writer, int[] value)
+        {
+            if (value == null)
+            {
+                writer.Write((ushort)0);
+                return;
+            }
+            ushort count = (ushort)value.Length;
+            writer.Write(count);
+            for (ushort num = 0; num < value.Length; num += 1)
+            {
+                writer.WritePackedUInt32((uint)value[(int)num]);
+            }
+        }
+
+        public static void _WriteArrayInt32_None_1(NetworkWriter writer, int[] value)
+        {
+            if (value == null)
+            {
+                writer.Write((ushort)0);
+                return;
+            }
+            ushort count = (ushort)value.Length;
+            writer.Write(count);
+            for (ushort num = 0; num < value.Length; num += 1)
+            {
+                writer.WritePackedUInt32((uint)value[(int)num]);
+            }
+        }
+
+        public static void _WriteArrayInt32_None_2(NetworkWriter writer, int[] value)
+        {
+            if (value == null)
+            {
+                writer.Write((ushort)0);
+                return;
+            }
+            ushort count = (ushort)value.Length;
+            writer.Write(count);
+            for (ushort num = 0; num < value.Length; num += 1)
+            {
+                writer.WritePackedUInt32((uint)value[(int)num]);
+            }
+        }
+
+        public static void _WriteArrayInt32_None_3(NetworkWriter writer, int[] value)
+        {
+            if (value == null)
+            {
+                writer.Write((ushort)0);
+                return;
+            }
+            ushort count = (ushort)value.Length;
+            writer.Write(count);
+            for (ushort num = 0; num < value.Length; num += 1)
+            {
+                writer.WritePackedUInt32((uint)value[(int)num]);
+            }
+        }
+
+        public static float[] _ReadArraySingle_None(NetworkReader reader)
+        {
+            int num = (int)reader.ReadUInt16();
+            if (num == 0)
+            {
+                return new float[0];
+            }
+            float[] array = new float[num];
+            for (int i = 0; i < num; i++)
+            {
+                array[i] = reader.ReadSingle();
+            }
+            return array;
+        }
+
+        public static void _WriteArraySingle_None(NetworkWriter writer, float[] value)
+        {
+            if (value == null)
+            {
+                writer.Write((ushort)0);
+                return;
+            }
+            ushort count = (ushort)value.Length;
+            writer.Write(count);
+            for (ushort num = 0; num < value.Length; num += 1)
+            {
+                writer.Write(value[(int)num]);
+            }
+        }
+
+        public static void _WriteArraySingle_None_1(NetworkWriter writer, float[] value)
+        {
+            if (value == null)
+            {
+                writer.Write((ushort)0);
+                return;
+            }
+            ushort count = (ushort)value.Length;
+            writer.Write(count);
+            for (ushort num = 0; num < value.Length; num += 1)
+            {
+                writer.Write(value[(int)num]);
+            }
+        }
+
+        public static void _WriteArraySingle_None_2(NetworkWriter writer, float[] value)
+        {
+            if (value == null)
+            {
+                writer.Write((ushort)0);
+                return;
+            }
+            ushort count = (ushort)value.Length;
+            writer.Write(count);
+            for (ushort num = 0; num < value.Length; num += 1)
+            {
+                writer.Write(value[(int)num]);
+            }
+        }
+
+        public static void _WriteArraySingle_None_3(NetworkWriter writer, float[] value)
+        {
+            if (value == null)
+            {
+                writer.Write((ushort)0);
+                return;
+            }
+            ushort count = (ushort)value.Length;
+            writer.Write(count);
+            for (ushort num = 0; num < value.Length; num += 1)
+            {
+                writer.Write(value[(int)num]);
+            }
+        }
+
+        public static void _WriteArraySingle_None_4(NetworkWriter writer, float[] value)
+        {
+            if (value == null)
+            {
+                writer.Write((ushort)0);
+                return;
+            }
+            ushort count = (ushort)value.Length;
+            writer.Write(count);
+            for (ushort num = 0; num < value.Length; num += 1)
+            {
+                writer.Write(value[(int)num]);
+            }
+        }
+
+        public static void _WriteArraySingle_None_5(NetworkWriter writer, float[] value)
+        {
+            if (value == null)
+            {
+                writer.Write((ushort)0);
+                return;
+            }
+            ushort count = (ushort)value.Length;
+            writer.Write(count);
+            for (ushort num = 0; num < value.Length; num += 1)
+            {
+                writer.Write(value[(int)num]);
+            }
+        }
+
+        public static void _WriteArraySingle_None_6(NetworkWriter writer, float[] value)
+        {
+            if (value == null)
+            {
+                writer.Write((ushort)0);
+                return;
+            }
+            ushort count = (ushort)value.Length;
+            writer.Write(count);
+            for (ushort num = 0; num < value.Length; num += 1)
+            {
+                writer.Write(value[(int)num]);
+            }
+        }
+
+        public static void _WriteArraySingle_None_7(NetworkWriter writer, float[] value)
+        {
+            if (value == null)
+            {
+                writer.Write((ushort)0);
+                return;
+            }
+            ushort count = (ushort)value.Length;
+            writer.Write(count);
+            for (ushort num = 0; num < value.Length; num += 1)
+            {
+                writer.Write(value[(int)num]);
+            }
+        }
+
+        public static void _WriteArraySingle_None_8(NetworkWriter writer, float[] value)
+        {
+            if (value == null)
+            {
+                writer.Write((ushort)0);
+                return;
+            }
+            ushort count = (ushort)value.Length;
+            writer.Write(count);
+            for (ushort num = 0; num < value.Length; num += 1)
+            {
+                writer.Write(value[(int)num]);
+            }
+        }
+
+        public static void _WriteArraySingle_None_9(NetworkWriter writer, float[] value)
+        {
+            if (value == null)
+            {
+                writer.Write((ushort)0);
+                return;
+            }
+            ushort count = (ushort)value.Length;
+            writer.Write(count);
+            for (ushort num = 0; num < value.Length; num += 1)
+            {
+                writer.Write(value[(int)num]);
+            }
+        }
+
+        public static void _WriteArraySingle_None_10(NetworkWriter writer, float[] value)
+        {
+            if (value == null)
+            {
+                writer.Write((ushort)0);
+                return;
+            }
+            ushort count = (ushort)value.Length;
+            writer.Write(count);
+            for (ushort num = 0; num < value.Length; num += 1)
+            {
+                writer.Write(value[(int)num]);
+            }
+        }
+
+        public static void _ReadStructMySyncList_SyncTransform(NetworkReader reader, SyncTransform.MySyncList instance)
+        {
+            ushort num = reader.ReadUInt16();
+            instance.Clear();
+            for (ushort num2 = 0; num2 < num; num2 += 1)
+            {
+                SyncTransform.TransformInfo item = instance.DeserializeItem(reader);
+                instance.AddInternal(item);
+            }
+        }
+
+        public static void _WriteStructMySyncList_SyncTransform(NetworkWriter writer, SyncTransform.MySyncList value)
+        {
+            ushort count = value.Count;
+            writer.Write(count);
+            for (ushort num = 0; num < count; num += 1)
+            {
+                SyncTransform.TransformInfo item = value.GetItem((int)num);
+                value.SerializeItem(writer, item);
+            }
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+using UnityEngine.Networking;
+
+public class SpawnManager : NetworkBehaviour
+{
+	private void UNetVersion()
+	{
+	}
+
+	public override bool OnSerialize(NetworkWriter writer, bool forceAll)
+	{
+		bool result = false;
+		return result;
+	}
+
+	public override void OnDeserialize(NetworkReader reader, bool initialState)
+	{
+	}
+}

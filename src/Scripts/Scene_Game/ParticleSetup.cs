@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class ParticleSetup : MonoBehaviour
+{
+    void Start()
+	{
+		GetComponent<TrailRenderer>().sortingLayerName = "ArenaObjects";
+		GetComponent<TrailRenderer>().sortingOrder = 0;
+	}
+}
