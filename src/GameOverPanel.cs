@@ -42,7 +42,7 @@ public class GameOverPanel : MonoBehaviour
 		if (GameManager.Instance.matchSettings.gameMode == Utils.GameMode.Multiplayer)
 		{
 			buttonSetupObj.SetActive(false);
-			if (GameManager.Instance.multiplayerSettings.multiplayerMode == MultiplayerSettings.MultiplayerModes.Lan)
+			if (GameManager.Instance.multiplayerSettings.multiplayerMode == GameManager.MultiplayerMode.Football)
 			{
 				if (adCounter >= 2)
 				{

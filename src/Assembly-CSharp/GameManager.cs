@@ -1005,6 +1005,54 @@ public class GameManager : SingletonBase<GameManager>
 
 	public void UpdateDailyChallenge(bool forceRefresh = false)
 	{
+		if (!forceRefresh && PlayerData.dailyChallenge != null && PlayerData.dailyChallenge.deadline.CompareTo(GetServerOrDeviceTime()) > 0)
+		{
+			return;
+		}
+
+		List<DailyChallenge> allowedChallenges = new List<DailyChallenge>();
+		List<DailyChallenge> freshChallenges = new List<DailyChallenge>();
+		foreach (DailyChallenge template in StaticDataObjects.DailyChallenges)
+		{
+			if ((template.allowed != null && !template.allowed()) || PlayerData.completedDailyChallenges.Count < template.completedChallengesRequired)
+			{
+				continue;
+			}
+			allowedChallenges.Add(template);
+			if (!ChallengeAppearedRecently(template, 3) && !ChallengeCompletedRecently(template, 5))
+			{
+				freshChallenges.Add(template);
+			}
+		}
+
+		List<DailyChallenge> candidates = (freshChallenges.Count > 0) ? freshChallenges : allowedChallenges;
+		if (candidates.Count == 0)
+		{
+			return;
+		}
+
+		int leastSeen = int.MaxValue;
+		List<DailyChallenge> leastSeenChallenges = new List<DailyChallenge>();
+		foreach (DailyChallenge template in candidates)
+		{
+			int seen = ChallengeTypeAppearanceCount(template.descriptionKey) + ChallengeTypeCompletionCount(template.descriptionKey);
+			if (seen < leastSeen)
+			{
+				leastSeen = seen;
+				leastSeenChallenges.Clear();
+			}
+			if (seen == leastSeen)
+			{
+				leastSeenChallenges.Add(template);
+			}
+		}
+
+		DailyChallenge newChallenge = leastSeenChallenges[UnityEngine.Random.Range(0, leastSeenChallenges.Count)].instantiatedChallenge();
+		newChallenge.deadline = GetServerOrDeviceTime().Date.AddDays(1);
+
+		PlayerData.previousDailyChallenges.Add(newChallenge.IdKey());
+
+		PlayerData.dailyChallenge = newChallenge;
 	}
 
 	public bool ChallengeAppearedRecently(DailyChallenge challenge, int sampleSize)

@@ -1,13 +1,10 @@
 using UnityEngine;
 using UnityStandardAssets.CrossPlatformInput;
 using UnityEngine.Purchasing;
-using EasyMobile;
-using SonicBloom.Koreo;
 using UnityEngine.UI;
 using System;
 using System.Collections.Generic;
 using UnityEngine.Networking;
-using BayatGames.SaveGamePro;
 
 public class GameUI : MonoBehaviour
 {
@@ -189,11 +186,11 @@ public class GameUI : MonoBehaviour
 		if (SingletonBase<GameManager> .Instance.PlayerData.twovstwocounter < 0) {
 			SingletonBase<GameManager> .Instance.PlayerData.twovstwocounter = 0;
 		}
-		(_sceneScript as FootballScene).CreateCarDoubles();
+		(_sceneScript as FootballScene)?.CreateCarDoubles();
 	}
 	private void HideSpecialRound()
 	{
-		(_sceneScript as FootballScene).DestroyCarDoubles();
+		(_sceneScript as FootballScene)?.DestroyCarDoubles();
 	}
 
 	public void ShowTutorialDrone()
@@ -345,7 +342,7 @@ public class GameUI : MonoBehaviour
 
 	public void OnClickBack()
 	{
-		if (NetworkClient.active && GameManager.Instance.multiplayerSettings.multiplayerMode != GameManager.MultiplayerMode.Original && GameManager.Instance.multiplayerSettings.multiplayerMode != GameManager.MultiplayerMode.Football)
+		if (NetworkClient.active && GameManager.Instance.multiplayerSettings.multiplayerMode != GameManager.MultiplayerMode.Normal && GameManager.Instance.multiplayerSettings.multiplayerMode != GameManager.MultiplayerMode.Football)
 		{
 
 		}

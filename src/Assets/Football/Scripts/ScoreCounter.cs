@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using OnObjectSpawnDemo;
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;

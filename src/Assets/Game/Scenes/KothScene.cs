@@ -213,13 +213,13 @@ public class KothScene : BaseScene
 
             if (m.summonP2CarsAndHelmetsInOrder && m.carPoolP2 != null && m.carPoolP2.Count > 0)
             {
-                return m.carPoolP2[Mathf.Min(m.carPoolP2.Count - 1, m.p2PoolIndex)];
+                return (int)m.carPoolP2[Mathf.Min(m.carPoolP2.Count - 1, m.p2PoolIndex)];
             }
             else if (m.useAlternativeCarPool && m.alternativeCarPoolP2 != null && m.alternativeCarPoolP2.Count > 0)
             {
                 return m.alternativeCarPoolP2[UnityEngine.Random.Range(0, m.alternativeCarPoolP2.Count)];
             }
-            return m.carPoolP2[UnityEngine.Random.Range(0, m.carPoolP2.Count)];
+            return (int)m.carPoolP2[UnityEngine.Random.Range(0, m.carPoolP2.Count)];
         }
         return 0;
     }
@@ -233,9 +233,9 @@ public class KothScene : BaseScene
             {
                 if (m.summonP2CarsAndHelmetsInOrder)
                 {
-                    return m.helmetPoolP2[Mathf.Min(m.helmetPoolP2.Count - 1, m.p2PoolIndex++)];
+                    return (int)m.helmetPoolP2[Mathf.Min(m.helmetPoolP2.Count - 1, m.p2PoolIndex++)];
                 }
-                return m.helmetPoolP2[UnityEngine.Random.Range(0, m.helmetPoolP2.Count)];
+                return (int)m.helmetPoolP2[UnityEngine.Random.Range(0, m.helmetPoolP2.Count)];
             }
         }
         return 0;

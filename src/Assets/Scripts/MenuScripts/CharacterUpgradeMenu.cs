@@ -231,8 +231,8 @@ public class CharacterUpgradeMenu : MenuScreenBase
 	public void OnClickNextCharacter() {
 		SingletonBase<GameManager>.Instance.activeCharacter++;
 		
-		if (SingletonBase<GameManager>.Instance.activeCharacter > SingletonBase<GameManager>.Instance.numberOfCharacters - 1) {
-			SingletonBase<GameManager>.Instance.activeCharacter = 0;
+		if (SingletonBase<GameManager>.Instance.activeCharacter > SingletonBase<GameManager>.Instance.numberOfCharacters) {
+			SingletonBase<GameManager>.Instance.activeCharacter = 1;
 		}
 		
 		InitCharacterData ();
@@ -240,8 +240,8 @@ public class CharacterUpgradeMenu : MenuScreenBase
 	public void OnClickPreviousCharacter() {
 		SingletonBase<GameManager>.Instance.activeCharacter--;
 		
-		if (SingletonBase<GameManager>.Instance.activeCharacter < 0) {
-			SingletonBase<GameManager>.Instance.activeCharacter = SingletonBase<GameManager>.Instance.numberOfCharacters - 1;
+		if (SingletonBase<GameManager>.Instance.activeCharacter < 1) {
+			SingletonBase<GameManager>.Instance.activeCharacter = SingletonBase<GameManager>.Instance.numberOfCharacters;
 		}
 		
 		InitCharacterData ();

@@ -504,7 +504,7 @@ public class MainMenu : MenuScreenBase
 
         foreach(CarBehavior car in StaticDataObjects.Cars)
         {
-            if(car.unlockedBy != default(Utils.CarSource))
+            if(car.unlockedBy != default(Utils.UnlockedBy))
             {
                 _gman.PlayerData.openCarIds.Add(car.id);
             }
@@ -512,7 +512,7 @@ public class MainMenu : MenuScreenBase
 
         foreach(Arena lvl in StaticDataObjects.Levels)
         {
-            if(lvl.unlockedBy != default(Utils.CarSource))
+            if(lvl.unlockedBy != default(Utils.UnlockedBy))
             {
                 _gman.PlayerData.openLevelIds.Add(lvl.id);
             }
@@ -520,7 +520,7 @@ public class MainMenu : MenuScreenBase
 
         foreach(StaticDataObjects.Helmet hel in StaticDataObjects.Helmets)
         {
-            if(hel.unlockedBy == Utils.CarSource.Player)
+            if(hel.unlockedBy == Utils.UnlockedBy.Player)
             {
             }
         }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Networking;
-using TORVEVO.Assets.Analytics;
 
 public class ClassicModeUI : MonoBehaviour
 {   

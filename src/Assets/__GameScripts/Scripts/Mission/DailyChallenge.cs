@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
-using Lean.Touch;
 using UnityEngine;
 using Serializer;
 
@@ -140,7 +139,7 @@ public class DailyChallenge {
                 if (ec.amountComplete >= ec.amountRequired) {
                     if (status < requirement && !ec.victoryCondition) {
                         Reset();
-                    } else if (!completed && status >= requirement && ec.victoryCondition) {
+                    } else if (!completed && status < requirement && ec.victoryCondition) {
                         Complete();
                     }
                 }

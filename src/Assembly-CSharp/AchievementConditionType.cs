@@ -1,0 +1,7 @@
+public enum AchievementConditionType
+{
+	FlawlessVictories,
+	GamesPlayed1PScore,
+	GamesPlayed2PScore,
+	MissionsCompleted
+}

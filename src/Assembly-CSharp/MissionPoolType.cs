@@ -1,0 +1,9 @@
+public enum MissionPoolType
+{
+	Classic,
+	Aliens,
+	Motordrome,
+	Halloween,
+	Christmas,
+	Dinosaurs
+}

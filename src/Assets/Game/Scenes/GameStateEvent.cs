@@ -1,0 +1,7 @@
+public enum GameStateEvent
+{
+    RoundStarted,
+    RoundEnded,
+    GameStarted,
+    GameEnded
+}

@@ -1,0 +1,10 @@
+namespace Utils
+{
+    public enum GameMode
+    {
+        Classic,
+        Koth,
+        Multiplayer,
+        Football
+    }
+}

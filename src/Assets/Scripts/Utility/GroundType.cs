@@ -1,0 +1,9 @@
+namespace Utils
+{
+    public enum GroundType
+    {
+        Sand,
+        Stone,
+        Snow
+    }
+}

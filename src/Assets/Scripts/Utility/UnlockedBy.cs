@@ -1,0 +1,9 @@
+namespace Utils
+{
+    public enum UnlockedBy
+    {
+        Player = 0,
+        SlotMachine,
+        Achievement
+    }
+}

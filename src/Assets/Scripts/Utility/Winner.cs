@@ -1,0 +1,9 @@
+namespace Utils
+{
+    public enum Winner
+    {
+        None,
+        Player1,
+        Player2
+    }
+}

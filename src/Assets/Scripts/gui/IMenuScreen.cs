@@ -1,0 +1,6 @@
+public interface IMenuScreen
+{
+    void TransitionToPreviousScreen();
+
+    void TransitionToNextScreen(Utils.Menus menu);
+}

@@ -1,0 +1,11 @@
+public class VirtualCurrencyPack
+{
+    public readonly string ItemId;
+    public readonly int CurrencyAmount;
+
+    public VirtualCurrencyPack(string itemId, int currencyAmount)
+    {
+        ItemId = itemId;
+        CurrencyAmount = currencyAmount;
+    }
+}

@@ -1,0 +1,5 @@
+public interface ICarController {
+    float GetControl();
+    float GetJump(GameUI ui);
+    void Destroy();
+}

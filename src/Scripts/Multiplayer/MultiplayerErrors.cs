@@ -1,0 +1,5 @@
+public enum MultiplayerErrors
+{
+	None,
+	OpponentLeft
+}

@@ -1,0 +1,4 @@
+public interface IWaypointTrigger
+{
+    void OnWaypointReached();
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Slider : MonoBehaviour
+{
+    public delegate void BtnDelegate();
+}

@@ -1,0 +1,10 @@
+// Stand-in for UnityEngine.EventSystems.UIBehaviour (Unity UI): base of UI components with overridable messages.
+namespace UnityEngine.EventSystems {
+    public abstract class UIBehaviour : MonoBehaviour {
+        protected virtual void Awake() { }
+        protected virtual void OnEnable() { }
+        protected virtual void Start() { }
+        protected virtual void OnDisable() { }
+        protected virtual void OnDestroy() { }
+    }
+}

@@ -1,0 +1,46 @@
+// Stand-in for UnityEngine.Networking.NetworkReader (UNet HLAPI): reads what NetworkWriter wrote, packed integers included.
+using System;
+
+namespace UnityEngine.Networking {
+    public class NetworkReader {
+        readonly byte[] buffer;
+        int position;
+
+        public NetworkReader(byte[] buffer) { this.buffer = buffer; }
+
+        public NetworkReader(NetworkWriter writer) : this(writer.ToArray()) { }
+
+        public byte ReadByte() {
+            if (position >= buffer.Length) {
+                throw new IndexOutOfRangeException("ReadByte out of range: position " + position + " of " + buffer.Length);
+            }
+            return buffer[position++];
+        }
+
+        public ushort ReadUInt16() { return (ushort)(ReadByte() | ReadByte() << 8); }
+
+        public uint ReadUInt32() { return ReadByte() | (uint)ReadByte() << 8 | (uint)ReadByte() << 16 | (uint)ReadByte() << 24; }
+
+        public float ReadSingle() { return BitConverter.ToSingle(BitConverter.GetBytes(ReadUInt32()), 0); }
+
+        public uint ReadPackedUInt32() {
+            byte a0 = ReadByte();
+            if (a0 < 241) {
+                return a0;
+            }
+            byte a1 = ReadByte();
+            if (a0 <= 248) {
+                return (uint)(240 + 256 * (a0 - 241) + a1);
+            }
+            byte a2 = ReadByte();
+            if (a0 == 249) {
+                return (uint)(2288 + 256 * a1 + a2);
+            }
+            byte a3 = ReadByte();
+            if (a0 == 250) {
+                return a1 | (uint)a2 << 8 | (uint)a3 << 16;
+            }
+            return a1 | (uint)a2 << 8 | (uint)a3 << 16 | (uint)ReadByte() << 24;
+        }
+    }
+}

@@ -1,0 +1,26 @@
+// Stand-in for UnityEngine.UI.Selectable and SpriteState (Unity UI): interactable state of a control.
+using System;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI {
+    [Serializable]
+    public struct SpriteState {
+        public Sprite highlightedSprite { get; set; }
+        public Sprite pressedSprite { get; set; }
+        public Sprite disabledSprite { get; set; }
+    }
+
+    [RequireComponent(typeof(RectTransform))]
+    public class Selectable : UIBehaviour {
+        bool m_Interactable = true;
+
+        public bool interactable {
+            get { return m_Interactable; }
+            set { m_Interactable = value; }
+        }
+
+        public SpriteState spriteState { get; set; }
+
+        public virtual bool IsInteractable() { return m_Interactable; }
+    }
+}

@@ -1,0 +1,13 @@
+// Stand-in for UnityEngine.UI.Text (Unity UI): a text label's content and font.
+namespace UnityEngine.UI {
+    public class Text : MaskableGraphic {
+        string m_Text = "";
+
+        public virtual string text {
+            get { return m_Text; }
+            set { m_Text = value ?? ""; }
+        }
+
+        public Font font { get; set; }
+    }
+}

@@ -1,0 +1,43 @@
+// Stand-in for UnityEngine.Animator (Unity engine): parameters by name or hash, no clips and no states.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine {
+    public struct AnimatorStateInfo {
+        public bool IsName(string name) { return false; }
+    }
+
+    public sealed class Animator : Behaviour {
+        [NonSerialized] readonly Dictionary<int, object> parameters = new Dictionary<int, object>();
+
+        public float speed = 1f;
+
+        public static int StringToHash(string name) {
+            uint h = 2166136261;
+            foreach (char c in name) {
+                h = (h ^ c) * 16777619;
+            }
+            return (int)h;
+        }
+
+        T Get<T>(int id) {
+            object v;
+            return parameters.TryGetValue(id, out v) && v is T ? (T)v : default(T);
+        }
+
+        public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
+        public void SetTrigger(int id) { parameters[id] = true; }
+        public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
+        public void ResetTrigger(int id) { parameters[id] = false; }
+        public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
+        public void SetBool(int id, bool value) { parameters[id] = value; }
+        public bool GetBool(string name) { return GetBool(StringToHash(name)); }
+        public bool GetBool(int id) { return Get<bool>(id); }
+        public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
+        public void SetInteger(int id, int value) { parameters[id] = value; }
+        public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
+        public int GetInteger(int id) { return Get<int>(id); }
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
+    }
+}
