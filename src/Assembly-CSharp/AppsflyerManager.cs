@@ -1,3 +1,4 @@
+// Plain stand-in: AppsFlyer (an install-attribution service) cannot be had here, so Initialize only logs.
 using UnityEngine;
 
 public class AppsflyerManager

@@ -1,3 +1,4 @@
+// Plain stand-in: PlayFab (a sign-in and backend service) cannot be had here, so Initialize only logs.
 using UnityEngine;
 
 public class PlayfabManager

@@ -1,8 +1,8 @@
+// Plain stand-in for the game's time server, which cannot be reached here: the server time stays unknown.
 using System;
 
 public class TimeManager
 {
-	// No time server is reachable from this build, so the server time stays unknown.
 	private DateTime? _serverTime;
 
 	public TimeManager(GameManager owner)
