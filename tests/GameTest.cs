@@ -30,6 +30,17 @@ public abstract class GameTest : IDisposable
         get { return GameManager.Instance.PlayerData; }
     }
 
+    protected PlayerDataObject Saved
+    {
+        get
+        {
+            using (FileStream file = File.OpenRead(Path.Combine(DataDir, "gamedatau")))
+            {
+                return (PlayerDataObject)new Utils.Binary.AheadBinaryFormatter().Deserialize(file);
+            }
+        }
+    }
+
     protected void Start(bool development = false)
     {
         EngineLoop.Reset();
@@ -45,6 +56,13 @@ public abstract class GameTest : IDisposable
     {
         EngineLoop.Quit();
         Start(development);
+    }
+
+    protected void StartAtPhase(int gamePhase, bool development = false)
+    {
+        Start(development);
+        Data.gamePhase = gamePhase;
+        LoadScene("Menu");
     }
 
     protected void LoadScene(string name)
@@ -74,6 +92,41 @@ public abstract class GameTest : IDisposable
     protected static void Wait(float seconds)
     {
         EngineLoop.RunSeconds(seconds);
+    }
+
+    protected void StartMatch(Utils.GameMode mode, bool p2AI = true, int level = 51)
+    {
+        GameManager.MatchSettings s = Gm.matchSettings;
+        s.gameMode = mode;
+        s.p1Car = s.p2Car = 5;
+        s.p1Helmet = s.p2Helmet = -1;
+        s.level = level;
+        s.p1AIOn = false;
+        s.p2AIOn = p2AI;
+        LoadScene("Game");
+        Click("GameCanvas/TutorialSplash/StartButton");
+    }
+
+    protected static void Goal(int player)
+    {
+        Physics2D.DeliverTriggerEnter(Find(player == 1 ? "Level/ScoreCounter/NewGoalRed/Goal/Goal1" : "Level/ScoreCounter/NewGoalBlue/Goal/Goal2"), ScoreCounter.getBall());
+        Wait(2.5f);
+    }
+
+    protected static void Hit(string helmet, string by)
+    {
+        Physics2D.DeliverCollisionEnter(Find(helmet), Find(by));
+        EngineLoop.Frame();
+    }
+
+    protected static bool Active(string path)
+    {
+        return GameObject.Find(path) != null;
+    }
+
+    protected static string TextAt(string path)
+    {
+        return Find<UnityEngine.UI.Text>(path).text;
     }
 
     private void OnLog(string message, string stackTrace, LogType type)

@@ -91,7 +91,7 @@ namespace UnityEngine {
             if (playing) {
                 emitDebt += rate.constantMax * dt;
                 for (; emitDebt >= 1; emitDebt--) {
-                    particles.Add(new Particle { position = transform.position, remainingLifetime = m_startLifetime });
+                    particles.Add(new Particle { position = Vector3.zero, remainingLifetime = m_startLifetime });
                 }
             }
         }

@@ -177,7 +177,7 @@ public abstract class BaseScene : MonoBehaviour
         }
 
         roundOver = true;
-        IncreaseMissionEndCondition(success ? Serializer.Mission.EndConditionType.WinRounds : Serializer.Mission.EndConditionType.LoseRounds, 1);
+        IncreaseMissionEndCondition(success && !_helmet1Hit ? Serializer.Mission.EndConditionType.WinRounds : Serializer.Mission.EndConditionType.LoseRounds, 1);
         RaiseGameStateChanged(GameStateEvent.RoundEnded);
 
         if (IsGameOver())

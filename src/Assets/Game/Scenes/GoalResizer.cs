@@ -114,6 +114,7 @@ public class GoalResizer : MonoBehaviour
             }
             else
             {
+                ResizeGoal(CurrentSize);
                 if (!ContinuousResize)
                 {
                     resize = false;

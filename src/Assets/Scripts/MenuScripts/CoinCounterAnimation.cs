@@ -128,7 +128,7 @@ public class CoinCounterAnimation : MonoBehaviour {
 			}
 			UpdateText ();
 
-		} else {
+		} else if (_state == CounterState.NotStarted) {
 			if (_currentValue != _currencyValue) {
 				_currentValue = _currencyValue;
 				ReScaleCoinBar ();
