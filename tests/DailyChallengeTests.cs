@@ -59,6 +59,10 @@ public class DailyChallengeTests : GameTest
         Click(Tab + "DetailsButton");
         Assert.True(Active(Tab + "Details/Waiting") && !Active(Tab + "Details/OnGoing"));
         Assert.StartsWith("New challenge opens in ", TextAt(Tab + "Details/Waiting/Time/TimeText"));
+
+        Find<DailyChallengeSportsUI>(Tab.TrimEnd('/')).SetCompleted();
+        Assert.Equal(1, Saved.statistics.dailySportsChallengesCompleted);
+        Assert.Contains("Achievement " + GPGSIds.achievement_beginner_completionist + " progress 20%: not reported (not signed in)", Log);
     }
 
     [Fact]
