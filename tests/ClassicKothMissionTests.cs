@@ -72,12 +72,7 @@ public class ClassicKothMissionTests : GameTest
     [Fact]
     public void OnlyAPartOfAnotherLivingCarSmashesAHelmetOncePerRound()
     {
-        StartAtPhase(2);
-        Data.FirstMatch = false;
-        Gm.normalMatchCounter = 2;
-        Gm.matchSettings.gameMode = GameMode.Classic;
-        Gm.matchSettings.level = 1;
-        LoadScene("Game");
+        StartAtSpecialOffer(GameMode.Classic, 1);
         Click("GameCanvas/SpecialOfferSplash/Close");
         BaseScene scene = Find<BaseScene>("SceneManager");
         Hit("CarP2/Helmet", "CarP1/Helmet");

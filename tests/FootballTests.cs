@@ -195,12 +195,7 @@ public class FootballTests : GameTest
     [Fact]
     public void TheSpecialOfferAdPlaysTwoVersusTwoToFiveAndClosingItPlaysOneVersusOne()
     {
-        StartAtPhase(2);
-        Data.FirstMatch = false;
-        Gm.normalMatchCounter = 2;
-        Gm.matchSettings.gameMode = GameMode.Football;
-        Gm.matchSettings.level = 51;
-        LoadScene("Game");
+        StartAtSpecialOffer(GameMode.Football, 51);
         Click("GameCanvas/SpecialOfferSplash/WatchAd");
         Assert.Equal(5, Gm.matchLength);
         Click("GameCanvas/TutorialSplash/StartButton");

@@ -65,6 +65,16 @@ public abstract class GameTest : IDisposable
         LoadScene("Menu");
     }
 
+    protected void StartAtSpecialOffer(Utils.GameMode mode, int level)
+    {
+        StartAtPhase(2);
+        Data.FirstMatch = false;
+        Gm.normalMatchCounter = 2;
+        Gm.matchSettings.gameMode = mode;
+        Gm.matchSettings.level = level;
+        LoadScene("Game");
+    }
+
     protected void LoadScene(string name)
     {
         SceneManager.LoadScene(name);
