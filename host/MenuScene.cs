@@ -25,7 +25,13 @@ public static class MenuScene
         canvasRect.sizeDelta = new Vector2(1280, 720);
         GameObject handlerObj = Ui.Obj("MenuHandler", canvas);
         MenuHandler handler = handlerObj.AddComponent<MenuHandler>();
-        handler.screens = new MenuScreenBase[] { MainScreen(handlerObj), Upgrade(handlerObj), Shop(handlerObj) };
+        handler.screens = new MenuScreenBase[]
+        {
+            MainScreen(handlerObj), Upgrade(handlerObj), Shop(handlerObj),
+            ModeSelection(handlerObj, "ModeSelectionMenu", Utils.Menus.ModeSelection, true),
+            ModeSelection(handlerObj, "ModeSelection2PMenu", Utils.Menus.ModeSelection2P, false),
+            CarSelection(handlerObj), Superstar(handlerObj),
+        };
         handler.popups = new[]
         {
             Popup(handlerObj, "ExitPopup", Utils.Popups.NoCoins),
@@ -209,6 +215,64 @@ public static class MenuScene
         Drones.IapShop(drones);
         Drones.Casino(drones);
         return menu;
+    }
+
+    static ModeSelectionMenu ModeSelection(GameObject parent, string name, Utils.Menus type, bool koth)
+    {
+        GameObject screen = Ui.Obj(name, parent, false);
+        ModeSelectionMenu menu = screen.AddComponent<ModeSelectionMenu>();
+        menu.menuType = type;
+        Localized(Ui.Btn("FootballButton", screen, menu.OnClickFootball).gameObject, "Text", "soccer");
+        Localized(Ui.Btn("ClassicButton", screen, menu.OnClickClassic).gameObject, "Text", "classic");
+        if (koth)
+        {
+            Localized(Ui.Btn("KothButton", screen, menu.OnClickKoth).gameObject, "Text", "kot_mode");
+        }
+        BackButton(screen, "BackButton", null);
+        return menu;
+    }
+
+    static CarSelectionMenu CarSelection(GameObject parent)
+    {
+        GameObject screen = Ui.Obj("CarSelectionMenu", parent, false);
+        CarSelectionMenu menu = screen.AddComponent<CarSelectionMenu>();
+        menu.menuType = Utils.Menus.CarSelection;
+        GameObject p1 = Ui.Obj("P1Car", screen);
+        menu.p1CarLabel = Localized(p1, "Name", "");
+        Ui.Btn("PreviousButton", p1, menu.OnClickPreviousCarP1);
+        Ui.Btn("NextButton", p1, menu.OnClickNextCarP1);
+        menu.p2CarSelection = Ui.Obj("P2Car", screen);
+        menu.p2CarLabel = Localized(menu.p2CarSelection, "Name", "");
+        Ui.Btn("PreviousButton", menu.p2CarSelection, menu.OnClickPreviousCarP2);
+        Ui.Btn("NextButton", menu.p2CarSelection, menu.OnClickNextCarP2);
+        menu.multiplayerModes = Ui.Obj("MultiplayerModes", screen);
+        menu.normalModeButton = Ui.Btn("ClassicButton", menu.multiplayerModes, menu.OnClickMultiplayerNormal);
+        Localized(menu.normalModeButton.gameObject, "Text", "classic");
+        menu.footballModeButton = Ui.Btn("FootballButton", menu.multiplayerModes, menu.OnClickMultiplayerFootball);
+        Localized(menu.footballModeButton.gameObject, "Text", "soccer");
+        Ui.Btn("PlayButton", screen, menu.OnClickPlay);
+        BackButton(screen, "BackButton", null);
+        return menu;
+    }
+
+    static SuperstarStadiumMenu Superstar(GameObject parent)
+    {
+        GameObject screen = Ui.Obj("SuperstarStadiumMenu", parent, false);
+        SuperstarStadiumMenu menu = screen.AddComponent<SuperstarStadiumMenu>();
+        menu.menuType = Utils.Menus.SuperstarStadium;
+        menu.missionName = Ui.Label("MissionName", screen);
+        menu.missionDescription = Localized(screen, "MissionDescription", "");
+        menu.completedMark = Localized(screen, "Completed", "mission_complete").gameObject;
+        Ui.Btn("PlayButton", screen, menu.OnClickPlay);
+        BackButton(screen, "BackButton", null);
+        return menu;
+    }
+
+    static LocalizedLabel Localized(GameObject parent, string name, string key)
+    {
+        LocalizedLabel label = Ui.Label(name, parent).gameObject.AddComponent<LocalizedLabel>();
+        label.localizationKey = key;
+        return label;
     }
 
     static Popup Popup(GameObject parent, string name, Utils.Popups type)

@@ -96,22 +96,6 @@ public class MainMenuTests : GameTest
         Assert.Null(GameObject.Find(Menu + "InfoPopup"));
     }
 
-    [Theory]
-    [InlineData("AnimatedFromBottom/Button1P", "CarSelection", true)]
-    [InlineData("AnimatedFromBottom/Button2P", "ModeSelection2P", false)]
-    [InlineData("AnimatedFromBottom/MultiplayerButton", "CarSelection", false)]
-    [InlineData("AnimatedFromBottom/SuperstarButton", "SuperstarStadium", true)]
-    public void AScreenMissingFromThisCodeIsLoggedAndTheMenuStays(string button, string screen, bool p2AI)
-    {
-        StartAtPhase(4);
-        Click(Main + button);
-
-        Assert.Contains("MenuHandler: no screen for " + screen, Log);
-        Assert.True(Shown(button));
-        Assert.Equal(p2AI, Gm.matchSettings.p2AIOn);
-        Assert.False(Gm.matchSettings.p1AIOn);
-    }
-
     [Fact]
     public void TheDevelopmentMenuButtonsDoWhatTheySay()
     {

@@ -234,6 +234,17 @@ public abstract class BaseScene : MonoBehaviour
 
         _gman.SaveGame();
         RaiseGameStateChanged(GameStateEvent.GameEnded);
+
+        if (_gman.matchSettings.gameMode == Utils.GameMode.Classic || _gman.matchSettings.gameMode == Utils.GameMode.Koth)
+        {
+            StartCoroutine(ShowGameOverMenu(2f));
+        }
+    }
+
+    private IEnumerator ShowGameOverMenu(float delay)
+    {
+        yield return new WaitForSeconds(delay);
+        FindObjectOfType<GameUI>().panelGameOverMenu.SetActive(true);
     }
 
     protected virtual void UpdatePlayerStatistics()

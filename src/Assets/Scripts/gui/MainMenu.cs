@@ -396,6 +396,7 @@ public class MainMenu : MenuScreenBase
         {
             _gman.matchSettings.p1AIOn = false;
             _gman.matchSettings.p2AIOn = true;
+            _gman.selectedGameMode = Utils.GameMode.Football;
             TransitionToNextScreen(Utils.Menus.CarSelection);
 			
         }
