@@ -58,6 +58,7 @@ public static class GameScene
         MultiplayerInfoScreen info = ui.multiplayerInfoScreen.AddComponent<MultiplayerInfoScreen>();
         info.searchingPanel = Ui.Obj("Searching", ui.multiplayerInfoScreen);
         info.versionMismatchPanel = Ui.Obj("VersionMismatch", ui.multiplayerInfoScreen, false);
+        Ui.Btn("BackButton", ui.multiplayerInfoScreen, info.OnClickBack);
 
         ui.dailySportsChallengePopUp = Ui.Obj("DailySportsChallengePopUp", canvas);
         ui.dailySportsChallengePopUp.AddComponent<Animator>();

@@ -10,7 +10,10 @@ public static class MenuScene
     {
         GameObject manager = new GameObject("GameManager");
         manager.SetActive(false);
-        manager.AddComponent<MyNetworkManager>();
+        MyNetworkManager network = manager.AddComponent<MyNetworkManager>();
+        network.onlineScene = "Game";
+        network.playerPrefab = Drones.Prefab("Multiplayer/Player", Player);
+        manager.AddComponent<NetworkConnector>();
         manager.AddComponent<NetworkManagerHUD>();
         manager.AddComponent<GameManager>().numberOfCharacters = 5;
         manager.AddComponent<AudioManager>();
@@ -82,6 +85,14 @@ public static class MenuScene
         menu.dailySportsChallengeUI = SportsChallenge(menu.slidingSportsChallengeTab);
         menu.testingMenu = Drones.Prefab("UI/TestingMenu", TestingMenu);
         return menu;
+    }
+
+    static GameObject Player()
+    {
+        GameObject player = new GameObject("Player");
+        player.SetActive(false);
+        player.AddComponent<Multiplayer>();
+        return player;
     }
 
     static GameObject Tutorial(GameObject parent, string name, string key)

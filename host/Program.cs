@@ -17,6 +17,10 @@ public static class Program
             {
                 Application.persistentDataPath = System.IO.Path.GetFullPath(args[++i]);
             }
+            else if (args[i] == "--address" && i + 1 < args.Length)
+            {
+                UnityEngine.Networking.NetworkTransport.address = args[++i];
+            }
             else if (args[i] == "--development")
             {
                 Debug.isDebugBuild = true;

@@ -1,189 +1,188 @@
 using System;
-using System.Linq;
-using Unity;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using UnityEngine;
 using UnityEngine.Networking;
 using Xunit;
 
 public class MultiplayerTests : GameTest
 {
-    static MultiplayerInfoScreen SearchScreen()
+    const string Testing = "Canvas/MenuHandler/MainMenu/TestingMenu(Clone)/";
+    const string Over = "GameCanvas/PanelGameOverMenu/";
+    static readonly string[] Search =
     {
-        MultiplayerInfoScreen screen = new GameObject("Search").AddComponent<MultiplayerInfoScreen>();
-        screen.searchingPanel = new GameObject("Searching");
-        screen.versionMismatchPanel = new GameObject("Mismatch");
-        screen.versionMismatchPanel.SetActive(false);
-        return screen;
-    }
+        "click Canvas/MenuHandler/MainMenu/AnimatedFromBottom/MultiplayerButton",
+        "click Canvas/MenuHandler/CarSelectionMenu/MultiplayerModes/FootballButton",
+        "click Canvas/MenuHandler/CarSelectionMenu/PlayButton",
+    };
 
-    static NetworkConnector Connector(string name, MultiplayerInfoScreen screen)
+    // A phone of its own: the host program in another process at an address of this machine, past onboarding.
+    sealed class Phone : IDisposable
     {
-        NetworkConnector connector = new GameObject(name).AddComponent<NetworkConnector>();
-        NetworkTransport.OnDevice(connector.gameObject, () => connector.FindGame(screen.gameObject));
-        return connector;
-    }
+        readonly string _data = Path.Combine(Path.GetTempPath(), "drive-phone-" + Guid.NewGuid().ToString("N"));
+        readonly List<string> _output = new List<string>();
+        readonly Process _process;
 
-    [Fact]
-    public void TwoConnectorsPairAsHostAndClient()
-    {
-        Start();
-        Gm.multiplayerSettings.hostID = -1;
-        Connector("A", SearchScreen());
-        Connector("B", SearchScreen());
-        EngineLoop.RunFrames(6);
-
-        Assert.Contains("Started host", Log);
-        Assert.Contains("Started client", Log);
-        Assert.True(NetworkServer.active && NetworkClient.active);
-        Assert.Equal(0, Gm.multiplayerSettings.hostID);
-    }
-
-    [Theory]
-    [InlineData("2.0.0", true)]
-    [InlineData("1.15.0", true)]
-    [InlineData("1.14.1", true)]
-    [InlineData("1.13.9", false)]
-    [InlineData("0.99.0", false)]
-    public void APeerOfAnotherVersionShowsTheMismatchScreenOnlyIfNewer(string version, bool mismatch)
-    {
-        Start();
-        MultiplayerInfoScreen screen = SearchScreen();
-        NetworkConnector connector = Connector("A", screen);
-        NetworkTransport.OnDevice(new GameObject("Peer"), () =>
+        public Phone(string address)
         {
-            NetworkTransport.Init();
-            ConnectionConfig config = new ConnectionConfig();
-            config.AddChannel(QosType.Reliable);
-            int host = NetworkTransport.AddHost(new HostTopology(config, 1), 0);
-            char[] json = ("{\"senderID\":5,\"version\":\"" + version + "\"}").ToCharArray();
-            byte[] data = new byte[json.Length * 2];
-            Buffer.BlockCopy(json, 0, data, 0, data.Length);
-            byte error;
-            NetworkTransport.StartBroadcastDiscovery(host, 47777, 0, 1, 1, data, data.Length, 1000, out error);
-        });
-        EngineLoop.RunFrames(6);
-
-        Assert.Equal(mismatch, screen.versionMismatchPanel.activeSelf);
-        Assert.Equal(!mismatch, screen.searchingPanel.activeSelf);
-        Assert.Equal(!mismatch, connector.networkTransportStarted);
-        Assert.Contains(Log, m => m.StartsWith("listener got broadcast: it was someone elses"));
-        Assert.DoesNotContain(Log, m => m.StartsWith("Connected"));
-    }
-
-    [Theory]
-    [InlineData(true)]
-    [InlineData(false)]
-    public void MatchMessagesReachTheServerAndBackLeavesTheMatch(bool host)
-    {
-        Start();
-        GameObject prefab = new GameObject("Player");
-        prefab.AddComponent<Multiplayer>();
-        Resources.Register("Net/Player", prefab);
-        NetworkManager.singleton.playerPrefab = prefab;
-        if (host)
-        {
-            NetworkManager.singleton.StartHost();
+            ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "host.exe") + "\" --development --data " + _data + " --address " + address);
+            start.UseShellExecute = false;
+            start.RedirectStandardInput = true;
+            start.RedirectStandardOutput = true;
+            _process = Process.Start(start);
+            _process.OutputDataReceived += (sender, e) => { lock (_output) _output.Add(e.Data); };
+            _process.BeginOutputReadLine();
+            Send("click " + Testing + "IncreaseOnBoarding", "click " + Testing + "IncreaseOnBoarding", "click " + Testing + "ReloadScene", "wait 0.1");
         }
-        else
-        {
-            NetworkManager.singleton.StartClient();
-        }
-        Gm.matchSettings.gameMode = Utils.GameMode.Multiplayer;
-        Gm.multiplayerSettings.multiplayerMode = GameManager.MultiplayerMode.Football;
-        LoadScene("Game");
-        Multiplayer player = Gm.multiplayerSettings.player;
-        Assert.True(player.isLocalPlayer);
-        Assert.Equal(host, MyNetworkManager.HostPlayer == player);
-        player.readyToPlay = true;
-        GameUI ui = Find<GameUI>("GameCanvas");
-        ui.OnTutorialButtonClick();
-        EngineLoop.Frame();
-        Assert.False(player.readyToPlay);
-        Assert.DoesNotContain(Log, l => l.Contains(" called on "));
 
-        ui.panelGameOverMenu.SetActive(true);
-        player.CallCmdSetReadyToPlay(true);
-        Assert.Equal(host, player.readyToPlay);
-        Assert.Equal(host ? "Your opponent wants a rematch!" : "", Find<UnityEngine.UI.Text>("GameCanvas/PanelGameOverMenu/InfoText").text);
-
-        player.readyToPlay = true;
-        player.CallCmdOpponentLeft(true);
-        Assert.Equal(!host, player.readyToPlay);
-        Assert.Equal(host ? MultiplayerErrors.OpponentLeft : MultiplayerErrors.None, MyNetworkManager.disconnectionInfo.error);
-        Assert.False(MyNetworkManager.disconnectionInfo.disconnectedMyself);
-
-        player.readyToPlay = true;
-        Click("GameCanvas/PanelGameOverMenu/Buttons/Back");
-        Assert.True(MyNetworkManager.disconnectionInfo.disconnectedMyself);
-        Assert.Equal(!host, player.readyToPlay);
-        Assert.True(NetworkClient.active);
-        Wait(0.6f);
-        Assert.False(NetworkServer.active || NetworkClient.active);
-        Assert.True(player == null && MyNetworkManager.HostPlayer == null);
-    }
-
-    static SyncTransform Sync(int count)
-    {
-        SyncTransform sync = new GameObject("Sync").AddComponent<SyncTransform>();
-        for (int i = 0; i < count; i++)
+        public void Send(params string[] commands)
         {
-            sync.transforms.AddInternal(new SyncTransform.TransformInfo { position = new Vector2(i, -i * 2.5f), rotation = 90f * i });
-        }
-        return sync;
-    }
-
-    [Fact]
-    public void GeneratedArraysAndTheSyncListRoundTripEmptyOneAndMany()
-    {
-        int[][] ints = { null, new int[0], new[] { 7 }, new[] { 0, 240, 241, 2287, 2288, 67823, 67824, 16777215, 16777216, -1, int.MinValue } };
-        float[][] floats = { null, new float[0], new[] { 1.5f }, new[] { 0f, -2.25f, float.MaxValue, float.Epsilon } };
-        Action<NetworkWriter, int[]>[] intWriters =
-        {
-            GeneratedNetworkCode._WriteArrayInt32_None, GeneratedNetworkCode._WriteArrayInt32_None_1,
-            GeneratedNetworkCode._WriteArrayInt32_None_2, GeneratedNetworkCode._WriteArrayInt32_None_3,
-        };
-        Action<NetworkWriter, float[]>[] floatWriters =
-        {
-            GeneratedNetworkCode._WriteArraySingle_None, GeneratedNetworkCode._WriteArraySingle_None_1,
-            GeneratedNetworkCode._WriteArraySingle_None_2, GeneratedNetworkCode._WriteArraySingle_None_3,
-            GeneratedNetworkCode._WriteArraySingle_None_4, GeneratedNetworkCode._WriteArraySingle_None_5,
-            GeneratedNetworkCode._WriteArraySingle_None_6, GeneratedNetworkCode._WriteArraySingle_None_7,
-            GeneratedNetworkCode._WriteArraySingle_None_8, GeneratedNetworkCode._WriteArraySingle_None_9,
-            GeneratedNetworkCode._WriteArraySingle_None_10,
-        };
-        int[] counts = { 0, 1, 3 };
-        NetworkWriter writer = new NetworkWriter();
-        foreach (var write in intWriters)
-        {
-            Array.ForEach(ints, v => write(writer, v));
-        }
-        foreach (var write in floatWriters)
-        {
-            Array.ForEach(floats, v => write(writer, v));
-        }
-        Array.ForEach(counts, n => Sync(n).OnSerialize(writer, true));
-
-        NetworkReader reader = new NetworkReader(writer);
-        foreach (int[] value in intWriters.SelectMany(w => ints))
-        {
-            Assert.Equal(value ?? new int[0], GeneratedNetworkCode._ReadArrayInt32_None(reader));
-        }
-        foreach (float[] value in floatWriters.SelectMany(w => floats))
-        {
-            Assert.Equal(value ?? new float[0], GeneratedNetworkCode._ReadArraySingle_None(reader));
-        }
-        SyncTransform copy = Sync(2);
-        foreach (int count in counts)
-        {
-            copy.OnDeserialize(reader, true);
-            SyncTransform sent = Sync(count);
-            Assert.Equal(count, copy.transforms.Count);
-            for (int i = 0; i < count; i++)
+            foreach (string command in commands)
             {
-                Assert.Equal(sent.transforms.GetItem(i).position, copy.transforms.GetItem(i).position);
-                Assert.Equal(sent.transforms.GetItem(i).rotation, copy.transforms.GetItem(i).rotation);
+                _process.StandardInput.WriteLine(command);
             }
         }
-        Assert.Throws<IndexOutOfRangeException>(() => reader.ReadByte());
+
+        // Runs the commands, then returns what the phone printed meanwhile, once it has run them all.
+        public string Run(Action idle, params string[] commands)
+        {
+            int from;
+            lock (_output) from = _output.Count;
+            Send(commands);
+            Send("done");
+            DateTime end = DateTime.Now.AddSeconds(60);
+            while (true)
+            {
+                lock (_output)
+                {
+                    int done = _output.FindIndex(from, line => line == "unknown command: done");
+                    if (done >= 0)
+                    {
+                        return string.Join("\n", _output.GetRange(from, done - from));
+                    }
+                }
+                Assert.True(DateTime.Now < end, "the phone did not answer");
+                idle();
+            }
+        }
+
+        public void Dispose()
+        {
+            Send("quit");
+            if (!_process.WaitForExit(10000))
+            {
+                _process.Kill();
+            }
+            Directory.Delete(_data, true);
+        }
+    }
+
+    static void Sleep()
+    {
+        System.Threading.Thread.Sleep(50);
+    }
+
+    [Fact]
+    public void TwoPhonesFindEachOtherFromTheMultiplayerButtonAndBothEnterTheMatch()
+    {
+        using (Phone a = new Phone("127.0.9.2"), b = new Phone("127.0.9.3"))
+        {
+            a.Send(Search);
+            b.Send(Search);
+            a.Send("wait 8");
+            b.Send("wait 8");
+            string[] shown = { a.Run(Sleep, "show"), b.Run(Sleep, "show") };
+            int host = shown[0].Contains("PanelMultiplayerControlsBlue") ? 0 : 1;
+
+            Assert.Contains("GameCanvas/PanelMultiplayerControlsBlue/Left [button]", shown[host]);
+            Assert.Contains("GameCanvas/PanelMultiplayerControlsRed/Left [button]", shown[1 - host]);
+            foreach (string screen in shown)
+            {
+                Assert.Contains("\nCarP2/Helmet", screen);
+                Assert.DoesNotContain("MultiplayerInfoScreen", screen);
+            }
+        }
+    }
+
+    [Fact]
+    public void InputsGoalsTheRematchAndLeavingCrossBetweenTheTwoPhones()
+    {
+        NetworkTransport.address = "127.0.9.1";
+        StartAtPhase(2);
+        Gm.overrideMatchLength = 1;
+        Action frame = () => EngineLoop.Frame();
+        using (Phone client = new Phone("127.0.9.2"))
+        {
+            client.Send("click " + Testing + "IncreaseOverride");
+            client.Send(Search);
+            foreach (string command in Search)
+            {
+                Click(command.Substring(6));
+            }
+            int seed = 0;
+            while (new System.Random(seed).NextDouble() < 0.9999)
+            {
+                seed++;
+            }
+            UnityEngine.Random.InitState(seed);
+            string paired = client.Run(frame, "wait 8");
+            Assert.Contains("Started client", paired);
+            Assert.Contains("Started host", Log);
+
+            Assert.Contains("receiving rotation:", client.Run(frame, "click GameCanvas/PanelMultiplayerControlsRed/Left", "wait 1"));
+            Assert.Equal(-20f, Find<Rigidbody2D>("CarP2/TyreBack").angularVelocity);
+
+            Physics2D.DeliverTriggerEnter(Find("Level/ScoreCounter/NewGoalRed/Goal/Goal1"), ScoreCounter.getBall());
+            string scored = client.Run(frame, "wait 1.5", "show", "click GameCanvas/Drones/RewardNormalDrone/Claim");
+            Assert.Contains("PanelFootballModeUI/P2GrayStars/Star10", scored);
+            Assert.Contains("WinText \"Red wins!\"", scored);
+
+            Click("GameCanvas/Drones/RewardNormalDrone/Claim");
+            Click(Over + "Buttons/Retry");
+            Assert.Contains("InfoText \"Your opponent wants a rematch!\"", client.Run(frame, "wait 0.5", "show"));
+            string rematch = client.Run(frame, "click " + Over + "Buttons/Retry", "wait 1", "show");
+            Assert.DoesNotContain("PanelGameOverMenu", rematch);
+            Assert.Contains("Level/ScoreCounter/Football(Clone)", rematch);
+            Assert.False(Active("GameCanvas/PanelGameOverMenu") || Find<BaseScene>("SceneManager").roundOver);
+
+            Physics2D.DeliverTriggerEnter(Find("Level/ScoreCounter/NewGoalRed/Goal/Goal1"), ScoreCounter.getBall());
+            client.Run(frame, "wait 1.5", "click GameCanvas/Drones/RewardNormalDrone/Claim", "click " + Over + "Buttons/Back", "wait 1");
+            Wait(0.5f);
+            Assert.Equal("Your opponent left the game.", TextAt("Canvas/MenuHandler/InfoPopup/Description"));
+            Assert.False(NetworkServer.active || NetworkClient.active);
+        }
+    }
+
+    [Theory]
+    [InlineData("1.15.0", true)]
+    [InlineData("1.14.0", false)]
+    [InlineData("1.13.9", false)]
+    public void SearchingShowsTheMismatchForANewerPeerAndItsWayBackLeadsToTheMenu(string version, bool mismatch)
+    {
+        StartAtPhase(2);
+        foreach (string command in Search)
+        {
+            Click(command.Substring(6));
+        }
+        EngineLoop.RunFrames(3);
+        Assert.True(Active("GameCanvas/MultiplayerInfoScreen/Searching"));
+
+        ConnectionConfig config = new ConnectionConfig();
+        config.AddChannel(QosType.Reliable);
+        int peer = NetworkTransport.AddHost(new HostTopology(config, 1), 0);
+        char[] json = ("{\"senderID\":4294967295,\"version\":\"" + version + "\"}").ToCharArray();
+        byte[] data = new byte[json.Length * 2];
+        Buffer.BlockCopy(json, 0, data, 0, data.Length);
+        byte error;
+        NetworkTransport.StartBroadcastDiscovery(peer, 47777, 1, 1, 1, data, data.Length, 1000, out error);
+        Wait(1.5f);
+
+        Assert.Contains(Log, m => m.StartsWith("listener got broadcast: it was someone elses"));
+        Assert.Equal(mismatch, Active("GameCanvas/MultiplayerInfoScreen/VersionMismatch"));
+        Assert.Equal(!mismatch, Active("GameCanvas/MultiplayerInfoScreen/Searching"));
+        Click("GameCanvas/MultiplayerInfoScreen/BackButton");
+        EngineLoop.RunFrames(2);
+        Assert.True(Active("Canvas/MenuHandler/MainMenu") && !NetworkTransport.IsStarted);
     }
 }

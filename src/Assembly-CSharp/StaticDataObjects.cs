@@ -240,6 +240,7 @@ public static class StaticDataObjects
 		jumpController.blueStream = Stream(jump, "BlueStream", "jump_stream_blue");
 		jumpController.redStream = Stream(jump, "RedStream", "jump_stream_red");
 
+		root.AddComponent<SyncTransform>();
 		CarBehavior car = root.AddComponent<CarBehavior>();
 		car.id = id;
 		car.nameKey = carId.ToString();
@@ -297,6 +298,7 @@ public static class StaticDataObjects
 		scoreCounter.redGoal = Goal(root, "NewGoalRed", "Goal1", 300f);
 		scoreCounter.blueGoal = Goal(root, "NewGoalBlue", "Goal2", -300f);
 		scoreCounter.normalBall = Ball("Football");
+		scoreCounter.normalBall.AddComponent<SyncConstant>().observable = scoreCounter.normalBall;
 		scoreCounter.suddenDeathBalls = new[] { Ball("SuddenDeathBall1"), Ball("SuddenDeathBall2"), Ball("SuddenDeathBall3") };
 		scoreCounter.specialBalls = new GameObject[0];
 		scoreCounter.ballSpawn = Child(root, "BallSpawn", new Vector2(0f, 200f));
@@ -328,6 +330,7 @@ public static class StaticDataObjects
 		ball.AddComponent<CircleCollider2D>().radius = 15f;
 		ball.AddComponent<SpriteRenderer>().sprite = Sprite("football");
 		ball.AddComponent<BallExplosion>();
+		ball.AddComponent<SyncTransform>();
 		return ball;
 	}
 

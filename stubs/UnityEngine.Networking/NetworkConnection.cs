@@ -2,5 +2,7 @@
 namespace UnityEngine.Networking {
     public class NetworkConnection {
         public int connectionId = -1;
+        internal bool isReady;
+        internal GameObject player;
     }
 }

@@ -17,6 +17,16 @@ namespace UnityEngine.Networking {
             return buffer[position++];
         }
 
+        public bool ReadBoolean() { return ReadByte() != 0; }
+
+        public string ReadString() {
+            byte[] utf8 = new byte[ReadUInt16()];
+            for (int i = 0; i < utf8.Length; i++) {
+                utf8[i] = ReadByte();
+            }
+            return System.Text.Encoding.UTF8.GetString(utf8);
+        }
+
         public ushort ReadUInt16() { return (ushort)(ReadByte() | ReadByte() << 8); }
 
         public uint ReadUInt32() { return ReadByte() | (uint)ReadByte() << 8 | (uint)ReadByte() << 16 | (uint)ReadByte() << 24; }

@@ -1,125 +1,100 @@
-// Stand-in for UnityEngine.Networking.NetworkTransport (UNet LLAPI): an in-process LAN of devices with hosts, broadcast discovery and connections.
+// Stand-in for UnityEngine.Networking.NetworkTransport (UNet LLAPI): hosts are UDP sockets on this phone's address,
+// a broadcast goes to every address of that address's /24 (every phone on this machine), connections are made with
+// retried requests, and events are handed out as their datagrams arrive.
 using System;
 using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
 using UnityEngine.Networking.Types;
 
 namespace UnityEngine.Networking {
     public static class NetworkTransport {
-        class Device {
-            internal GameObject owner;
-            internal string address;
-            internal bool started;
-            internal int nextHostId;
-            internal readonly Dictionary<int, Host> hosts = new Dictionary<int, Host>();
-            internal readonly List<Event> events = new List<Event>();
+        // Host/test-facing (not Unity API): this phone's address on this machine (the host's --address).
+        public static string address = "127.0.0.1";
+
+        const byte BroadcastDatagram = 1, ConnectRequest = 2, ConnectAccept = 3, DataDatagram = 4, DisconnectDatagram = 5;
+        const int ConnectAttempts = 10;
+        const float ConnectInterval = 0.5f;
+
+        class Connection {
+            internal IPEndPoint remote;
+            internal int remoteId, attempts;
+            internal bool connected;
+            internal float nextAttempt;
         }
 
         class Host {
-            internal Device device;
-            internal int id, port, maxConnections, nextConnectionId = 1;
+            internal Socket socket;
+            internal int maxConnections, nextConnectionId = 1;
             internal bool listening;
             internal int key, version, subversion;
-            internal Broadcast broadcast, received;
-            internal readonly Dictionary<int, Host> peers = new Dictionary<int, Host>();
-        }
-
-        class Broadcast {
-            internal Host from;
-            internal int port, key, version, subversion;
-            internal byte[] data;
+            internal byte[] broadcast;
+            internal int broadcastPort;
             internal float interval, next;
+            internal byte[] received;
+            internal IPEndPoint receivedFrom;
+            internal readonly Dictionary<int, Connection> connections = new Dictionary<int, Connection>();
         }
 
         class Event {
             internal NetworkEventType type;
-            internal Host host;
-            internal int connectionId;
-            internal Broadcast broadcast;
+            internal int hostId, connectionId;
+            internal byte[] data;
+            internal IPEndPoint from;
         }
 
-        static readonly List<Device> devices = new List<Device> { new Device { address = "192.168.1.2" } };
-        static int nextAddress = 3;
-        static GameObject forced;
+        static readonly Dictionary<int, Host> hosts = new Dictionary<int, Host>();
+        static readonly List<Event> events = new List<Event>();
+        static int nextHostId;
+
+        public static bool IsStarted { get; private set; }
+
+        public static void Init() { IsStarted = true; }
+
+        public static void Shutdown() {
+            foreach (Host h in hosts.Values) {
+                h.socket.Close();
+            }
+            hosts.Clear();
+            events.Clear();
+            nextHostId = 0;
+            IsStarted = false;
+        }
 
         internal static void Reset() {
-            devices.RemoveRange(1, devices.Count - 1);
-            Clear(devices[0]);
-            forced = null;
+            Shutdown();
             NetworkServer.active = false;
             NetworkClient.active = false;
         }
 
-        // Host/test-facing (not Unity API): `device` becomes a LAN device of its own (own address, ports, hosts and
-        // event queue). Transport calls made inside `call`, or by coroutines of scripts on `device`, go to that device;
-        // all other calls go to the default device.
-        public static void OnDevice(GameObject device, Action call) {
-            if (DeviceOf(device) == null) {
-                devices.Add(new Device { owner = device, address = "192.168.1." + nextAddress++ });
-            }
-            GameObject outer = forced;
-            forced = device;
-            try {
-                call();
-            } finally {
-                forced = outer;
-            }
-        }
-
-        static Device DeviceOf(GameObject owner) {
-            devices.RemoveAll(d => !ReferenceEquals(d.owner, null) && d.owner == null);
-            return devices.Find(d => ReferenceEquals(d.owner, owner));
-        }
-
-        static Device Current {
-            get {
-                GameObject owner = forced;
-                if (owner == null && Coroutines.current != null) {
-                    owner = Coroutines.current.gameObject;
-                }
-                return DeviceOf(owner) ?? devices[0];
-            }
-        }
-
         static Host Find(int hostId, out byte error) {
             Host h;
-            error = (byte)(Current.hosts.TryGetValue(hostId, out h) ? NetworkError.Ok : NetworkError.WrongHost);
+            error = (byte)(hosts.TryGetValue(hostId, out h) ? NetworkError.Ok : NetworkError.WrongHost);
             return h;
         }
 
-        public static bool IsStarted { get { return Current.started; } }
-
-        public static void Init() { Current.started = true; }
-
-        public static void Shutdown() { Clear(Current); }
-
-        static void Clear(Device d) {
-            d.hosts.Clear();
-            d.events.Clear();
-            d.nextHostId = 0;
-            d.started = false;
-        }
+        static IPAddress Resolve(string name) { return IPAddress.Parse(name == "localhost" ? address : name); }
 
         public static int AddHost(HostTopology topology, int port) {
-            Device d = Current;
-            Func<int, bool> taken = p => { foreach (Host o in d.hosts.Values) { if (o.port == p) return true; } return false; };
-            if (port == 0) {
-                for (port = 50000; taken(port); port++) { }
-            } else if (taken(port)) {
+            Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+            try {
+                socket.Bind(new IPEndPoint(Resolve(address), port));
+            } catch (SocketException) {
+                socket.Close();
                 return -1;
             }
-            Host h = new Host { device = d, id = d.nextHostId++, port = port, maxConnections = topology.maxConnections };
-            d.hosts[h.id] = h;
-            return h.id;
+            hosts[nextHostId] = new Host { socket = socket, maxConnections = topology.maxConnections };
+            return nextHostId++;
         }
 
         public static bool RemoveHost(int hostId) {
-            Device d = Current;
             Host h;
-            if (!d.hosts.TryGetValue(hostId, out h)) {
+            if (!hosts.TryGetValue(hostId, out h)) {
                 return false;
             }
-            d.hosts.Remove(hostId);
-            d.events.RemoveAll(e => e.host == h);
+            h.socket.Close();
+            hosts.Remove(hostId);
+            events.RemoveAll(e => e.hostId == hostId);
             return true;
         }
 
@@ -132,20 +107,21 @@ namespace UnityEngine.Networking {
                 error = (byte)NetworkError.WrongOperation;
                 return false;
             }
-            byte[] data = new byte[size];
-            Array.Copy(buffer, data, size);
-            h.broadcast = new Broadcast { from = h, port = broadcastPort, key = key, version = version, subversion = subversion, data = data, interval = timeout / 1000f, next = Time.realtimeSinceStartup };
+            h.broadcast = Message(BroadcastDatagram, BitConverter.GetBytes(key), BitConverter.GetBytes(version), BitConverter.GetBytes(subversion), Slice(buffer, 0, size));
+            h.broadcastPort = broadcastPort;
+            h.interval = timeout / 1000f;
+            h.next = Time.realtimeSinceStartup;
             return true;
         }
 
         public static void StopBroadcastDiscovery() {
-            foreach (Host h in Current.hosts.Values) {
+            foreach (Host h in hosts.Values) {
                 h.broadcast = null;
             }
         }
 
         public static bool IsBroadcastDiscoveryRunning() {
-            foreach (Host h in Current.hosts.Values) {
+            foreach (Host h in hosts.Values) {
                 if (h.broadcast != null) {
                     return true;
                 }
@@ -163,45 +139,185 @@ namespace UnityEngine.Networking {
             }
         }
 
-        static void SendDueBroadcasts() {
-            float now = Time.realtimeSinceStartup;
-            foreach (Device from in devices) {
-                foreach (Host h in from.hosts.Values) {
-                    Broadcast b = h.broadcast;
-                    if (b == null || now < b.next) {
-                        continue;
-                    }
-                    b.next = now + b.interval;
-                    foreach (Device to in devices) {
-                        foreach (Host l in to.hosts.Values) {
-                            if (l.listening && l.port == b.port && l.key == b.key && l.version == b.version && l.subversion == b.subversion) {
-                                to.events.Add(new Event { type = NetworkEventType.BroadcastEvent, host = l, broadcast = b });
-                            }
-                        }
-                    }
-                }
+        public static int Connect(int hostId, string address, int port, int exceptionConnectionId, out byte error) {
+            Host h = Find(hostId, out error);
+            if (h == null) {
+                return 0;
             }
+            if (h.connections.Count >= h.maxConnections) {
+                error = (byte)NetworkError.NoResources;
+                return 0;
+            }
+            int id = h.nextConnectionId++;
+            h.connections[id] = new Connection { remote = new IPEndPoint(Resolve(address), port), nextAttempt = Time.realtimeSinceStartup };
+            return id;
+        }
+
+        public static bool Send(int hostId, int connectionId, int channelId, byte[] buffer, int size, out byte error) {
+            Host h = Find(hostId, out error);
+            Connection c = null;
+            if (h != null && (!h.connections.TryGetValue(connectionId, out c) || !c.connected)) {
+                error = (byte)NetworkError.WrongConnection;
+            }
+            if (error != (byte)NetworkError.Ok) {
+                return false;
+            }
+            SendTo(h, c.remote, Message(DataDatagram, BitConverter.GetBytes(c.remoteId), Slice(buffer, 0, size)));
+            return true;
+        }
+
+        public static bool Disconnect(int hostId, int connectionId, out byte error) {
+            Host h = Find(hostId, out error);
+            Connection c;
+            if (h == null || !h.connections.TryGetValue(connectionId, out c)) {
+                error = (byte)NetworkError.WrongConnection;
+                return false;
+            }
+            if (c.connected) {
+                SendTo(h, c.remote, Message(DisconnectDatagram, BitConverter.GetBytes(c.remoteId)));
+            }
+            h.connections.Remove(connectionId);
+            return true;
         }
 
         public static NetworkEventType Receive(out int hostId, out int connectionId, out int channelId, byte[] buffer, int bufferSize, out int receivedSize, out byte error) {
-            Device d = Current;
-            SendDueBroadcasts();
+            foreach (KeyValuePair<int, Host> h in new List<KeyValuePair<int, Host>>(hosts)) {
+                Poll(h.Key, h.Value);
+            }
             hostId = -1;
             connectionId = 0;
             channelId = 0;
             receivedSize = 0;
             error = (byte)NetworkError.Ok;
-            if (d.events.Count == 0) {
+            if (events.Count == 0) {
                 return NetworkEventType.Nothing;
             }
-            Event e = d.events[0];
-            d.events.RemoveAt(0);
-            hostId = e.host.id;
+            Event e = events[0];
+            events.RemoveAt(0);
+            hostId = e.hostId;
             connectionId = e.connectionId;
-            if (e.broadcast != null) {
-                e.host.received = e.broadcast;
+            if (e.from != null) {
+                hosts[hostId].received = e.data;
+                hosts[hostId].receivedFrom = e.from;
+            } else if (e.data != null) {
+                if (e.data.Length > bufferSize) {
+                    error = (byte)NetworkError.MessageToLong;
+                } else {
+                    receivedSize = e.data.Length;
+                    Array.Copy(e.data, buffer, receivedSize);
+                }
             }
             return e.type;
+        }
+
+        static void Poll(int hostId, Host h) {
+            byte[] datagram = new byte[65536];
+            while (h.socket.Available > 0) {
+                EndPoint from = new IPEndPoint(IPAddress.Any, 0);
+                int size;
+                try {
+                    size = h.socket.ReceiveFrom(datagram, ref from);
+                } catch (SocketException) {
+                    continue;
+                }
+                if (size >= 1) {
+                    Handle(hostId, h, (IPEndPoint)from, datagram[0], Slice(datagram, 1, size - 1));
+                }
+            }
+
+            float now = Time.realtimeSinceStartup;
+            foreach (KeyValuePair<int, Connection> c in new List<KeyValuePair<int, Connection>>(h.connections)) {
+                if (c.Value.connected || now < c.Value.nextAttempt) {
+                    continue;
+                }
+                if (c.Value.attempts++ == ConnectAttempts) {
+                    h.connections.Remove(c.Key);
+                    Add(NetworkEventType.DisconnectEvent, hostId, c.Key, null);
+                    continue;
+                }
+                c.Value.nextAttempt = now + ConnectInterval;
+                SendTo(h, c.Value.remote, Message(ConnectRequest, BitConverter.GetBytes(c.Key)));
+            }
+
+            if (h.broadcast != null && now >= h.next) {
+                h.next = now + h.interval;
+                byte[] own = Resolve(address).GetAddressBytes();
+                for (int last = 1; last < 255; last++) {
+                    own[3] = (byte)last;
+                    SendTo(h, new IPEndPoint(new IPAddress(own), h.broadcastPort), h.broadcast);
+                }
+            }
+        }
+
+        static void Handle(int hostId, Host h, IPEndPoint from, byte type, byte[] body) {
+            int id = body.Length >= 4 ? BitConverter.ToInt32(body, 0) : 0;
+            Connection c;
+            switch (type) {
+                case BroadcastDatagram:
+                    if (h.listening && body.Length >= 12 && id == h.key && BitConverter.ToInt32(body, 4) == h.version && BitConverter.ToInt32(body, 8) == h.subversion) {
+                        events.Add(new Event { type = NetworkEventType.BroadcastEvent, hostId = hostId, data = Slice(body, 12, body.Length - 12), from = from });
+                    }
+                    break;
+                case ConnectRequest:
+                    int local = 0;
+                    foreach (KeyValuePair<int, Connection> existing in h.connections) {
+                        if (existing.Value.remote.Equals(from) && existing.Value.remoteId == id) {
+                            local = existing.Key;
+                        }
+                    }
+                    if (local == 0) {
+                        if (h.connections.Count >= h.maxConnections) {
+                            break;
+                        }
+                        local = h.nextConnectionId++;
+                        h.connections[local] = new Connection { remote = from, remoteId = id, connected = true };
+                        Add(NetworkEventType.ConnectEvent, hostId, local, null);
+                    }
+                    SendTo(h, from, Message(ConnectAccept, BitConverter.GetBytes(id), BitConverter.GetBytes(local)));
+                    break;
+                case ConnectAccept:
+                    if (h.connections.TryGetValue(id, out c) && !c.connected) {
+                        c.connected = true;
+                        c.remoteId = BitConverter.ToInt32(body, 4);
+                        Add(NetworkEventType.ConnectEvent, hostId, id, null);
+                    }
+                    break;
+                case DataDatagram:
+                    if (h.connections.TryGetValue(id, out c) && c.connected) {
+                        Add(NetworkEventType.DataEvent, hostId, id, Slice(body, 4, body.Length - 4));
+                    }
+                    break;
+                case DisconnectDatagram:
+                    if (h.connections.Remove(id)) {
+                        Add(NetworkEventType.DisconnectEvent, hostId, id, null);
+                    }
+                    break;
+            }
+        }
+
+        static void Add(NetworkEventType type, int hostId, int connectionId, byte[] data) {
+            events.Add(new Event { type = type, hostId = hostId, connectionId = connectionId, data = data });
+        }
+
+        static void SendTo(Host h, IPEndPoint to, byte[] datagram) {
+            try {
+                h.socket.SendTo(datagram, to);
+            } catch (SocketException) {
+            }
+        }
+
+        static byte[] Message(byte type, params byte[][] parts) {
+            List<byte> bytes = new List<byte> { type };
+            foreach (byte[] part in parts) {
+                bytes.AddRange(part);
+            }
+            return bytes.ToArray();
+        }
+
+        static byte[] Slice(byte[] buffer, int start, int size) {
+            byte[] slice = new byte[size];
+            Array.Copy(buffer, start, slice, 0, size);
+            return slice;
         }
 
         public static void GetBroadcastConnectionMessage(int hostId, byte[] buffer, int bufferSize, out int receivedSize, out byte error) {
@@ -211,12 +327,12 @@ namespace UnityEngine.Networking {
                 error = (byte)(h == null ? NetworkError.WrongHost : NetworkError.WrongOperation);
                 return;
             }
-            if (h.received.data.Length > bufferSize) {
+            if (h.received.Length > bufferSize) {
                 error = (byte)NetworkError.MessageToLong;
                 return;
             }
-            receivedSize = h.received.data.Length;
-            Array.Copy(h.received.data, buffer, receivedSize);
+            receivedSize = h.received.Length;
+            Array.Copy(h.received, buffer, receivedSize);
         }
 
         public static void GetBroadcastConnectionInfo(int hostId, out string address, out int port, out byte error) {
@@ -227,39 +343,8 @@ namespace UnityEngine.Networking {
                 error = (byte)(h == null ? NetworkError.WrongHost : NetworkError.WrongOperation);
                 return;
             }
-            address = h.received.from.device.address;
-            port = h.received.from.port;
-        }
-
-        public static int Connect(int hostId, string address, int port, int exceptionConnectionId, out byte error) {
-            Host h = Find(hostId, out error);
-            if (h == null) {
-                return 0;
-            }
-            if (h.peers.Count >= h.maxConnections) {
-                error = (byte)NetworkError.NoResources;
-                return 0;
-            }
-            Device to = address == "localhost" || address == "127.0.0.1" ? h.device : devices.Find(d => d.address == address);
-            Host target = null;
-            if (to != null) {
-                foreach (Host t in to.hosts.Values) {
-                    if (t.port == port && t.peers.Count < t.maxConnections) {
-                        target = t;
-                    }
-                }
-            }
-            int id = h.nextConnectionId++;
-            if (target == null) {
-                h.device.events.Add(new Event { type = NetworkEventType.DisconnectEvent, host = h, connectionId = id });
-                return id;
-            }
-            int remoteId = target.nextConnectionId++;
-            h.peers[id] = target;
-            target.peers[remoteId] = h;
-            h.device.events.Add(new Event { type = NetworkEventType.ConnectEvent, host = h, connectionId = id });
-            to.events.Add(new Event { type = NetworkEventType.ConnectEvent, host = target, connectionId = remoteId });
-            return id;
+            address = h.receivedFrom.Address.ToString();
+            port = h.receivedFrom.Port;
         }
 
         public static void GetConnectionInfo(int hostId, int connectionId, out string address, out int port, out NetworkID network, out NodeID dstNode, out byte error) {
@@ -268,13 +353,13 @@ namespace UnityEngine.Networking {
             network = NetworkID.Invalid;
             dstNode = NodeID.Invalid;
             Host h = Find(hostId, out error);
-            Host peer = null;
-            if (h != null && !h.peers.TryGetValue(connectionId, out peer)) {
+            Connection c = null;
+            if (h != null && !h.connections.TryGetValue(connectionId, out c)) {
                 error = (byte)NetworkError.WrongConnection;
             }
-            if (peer != null) {
-                address = peer.device.address;
-                port = peer.port;
+            if (c != null) {
+                address = c.remote.Address.ToString();
+                port = c.remote.Port;
             }
         }
     }

@@ -10,6 +10,20 @@ namespace UnityEngine.Networking {
 
         public void Write(byte value) { bytes.Add(value); }
 
+        public void Write(bool value) { Write((byte)(value ? 1 : 0)); }
+
+        public void Write(byte[] buffer, int count) {
+            for (int i = 0; i < count; i++) {
+                Write(buffer[i]);
+            }
+        }
+
+        public void Write(string value) {
+            byte[] utf8 = System.Text.Encoding.UTF8.GetBytes(value);
+            Write((ushort)utf8.Length);
+            Write(utf8, utf8.Length);
+        }
+
         public void Write(ushort value) {
             Write((byte)value);
             Write((byte)(value >> 8));

@@ -32,8 +32,6 @@ namespace UnityEngine {
         static readonly List<Coroutine> running = new List<Coroutine>();
         static int eofSerial;
 
-        internal static MonoBehaviour current { get; private set; }
-
         internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName) {
             if (routine == null) {
                 throw new NullReferenceException("routine is null");
@@ -64,16 +62,12 @@ namespace UnityEngine {
             while (!c.done) {
                 IEnumerator top = c.stack.Peek();
                 bool more;
-                MonoBehaviour outer = current;
-                current = c.owner;
                 try {
                     more = top.MoveNext();
                 } catch (Exception e) {
                     Debug.LogException(e);
                     Finish(c);
                     return;
-                } finally {
-                    current = outer;
                 }
                 if (c.done) {
                     return;

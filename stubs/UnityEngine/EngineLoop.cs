@@ -1,6 +1,8 @@
 // Stand-in for Unity's player loop (Unity engine): object registry and the deterministic frame; host/test-facing.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.Threading;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine {
@@ -9,6 +11,9 @@ namespace UnityEngine {
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<Component> components = new List<Component>();
         static readonly List<KeyValuePair<Object, float>> pendingDestroy = new List<KeyValuePair<Object, float>>();
+
+        static readonly Stopwatch clock = Stopwatch.StartNew();
+        static double nextFrameAt;
 
         public static bool QuitRequested { get; internal set; }
 
@@ -67,6 +72,9 @@ namespace UnityEngine {
         public static void RunSeconds(float seconds) { RunFrames(Mathf.CeilToInt(seconds / FrameStep - 0.001f)); }
 
         public static void Frame() {
+            if (Networking.NetworkTransport.IsStarted) {
+                PaceToWallClock();
+            }
             Time.Advance(FrameStep);
             Input.BeginFrame();
             RunStarts();
@@ -87,6 +95,17 @@ namespace UnityEngine {
             ProcessDestroys();
             SceneManager.PerformPendingLoad();
             Input.EndFrame();
+        }
+
+        // While phones talk over the transport, a frame takes its 0.02 s of wall-clock time, so both phones' timers agree.
+        static void PaceToWallClock() {
+            double now = clock.Elapsed.TotalSeconds;
+            if (now < nextFrameAt) {
+                Thread.Sleep(TimeSpan.FromSeconds(nextFrameAt - now));
+            } else {
+                nextFrameAt = now;
+            }
+            nextFrameAt += FrameStep;
         }
 
         public static void Quit() {

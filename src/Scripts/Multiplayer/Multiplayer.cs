@@ -7,7 +7,7 @@ public class Multiplayer : NetworkBehaviour
 {
 	public float input;
 
-	public bool readyToPlay;
+	public bool readyToPlay = true;
 
 	public static event Action OpponentReady;
 
@@ -28,8 +28,35 @@ public class Multiplayer : NetworkBehaviour
 		string axis = GameUI.P1HorizontalVirtualAxisName;
 		if (isLocalPlayer && axis != null && CrossPlatformInputManager.AxisExists(axis))
 		{
-			input = CrossPlatformInputManager.GetAxis(axis);
+			float value = CrossPlatformInputManager.GetAxis(axis);
+			if (value != input && !isServer)
+			{
+				CallCmdSetInput(value);
+			}
+			input = value;
 		}
+	}
+
+	public override bool OnSerialize(NetworkWriter writer, bool initialState)
+	{
+		writer.Write(input);
+		return true;
+	}
+
+	public override void OnDeserialize(NetworkReader reader, bool initialState)
+	{
+		float value = reader.ReadSingle();
+		if (!isLocalPlayer)
+		{
+			input = value;
+		}
+	}
+
+	public void CallCmdSetInput(float value)
+	{
+		NetworkWriter writer = new NetworkWriter();
+		writer.Write(value);
+		SendCommandInternal(writer, 0, "CmdSetInput");
 	}
 
 	public void CallRpcSetReadyToPlay(bool ready)
@@ -39,7 +66,9 @@ public class Multiplayer : NetworkBehaviour
 			Debug.LogError("RPC Function RpcSetReadyToPlay called on client.");
 			return;
 		}
-		RpcSetReadyToPlay(ready);
+		NetworkWriter writer = new NetworkWriter();
+		writer.Write(ready);
+		SendRPCInternal(writer, 0, "RpcSetReadyToPlay");
 	}
 
 	public void CallCmdSetReadyToPlay(bool ready)
@@ -52,7 +81,11 @@ public class Multiplayer : NetworkBehaviour
 		if (isServer)
 		{
 			CmdSetReadyToPlay(ready);
+			return;
 		}
+		NetworkWriter writer = new NetworkWriter();
+		writer.Write(ready);
+		SendCommandInternal(writer, 0, "CmdSetReadyToPlay");
 	}
 
 	public void CallRpcOpponentLeft(bool left)
@@ -62,7 +95,9 @@ public class Multiplayer : NetworkBehaviour
 			Debug.LogError("RPC Function RpcOpponentLeft called on client.");
 			return;
 		}
-		RpcOpponentLeft(left);
+		NetworkWriter writer = new NetworkWriter();
+		writer.Write(left);
+		SendRPCInternal(writer, 0, "RpcOpponentLeft");
 	}
 
 	public void CallCmdOpponentLeft(bool left)
@@ -75,7 +110,30 @@ public class Multiplayer : NetworkBehaviour
 		if (isServer)
 		{
 			CmdOpponentLeft(left);
+			return;
 		}
+		NetworkWriter writer = new NetworkWriter();
+		writer.Write(left);
+		SendCommandInternal(writer, 0, "CmdOpponentLeft");
+	}
+
+	public void CallRpcStartGame()
+	{
+		SendRPCInternal(new NetworkWriter(), 0, "RpcStartGame");
+	}
+
+	public void CallRpcPlayerScored(int player, int score)
+	{
+		NetworkWriter writer = new NetworkWriter();
+		writer.WritePackedUInt32((uint)player);
+		writer.WritePackedUInt32((uint)score);
+		SendRPCInternal(writer, 0, "RpcPlayerScored");
+	}
+
+	[Command]
+	private void CmdSetInput(float value)
+	{
+		input = value;
 	}
 
 	[ClientRpc]
@@ -113,6 +171,24 @@ public class Multiplayer : NetworkBehaviour
 	{
 		readyToPlay = false;
 		OpponentLeft(left);
+	}
+
+	[ClientRpc]
+	private void RpcStartGame()
+	{
+		if (!isServer)
+		{
+			FindObjectOfType<GameUI>().OnTutorialButtonClick();
+		}
+	}
+
+	[ClientRpc]
+	private void RpcPlayerScored(int player, int score)
+	{
+		if (!isServer)
+		{
+			FindObjectOfType<ClassicScene>().HostPlayerScored(player, score);
+		}
 	}
 
 	private void OpponentLeft(bool left)

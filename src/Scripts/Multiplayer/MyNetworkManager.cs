@@ -15,4 +15,31 @@ public class MyNetworkManager : NetworkLobbyManager
 	{
 		HostPlayer = null;
 	}
+
+	public override void OnServerDisconnect(NetworkConnection conn)
+	{
+		LeaveMatch();
+	}
+
+	public override void OnClientDisconnect(NetworkConnection conn)
+	{
+		LeaveMatch();
+	}
+
+	private void LeaveMatch()
+	{
+		if (NetworkServer.active)
+		{
+			StopHost();
+		}
+		else
+		{
+			StopClient();
+		}
+		BaseScene scene = FindObjectOfType<BaseScene>();
+		if (!disconnectionInfo.disconnectedMyself && scene != null)
+		{
+			scene.Back();
+		}
+	}
 }

@@ -43,8 +43,20 @@ public class SyncTransform : NetworkBehaviour
 
 	public MySyncList transforms = new MySyncList();
 
+	private Rigidbody2D[] _bodies;
+
+	private void Awake()
+	{
+		_bodies = GetComponentsInChildren<Rigidbody2D>(true);
+	}
+
 	public override bool OnSerialize(NetworkWriter writer, bool initialState)
 	{
+		transforms.Clear();
+		foreach (Rigidbody2D body in _bodies)
+		{
+			transforms.AddInternal(new TransformInfo { position = body.transform.position, rotation = body.rotation });
+		}
 		GeneratedNetworkCode._WriteStructMySyncList_SyncTransform(writer, transforms);
 		return true;
 	}
@@ -52,5 +64,11 @@ public class SyncTransform : NetworkBehaviour
 	public override void OnDeserialize(NetworkReader reader, bool initialState)
 	{
 		GeneratedNetworkCode._ReadStructMySyncList_SyncTransform(reader, transforms);
+		gameObject.SetActive(true);
+		for (int i = 0; i < transforms.Count && i < _bodies.Length; i++)
+		{
+			_bodies[i].transform.position = transforms.GetItem(i).position;
+			_bodies[i].rotation = transforms.GetItem(i).rotation;
+		}
 	}
 }

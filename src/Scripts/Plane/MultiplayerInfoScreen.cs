@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.Networking;
 
 public class MultiplayerInfoScreen : MonoBehaviour
 {
@@ -9,5 +10,12 @@ public class MultiplayerInfoScreen : MonoBehaviour
 	{
 		searchingPanel.SetActive(false);
 		versionMismatchPanel.SetActive(true);
+	}
+
+	public void OnClickBack()
+	{
+		FindObjectOfType<NetworkConnector>().StopMatchmaking(true);
+		NetworkTransport.Shutdown();
+		GetComponentInParent<GameUI>().OnClickBack();
 	}
 }

@@ -18,7 +18,7 @@ public class NetworkConnector : MonoBehaviour
 	private byte[] msgOutBuffer;
 	private byte[] msgInBuffer;
 	private IEnumerator pollCoroutine;
-	public uint myNumber = 0;
+	public static uint myNumber = 0;
 	private GameObject searchScreen;
 
 	[Serializable]

@@ -25,9 +25,16 @@ public class SyncConstant : NetworkBehaviour
         if (unscaledRealtimeSinceStartup > nextTransmitTime)
         {
             nextTransmitTime = unscaledRealtimeSinceStartup + syncInterval;
-            RpcTransmitData(observable.transform.eulerAngles.z);
+            CallRpcTransmitData(observable.transform.eulerAngles.z);
             Debug.Log("Sending rotation:" + observable.transform.eulerAngles.z + " at:" + unscaledRealtimeSinceStartup);
         }
+    }
+
+    public void CallRpcTransmitData(float rotation)
+    {
+        NetworkWriter writer = new NetworkWriter();
+        writer.Write(rotation);
+        SendRPCInternal(writer, 2, "RpcTransmitData");
     }
 
     [ClientRpc]

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
 
 public abstract class BaseScene : MonoBehaviour
@@ -33,8 +34,28 @@ public abstract class BaseScene : MonoBehaviour
         Pause();
     }
 
+    protected virtual void Start()
+    {
+        if (_gman.matchSettings.gameMode == Utils.GameMode.Multiplayer && !NetworkClient.active)
+        {
+            GameObject searchScreen = FindObjectOfType<GameUI>().multiplayerInfoScreen;
+            searchScreen.SetActive(true);
+            FindObjectOfType<NetworkConnector>().FindGame(searchScreen);
+        }
+    }
+
     protected virtual void Update()
     {
+        if (NetworkServer.active && MyNetworkManager.HostPlayer != null && MyNetworkManager.HostPlayer.readyToPlay)
+        {
+            Multiplayer client = ClientPlayer();
+            if (client != null && client.readyToPlay)
+            {
+                FindObjectOfType<GameUI>().OnTutorialButtonClick();
+                MyNetworkManager.HostPlayer.CallRpcStartGame();
+            }
+        }
+
         if (!roundOver)
         {
             UpdateRoundTimers();
@@ -130,6 +151,20 @@ public abstract class BaseScene : MonoBehaviour
 
         RemoveAllCars();
         roundOver = true;
+
+        Multiplayer player = _gman.multiplayerSettings.player;
+        if (_gman.matchSettings.gameMode == Utils.GameMode.Multiplayer && player != null)
+        {
+            player.readyToPlay = true;
+            if (NetworkServer.active)
+            {
+                player.CallRpcSetReadyToPlay(true);
+            }
+            else
+            {
+                player.CallCmdSetReadyToPlay(true);
+            }
+        }
     }
 
     public void Back()
@@ -235,7 +270,7 @@ public abstract class BaseScene : MonoBehaviour
         _gman.SaveGame();
         RaiseGameStateChanged(GameStateEvent.GameEnded);
 
-        if (_gman.matchSettings.gameMode == Utils.GameMode.Classic || _gman.matchSettings.gameMode == Utils.GameMode.Koth)
+        if (!(this is FootballScene))
         {
             StartCoroutine(ShowGameOverMenu(2f));
         }
@@ -288,6 +323,22 @@ public abstract class BaseScene : MonoBehaviour
     protected void OnPlayerScored(int player, int score, bool playerWon)
     {
         PlayerScored?.Invoke(player, score, playerWon);
+        if (NetworkServer.active && MyNetworkManager.HostPlayer != null)
+        {
+            MyNetworkManager.HostPlayer.CallRpcPlayerScored(player, score);
+        }
+    }
+
+    private static Multiplayer ClientPlayer()
+    {
+        foreach (Multiplayer player in FindObjectsOfType<Multiplayer>())
+        {
+            if (player != MyNetworkManager.HostPlayer)
+            {
+                return player;
+            }
+        }
+        return null;
     }
 
     protected void OnSuddenDeathTimerTick(int secondsLeft)
@@ -329,7 +380,7 @@ public abstract class BaseScene : MonoBehaviour
         Multiplayer multiplayer = null;
         if (_gman.matchSettings.gameMode == Utils.GameMode.Multiplayer && player == 2)
         {
-            multiplayer = _gman.multiplayerSettings.player;
+            multiplayer = ClientPlayer();
         }
         car.InitCar(player, helmetId, ai, multiplayer);
         cars.Add(car);

@@ -53,6 +53,33 @@ public class ClassicScene : BaseScene
         OnPlayerScored(player, score, won);
     }
 
+    public void HostPlayerScored(int player, int score)
+    {
+        FootballScene football = this as FootballScene;
+        if (football == null)
+        {
+            foreach (CarBehavior car in cars)
+            {
+                if (car.GetPlayer() != player)
+                {
+                    HelmetHit(car.GetComponentInChildren<HelmetBehavior>());
+                }
+            }
+            return;
+        }
+
+        if (player == 1)
+        {
+            _gman.footballScore1 = score;
+        }
+        else
+        {
+            _gman.footballScore2 = score;
+        }
+        _scoreCounter.ScoreForPlayer(player);
+        football.GoalScored(player);
+    }
+
     protected override bool IsGameOver()
     {
         Serializer.Mission mission = _gman.currentMission;

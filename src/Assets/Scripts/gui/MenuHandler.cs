@@ -26,6 +26,14 @@ public class MenuHandler : MonoBehaviour
     private void Start()
     {
         EnterInitialMenus();
+        if (MyNetworkManager.disconnectionInfo.error == MultiplayerErrors.OpponentLeft && !MyNetworkManager.disconnectionInfo.disconnectedMyself)
+        {
+            MyNetworkManager.disconnectionInfo.error = MultiplayerErrors.None;
+            Popup popup = GetPopup(Utils.Popups.Info);
+            popup.Init(LocalizationManager.Instance.GetString("sorry"), LocalizationManager.Instance.GetString("opponent_left"), string.Empty,
+                string.Empty, string.Empty, null, new Vector2(), popup.Hide);
+            ShowPopup(popup, false);
+        }
     }
 
     private void EnterInitialMenus()
