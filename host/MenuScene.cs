@@ -88,7 +88,9 @@ public static class MenuScene
     static GameObject SportsChallenge(GameObject tab)
     {
         GameObject root = Ui.Obj("DailySportsChallenge", tab);
-        root.AddComponent<Animator>();
+        Animator animator = root.AddComponent<Animator>();
+        animator.AddEvent("Completed", "SetCompleted", 0.5f);
+        animator.AddEvent("Completed", "Swap", 1f);
         DailyChallengeSportsUI ui = root.AddComponent<DailyChallengeSportsUI>();
         Ui.Btn("DetailsButton", root, ui.OnClickShowChallengeDetails);
 

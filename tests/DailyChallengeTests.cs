@@ -60,9 +60,14 @@ public class DailyChallengeTests : GameTest
         Assert.True(Active(Tab + "Details/Waiting") && !Active(Tab + "Details/OnGoing"));
         Assert.StartsWith("New challenge opens in ", TextAt(Tab + "Details/Waiting/Time/TimeText"));
 
-        Find<DailyChallengeSportsUI>(Tab.TrimEnd('/')).SetCompleted();
+        Wait(1);
+        Assert.Equal("challenge_locked", Find<Image>(Tab + "Boxes/CurrentBox").sprite.name);
+        Assert.Equal("challenge_padlock", Find<Image>(Tab + "Boxes/NextBox").sprite.name);
         Assert.Equal(1, Saved.statistics.dailySportsChallengesCompleted);
         Assert.Contains("Achievement " + GPGSIds.achievement_beginner_completionist + " progress 20%: not reported (not signed in)", Log);
+        LoadScene("Menu");
+        Wait(1);
+        Assert.Equal(1, Saved.statistics.dailySportsChallengesCompleted);
     }
 
     [Fact]

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Animator (Unity engine): parameters by name or hash, no clips and no states.
+// Stand-in for UnityEngine.Animator (Unity engine): parameters by name or hash, no clips and no states; a trigger
+// runs the animation events the scene builder registered for it (function name and time), as its clip would.
 using System;
 using System.Collections.Generic;
 
@@ -9,6 +10,7 @@ namespace UnityEngine {
 
     public sealed class Animator : Behaviour {
         [NonSerialized] readonly Dictionary<int, object> parameters = new Dictionary<int, object>();
+        [NonSerialized] readonly Dictionary<int, List<KeyValuePair<string, float>>> events = new Dictionary<int, List<KeyValuePair<string, float>>>();
 
         public float speed = 1f;
 
@@ -26,7 +28,21 @@ namespace UnityEngine {
         }
 
         public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
-        public void SetTrigger(int id) { parameters[id] = true; }
+        public void SetTrigger(int id) {
+            parameters[id] = true;
+            List<KeyValuePair<string, float>> clip;
+            if (!events.TryGetValue(id, out clip)) {
+                return;
+            }
+            foreach (KeyValuePair<string, float> e in clip) {
+                foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>()) {
+                    if (Lifecycle.FindMethod(mb.GetType(), e.Key, 0) != null) {
+                        Invocations.Add(mb, e.Key, e.Value);
+                    }
+                }
+            }
+        }
+
         public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
         public void ResetTrigger(int id) { parameters[id] = false; }
         public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
@@ -37,6 +53,14 @@ namespace UnityEngine {
         public void SetInteger(int id, int value) { parameters[id] = value; }
         public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
         public int GetInteger(int id) { return Get<int>(id); }
+
+        public void AddEvent(string trigger, string function, float time) {
+            int id = StringToHash(trigger);
+            if (!events.ContainsKey(id)) {
+                events[id] = new List<KeyValuePair<string, float>>();
+            }
+            events[id].Add(new KeyValuePair<string, float>(function, time));
+        }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
     }

@@ -278,6 +278,11 @@ public class MainMenu : MenuScreenBase
         //This is the check to see if we need to REFRESH the daily mission.
         _gman.UpdateDailySportsChallenge(false);
         dailySportsChallengeUI.GetComponent<DailyChallengeSportsUI>().UpdateChallengeDetails();
+        if (_gman.showDailyMissionCompletedAnimation)
+        {
+            _gman.showDailyMissionCompletedAnimation = false;
+            dailySportsChallengeUI.GetComponent<Animator>().SetTrigger("Completed");
+        }
 
         transform.Find("AnimatedFromBottom/Button1P").GetComponent<EffectButton>().StartSpin();
 
