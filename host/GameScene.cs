@@ -162,7 +162,7 @@ public static class GameScene
 
     static GameObject DailyChallengePanel(GameObject canvas)
     {
-        GameObject panel = Ui.Obj("PanelDailyChallengeUI", canvas);
+        GameObject panel = Ui.Obj("PanelDailyChallengeUI", canvas, false);
         DailyChallengeUI daily = panel.AddComponent<DailyChallengeUI>();
         daily.popUpAnimator = panel.AddComponent<Animator>();
         daily.challengeTitleText = Localized("Title", panel, "daily_challenge");

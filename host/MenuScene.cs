@@ -144,6 +144,7 @@ public static class MenuScene
         buttons.ResetOverride = Ui.Btn("ResetOverride", menu, null);
         buttons.RemoveUpgradePoints = Ui.Btn("RemoveUpgradePoints", menu, null);
         Ui.Label("LanguageText", menu);
+        Ui.Label("OverrideText", menu, "Match length").gameObject.AddComponent<VariableToText>();
         return menu;
     }
 

@@ -316,8 +316,6 @@ public class ComponentTests : GameTest
         Start(true);
         GameObject main = Find("Canvas/MenuHandler/MainMenu");
         GameObject panel = Ui.Obj("Panel", main, false);
-        Text overrideText = Ui.Label("Override", panel, "Match length");
-        overrideText.gameObject.AddComponent<VariableToText>();
         UpgradeImageSelector selector = Ui.Img("Upgrade", panel).gameObject.AddComponent<UpgradeImageSelector>();
         selector.images = Sprites("upgrade_1", "upgrade_2", "upgrade_3");
         selector.GetComponent<Image>().enabled = false;
@@ -365,10 +363,6 @@ public class ComponentTests : GameTest
             Assert.Same(next, wheel.image1.sprite);
         }
 
-        Assert.Equal("Match length Disabled", overrideText.text);
-        Click("Canvas/MenuHandler/MainMenu/TestingMenu(Clone)/IncreaseOverride");
-        Click("Canvas/MenuHandler/MainMenu/TestingMenu(Clone)/IncreaseOverride");
-        Assert.Equal("Match length 2", overrideText.text);
         selector.SetImage(2);
         Assert.Equal("upgrade_2", selector.GetComponent<Image>().sprite.name);
         Assert.True(selector.GetComponent<Image>().enabled);

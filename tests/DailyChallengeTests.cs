@@ -105,7 +105,12 @@ public class DailyChallengeTests : GameTest
         Assert.Equal(Midnight(), challenge.deadline);
         Data.waitingForNewLevel = true;
         int coins = Data.coins;
-        Win();
+        StartMatch(GameMode.Football);
+        Assert.Equal(new[] { "Win 2 football matches against the AI", "0/2", "75" }, new[] { "Description", "Progress", "Prize" }.Select(n => TextAt("GameCanvas/PanelDailyChallengeUI/" + n)));
+        for (int i = 0; i < 3; i++)
+        {
+            Goal(1);
+        }
         Assert.Equal(1, challenge.status);
         Win();
         PlayerDataObject saved = Saved;

@@ -29,6 +29,8 @@ public class FootballTests : GameTest
         Assert.True(Active(Stars + "P1GrayStars/Star3") && !Active(Stars + "P1GrayStars/Star4"));
         Assert.Equal("Blue wins!", TextAt(Stars + "WinText"));
         Assert.Equal(1, Saved.statistics.footballMatchesWon);
+        Assert.Equal("10", TextAt("GameCanvas/Drones/RewardNormalDrone/Amount"));
+        Assert.Equal("60", TextAt("GameCanvas/Drones/RewardBigDrone/Amount"));
         Click("GameCanvas/Drones/RewardNormalDrone/Claim");
         Wait(3);
         Assert.Equal(coins + 10, Data.coins);
@@ -46,7 +48,7 @@ public class FootballTests : GameTest
         StartAtPhase(1);
         int coins = Data.coins;
         StartMatch(GameMode.Football, false);
-        Assert.True(Active("GameCanvas/Panel2PControls") && !Active("GameCanvas/Panel1PControls"));
+        Assert.True(Active("GameCanvas/Panel2PControls") && !Active("GameCanvas/Panel1PControls") && !Active("GameCanvas/PanelDailyChallengeUI"));
         Click("GameCanvas/Panel2PControls/P2Left");
         Assert.Equal(20f, Find<Rigidbody2D>("CarP2/TyreFront").angularVelocity);
         Assert.Equal(0f, Find<Rigidbody2D>("CarP1/TyreFront").angularVelocity);

@@ -130,9 +130,9 @@ public class MainMenuTests : GameTest
         Click(T + "ResetOnBoarding");
         Assert.Equal(0, Saved.gamePhase);
         Click(T + "IncreaseOverride");
-        Assert.Equal(1, Gm.overrideMatchLength);
+        Assert.Equal("Match length 1", TextAt(T + "OverrideText"));
         Click(T + "ResetOverride");
-        Assert.Equal(0, Gm.overrideMatchLength);
+        Assert.Equal("Match length Disabled", TextAt(T + "OverrideText"));
         Click(T + "OpenAll");
         Assert.Equal(new[] { 1, 2, 3, 4, 5 }, Data.openCarIds.OrderBy(i => i));
         Assert.Equal(9, Data.openLevelIds.Count);

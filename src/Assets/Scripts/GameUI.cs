@@ -150,7 +150,8 @@ public class GameUI : MonoBehaviour
 		{
 			if (gameManager.matchSettings.p2AIOn && gameManager.CurrentDailyChallenge != null)
 			{
-
+				panelDailyChallengeUI.SetActive(true);
+				panelDailyChallengeUI.GetComponent<DailyChallengeUI>().ShowPopup();
 			}
 		}
 

@@ -67,6 +67,11 @@ public class DroneMenuHandler : MonoBehaviour
             _entered[(int)type] = true;
         }
         drone.MoveToPosition(positionIndex);
+        DroneReward reward = drone.GetComponent<DroneReward>();
+        if (reward != null)
+        {
+            reward.UpdateCoinTexts();
+        }
     }
 
     public Vector2 PositionVector(int positionIndex)
