@@ -156,6 +156,8 @@ public class ClassicKothMissionTests : GameTest
         Assert.False(Active("Level/SuddenDeath"));
         Wait(0.2f);
         Assert.True(Active("Level/SuddenDeath"));
+        Hit("CarP1/Helmet", "Level/SuddenDeath");
+        Assert.True(Find<BaseScene>("SceneManager").roundOver);
     }
 
     [Fact]
@@ -193,6 +195,7 @@ public class ClassicKothMissionTests : GameTest
             }
             Assert.True(mission.completed);
             Assert.True(Find<BaseScene>("SceneManager").roundOver);
+            Assert.Contains(96, Saved.openLevelIds);
         }
         Assert.Equal(coins + 100 + 4 + 4, Saved.coins);
         Assert.Equal(new[] { Gm.MissionOffsetForDate(date) }, Saved.completedDailyMissions.ToArray());
@@ -221,6 +224,28 @@ public class ClassicKothMissionTests : GameTest
         Assert.False(survive.completed);
         Assert.Equal(coins + 2, Saved.coins);
         Assert.Empty(Saved.completedDailyMissions);
+    }
+
+    [Fact]
+    public void CollectMissionIsWonByThePlayerCollectingItsItemsOneAtATime()
+    {
+        Start();
+        Mission collect = StartMission(new DateTime(2024, 3, 4));
+        Vector3[] line = StaticDataObjects.CollectableLayouts[collect.collectableLayouts[0]];
+        Physics2D.DeliverTriggerEnter(Find("Collectable"), Find("CarP2/Body"));
+        for (int i = 0; i < collect.endConditions[0].amountRequired; i++)
+        {
+            Assert.False(collect.completed);
+            GameObject item = Find("Collectable");
+            Assert.Equal(line[i % line.Length], item.transform.position);
+            Physics2D.DeliverTriggerEnter(item, Find("CarP1/Body"));
+            Physics2D.DeliverTriggerEnter(item, Find("CarP1/TyreFront"));
+            EngineLoop.Frame();
+            Assert.Equal(i + 1, collect.endConditions[0].amountComplete);
+        }
+        Assert.True(Find<BaseScene>("SceneManager").roundOver);
+        Assert.False(Active("Collectable"));
+        Assert.Contains(collect.dayOffset, Saved.completedDailyMissions);
     }
 
     [Fact]

@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using Serializer;
 using UnityEngine;
 using Utils;
@@ -34,6 +35,11 @@ public static class StaticDataObjects
 
 	public static CarBehavior[] Cars;
 	public static Arena[] Levels;
+
+	public static Dictionary<string, Vector3[]> CollectableLayouts = new Dictionary<string, Vector3[]>
+	{
+		{ "Collectables/Line", new[] { new Vector3(-200f, 60f, 0f), new Vector3(-100f, 60f, 0f), new Vector3(0f, 60f, 0f), new Vector3(100f, 60f, 0f), new Vector3(200f, 60f, 0f) } }
+	};
 
 	public static Helmet[] Helmets =
 	{

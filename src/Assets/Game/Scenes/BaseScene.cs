@@ -158,6 +158,7 @@ public abstract class BaseScene : MonoBehaviour
             _suddenDeathTimer = _roundSettings.overrideSuddenDeathTime ? _roundSettings.suddenDeathTime : mapScript.suddenDeathTime;
             OnSuddenDeathTimerTick(Mathf.CeilToInt(_suddenDeathTimer));
         }
+        Collectable.SpawnForMission(this);
 
         RaiseGameStateChanged(GameStateEvent.RoundStarted);
     }
@@ -217,9 +218,6 @@ public abstract class BaseScene : MonoBehaviour
         {
             UpdatePlayerStatistics();
         }
-        _gman.UnlockItems(Utils.ItemType.Car);
-        _gman.UnlockItems(Utils.ItemType.Level);
-
         Serializer.Mission mission = _gman.currentMission;
         if (mission != null && mission.active && mission.completed)
         {
@@ -231,6 +229,8 @@ public abstract class BaseScene : MonoBehaviour
                 _gman.GiveRewards(mission, true);
             }
         }
+        _gman.UnlockItems(Utils.ItemType.Car);
+        _gman.UnlockItems(Utils.ItemType.Level);
 
         _gman.SaveGame();
         RaiseGameStateChanged(GameStateEvent.GameEnded);
