@@ -105,7 +105,9 @@ public static class MenuScene
     static GameObject SportsChallenge(GameObject tab)
     {
         GameObject root = Ui.Obj("DailySportsChallenge", tab);
-        root.AddComponent<Animator>();
+        Animator animator = root.AddComponent<Animator>();
+        animator.AddEvent("Completed", "SetCompleted", 0.5f);
+        animator.AddEvent("Completed", "Swap", 1f);
         DailyChallengeSportsUI ui = root.AddComponent<DailyChallengeSportsUI>();
         Ui.Btn("DetailsButton", root, ui.OnClickShowChallengeDetails);
 
@@ -159,6 +161,7 @@ public static class MenuScene
         buttons.ResetOverride = Ui.Btn("ResetOverride", menu, null);
         buttons.RemoveUpgradePoints = Ui.Btn("RemoveUpgradePoints", menu, null);
         Ui.Label("LanguageText", menu);
+        Ui.Label("OverrideText", menu, "Match length").gameObject.AddComponent<VariableToText>();
         return menu;
     }
 
