@@ -227,12 +227,11 @@ public class ClassicKothMissionTests : GameTest
     }
 
     [Fact]
-    public void CollectMissionIsWonByThePlayerCollectingItsItemsOneAtATime()
+    public void CollectMissionIsWonByCollectingItsItemsOneAtATime()
     {
         Start();
         Mission collect = StartMission(new DateTime(2024, 3, 4));
         Vector3[] line = StaticDataObjects.CollectableLayouts[collect.collectableLayouts[0]];
-        Physics2D.DeliverTriggerEnter(Find("Collectable"), Find("CarP2/Body"));
         for (int i = 0; i < collect.endConditions[0].amountRequired; i++)
         {
             Assert.False(collect.completed);

@@ -49,7 +49,7 @@ public class Collectable : MonoBehaviour
     private void OnTriggerEnter2D(Collider2D other)
     {
         CarBehavior car = other.GetComponentInParent<CarBehavior>();
-        if (car == null || !car.alive || car.GetPlayer() != 1 || _scene.roundOver)
+        if (car == null || !car.alive || _scene.roundOver)
         {
             return;
         }
