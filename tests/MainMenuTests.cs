@@ -76,8 +76,7 @@ public class MainMenuTests : GameTest
         Click(Menu + "ExitPopup/Button1");
         Assert.Null(GameObject.Find(Menu + "ExitPopup"));
 
-        Input.PressKey(KeyCode.Escape);
-        EngineLoop.Frame();
+        Click(Main + "ExitButton");
         Click(Menu + "ExitPopup/Button2");
 
         Assert.True(EngineLoop.QuitRequested);

@@ -13,16 +13,6 @@ public class MenuHandler : MonoBehaviour
         get { return _stack.Count > 0 ? _stack[_stack.Count - 1] : null; }
     }
 
-    private void OnEnable()
-    {
-        InputManager.KeyDown += OnKeyDown;
-    }
-
-    private void OnDisable()
-    {
-        InputManager.KeyDown -= OnKeyDown;
-    }
-
     private void Start()
     {
         EnterInitialMenus();
@@ -146,13 +136,5 @@ public class MenuHandler : MonoBehaviour
     {
         screen.Hide();
         screen.DidExitMenu();
-    }
-
-    private void OnKeyDown(InputManager.Keys key)
-    {
-        if (key == InputManager.Keys.OUYA_BUTTON_O && Current != null)
-        {
-            Current.TransitionToPreviousScreen();
-        }
     }
 }
