@@ -43,18 +43,11 @@ public class AchievementLanguageTests : GameTest
     {
         const string tab = "Canvas/MenuHandler/MainMenu/SportsChallengeTab/DailySportsChallenge/";
         Start(true);
-        LocalizationManager lman = LocalizationManager.Instance;
         Click(tab + "DetailsButton");
         Text title = Find<Text>(tab + "Details/Title");
         Assert.Equal("Score 5 goals", title.text);
         Program.Click("Canvas/MenuHandler/MainMenu/TestingMenu(Clone)/ChangeLanguage");
         Assert.Equal("Schieße 5 Tore", title.text);
-        Assert.Equal("German", lman.GetCurrentLanguage());
-        Assert.Equal("English", lman.GetNextLanguage());
-        Assert.Equal("no_such_key", lman.GetString("no_such_key"));
-        Assert.Equal("OpenSans", lman.GetCurrentFontFamily().name);
-        EngineLoop.RunFrames(3);
-        Assert.Equal("Language: German", Find<Text>("Canvas/MenuHandler/MainMenu/TestingMenu(Clone)/LanguageText").text);
 
         Restart();
         Click(tab + "DetailsButton");

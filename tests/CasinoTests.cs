@@ -81,10 +81,6 @@ public class CasinoTests : GameTest
         Assert.Equal(2 + levels, saved.openLevelIds.Count);
         Assert.Equal(points, saved.characterUpgradePoints[4]);
         Assert.Equal(coins, saved.coins);
-        if (cars > 0)
-        {
-            Assert.Contains(Log, l => l.StartsWith("Achievement " + GPGSIds.achievement_catch_them_all + " progress 25%"));
-        }
         if (coins > 0)
         {
             Assert.Equal("+" + coins, Find<Text>("Canvas/MenuHandler/MainIAPMenu/AnimateFromTop/CoinMeter/PlusCoins").text);

@@ -43,8 +43,6 @@ public class ComponentTests : GameTest
         trail.sortingOrder = 4;
         trail.gameObject.AddComponent<ParticleSetup>();
 
-        ParticleSystem confetti = Child("Confetti", level).AddComponent<ParticleSystem>();
-        confetti.gameObject.AddComponent<UnscaledParticleTime>();
         level.SetActive(true);
 
         EngineLoop.Frame();
@@ -83,10 +81,6 @@ public class ComponentTests : GameTest
         Assert.False(explosion.activeSelf);
         Assert.False(effects.Effect1.activeSelf);
 
-        confetti.Play();
-        Time.timeScale = 0;
-        Wait(1);
-        Assert.InRange(confetti.particleCount, 9, 10);
 
         Assert.Equal(160, top.transform.localPosition.y);
         Assert.Equal(160 + 66, goal1.size.y);

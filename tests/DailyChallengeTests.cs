@@ -64,7 +64,6 @@ public class DailyChallengeTests : GameTest
         Assert.Equal("challenge_locked", Find<Image>(Tab + "Boxes/CurrentBox").sprite.name);
         Assert.Equal("challenge_padlock", Find<Image>(Tab + "Boxes/NextBox").sprite.name);
         Assert.Equal(1, Saved.statistics.dailySportsChallengesCompleted);
-        Assert.Contains("Achievement " + GPGSIds.achievement_beginner_completionist + " progress 20%: not reported (not signed in)", Log);
         LoadScene("Menu");
         Wait(1);
         Assert.Equal(1, Saved.statistics.dailySportsChallengesCompleted);

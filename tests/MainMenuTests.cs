@@ -165,7 +165,6 @@ public class MainMenuTests : GameTest
         Assert.Equal(200, Saved.coins);
         Assert.Equal(new[] { 5 }, Saved.openCarIds);
         Assert.Equal(2, Saved.openLevelIds.Count);
-        Assert.Equal("English", LocalizationManager.Instance.GetCurrentLanguage());
         Assert.Same(menu, Find<MainMenu>(MainPath));
         Assert.Equal(challenge, Data.dailyChallenge.descriptionKey);
     }

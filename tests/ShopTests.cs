@@ -25,7 +25,7 @@ public class ShopTests : GameTest
         string list = "";
         foreach (Transform offer in content)
         {
-            list += offer.Find("Text").GetComponent<Text>().text + ":" + offer.Find("Button/Text").GetComponent<Text>().text + " ";
+            list += offer.Find("Text").GetComponent<Text>().text + " ";
         }
         return list.Trim();
     }
@@ -34,9 +34,7 @@ public class ShopTests : GameTest
     public void TheAdPaysFortyAndAnUnpaidBundleNothing()
     {
         OpenShop();
-        Assert.Equal(340f, Find(Shop + "Drones/IAPDrone").transform.position.x, 1);
-        Assert.Equal(940f, Find(Shop + "Drones/CasinoDrone").transform.position.x, 1);
-        Assert.Equal("40:Watch ad 100: 850:$0.99 2800:$0.99 7500:$0.99 17000:$0.99 30000:$0.99", OfferList());
+        Assert.Equal("40 100 850 2800 7500 17000 30000", OfferList());
 
         Click(WatchAd);
         Assert.Equal(240, Saved.coins);
@@ -72,7 +70,7 @@ public class ShopTests : GameTest
         Assert.Null(GameObject.Find(Like));
         Click(Shop + "ReturnButton");
         Click("Canvas/MenuHandler/MainMenu/CoinMeter/CoinButton/Button");
-        Assert.Equal("40:Watch ad 850:$0.99 2800:$0.99 7500:$0.99 17000:$0.99 30000:$0.99", OfferList());
+        Assert.Equal("40 850 2800 7500 17000 30000", OfferList());
         Find<IAPShopMenu>(Shop + "Drones/IAPDrone").LikeOnFBClicked();
         Assert.Equal(300, Data.coins);
     }

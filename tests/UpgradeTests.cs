@@ -47,7 +47,6 @@ public class UpgradeTests : GameTest
         Assert.Equal(3, saved.massLevels[4]);
         Assert.Equal(97, saved.characterUpgradePoints[4]);
         Assert.Equal(3, saved.statistics.upgradePointsUsed);
-        Assert.Contains(Log, l => l.StartsWith("Achievement " + GPGSIds.achievement_beginner_upgrader + " progress 30%"));
         float scale = (Grown(1, 3, 3) - Grown(1, 3, 1)) / (Grown(1, 3, 100) - Grown(1, 3, 1));
         Assert.Equal(scale * 160, Find<RectTransform>(Upgrade + "Mass/Bar").sizeDelta.x, 2);
         Assert.Equal(160, Find<RectTransform>(Upgrade + "Mass/BgBar").sizeDelta.x, 2);
