@@ -49,11 +49,6 @@ public static class Ui
         return button;
     }
 
-    public static T With<T>(GameObject go) where T : Component
-    {
-        return go.AddComponent<T>();
-    }
-
     public static AnimationCurve Linear()
     {
         return new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 public static class Everyplay {
     public static void Show() { }
-    public static void StartRecording() { }
     public static void StopRecording() { }
     public static bool IsRecording() { return false; }
     public static bool IsRecordingSupported() { return false; }

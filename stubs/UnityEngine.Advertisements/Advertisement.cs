@@ -3,8 +3,6 @@ using System;
 
 namespace UnityEngine.Advertisements {
     public enum ShowResult {
-        Failed = 0,
-        Skipped = 1,
         Finished = 2
     }
 

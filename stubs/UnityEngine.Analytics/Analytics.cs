@@ -4,8 +4,7 @@ using System.Linq;
 
 namespace UnityEngine.Analytics {
     public enum AnalyticsResult {
-        Ok = 0,
-        NotInitialized = 1
+        Ok = 0
     }
 
     public static class Analytics {

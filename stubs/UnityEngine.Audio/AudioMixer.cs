@@ -9,7 +9,7 @@ namespace UnityEngine.Audio {
             string key = string.IsNullOrEmpty(subPath) ? "Master" : subPath;
             AudioMixerGroup g;
             if (!groups.TryGetValue(key, out g)) {
-                g = new AudioMixerGroup { name = key, audioMixer = this };
+                g = new AudioMixerGroup { name = key };
                 groups[key] = g;
             }
             return new[] { g };
@@ -17,6 +17,5 @@ namespace UnityEngine.Audio {
     }
 
     public class AudioMixerGroup : Object {
-        public AudioMixer audioMixer { get; internal set; }
     }
 }

@@ -1,25 +1,17 @@
 // Stand-in for UnityEngine.EventSystems pointer events (Unity UI): handler interfaces and the event data.
 namespace UnityEngine.EventSystems {
-    public interface IEventSystemHandler {
+    public interface IPointerDownHandler {
     }
 
-    public interface IPointerDownHandler : IEventSystemHandler {
-        void OnPointerDown(PointerEventData eventData);
+    public interface IPointerUpHandler {
     }
 
-    public interface IPointerUpHandler : IEventSystemHandler {
-        void OnPointerUp(PointerEventData eventData);
+    public interface IPointerEnterHandler {
     }
 
-    public interface IPointerEnterHandler : IEventSystemHandler {
-        void OnPointerEnter(PointerEventData eventData);
-    }
-
-    public interface IPointerExitHandler : IEventSystemHandler {
-        void OnPointerExit(PointerEventData eventData);
+    public interface IPointerExitHandler {
     }
 
     public class PointerEventData {
-        public Vector2 position { get; set; }
     }
 }

@@ -8,8 +8,6 @@ namespace UnityEngine.Networking {
 
         public NetworkReader(byte[] buffer) { this.buffer = buffer; }
 
-        public NetworkReader(NetworkWriter writer) : this(writer.ToArray()) { }
-
         public byte ReadByte() {
             if (position >= buffer.Length) {
                 throw new IndexOutOfRangeException("ReadByte out of range: position " + position + " of " + buffer.Length);

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Purchasing {
     public enum ProductType {
-        Consumable = 0,
-        NonConsumable = 1,
-        Subscription = 2
+        Consumable = 0
     }
 
     public class ProductDefinition {

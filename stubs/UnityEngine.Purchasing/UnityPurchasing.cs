@@ -3,25 +3,15 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Purchasing {
     public enum InitializationFailureReason {
-        PurchasingUnavailable = 0,
-        NoProductsAvailable = 1,
-        AppNotKnown = 2
     }
 
     public enum PurchaseProcessingResult {
-        Complete = 0,
-        Pending = 1
+        Complete = 0
     }
 
     public enum PurchaseFailureReason {
-        PurchasingUnavailable = 0,
-        ExistingPurchasePending = 1,
         ProductUnavailable = 2,
-        SignatureInvalid = 3,
-        UserCancelled = 4,
-        PaymentDeclined = 5,
-        DuplicateTransaction = 6,
-        Unknown = 7
+        PaymentDeclined = 5
     }
 
     public interface IPurchasingModule {
@@ -37,7 +27,6 @@ namespace UnityEngine.Purchasing {
 
     public interface IStoreListener {
         void OnInitialized(IStoreController controller, IExtensionProvider extensions);
-        void OnInitializeFailed(InitializationFailureReason error);
         PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
         void OnPurchaseFailed(Product i, PurchaseFailureReason p);
     }

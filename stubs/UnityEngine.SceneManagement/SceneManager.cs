@@ -3,22 +3,14 @@ using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.SceneManagement {
-    public struct Scene {
-        public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
-    }
-
     public static class SceneManager {
         static readonly List<KeyValuePair<string, Action>> builders = new List<KeyValuePair<string, Action>>();
         static string pending;
-        static Scene active = new Scene { name = "", buildIndex = -1 };
 
         public static void Register(string sceneName, Action build) {
             builders.RemoveAll(b => b.Key == sceneName);
             builders.Add(new KeyValuePair<string, Action>(sceneName, build));
         }
-
-        public static Scene GetActiveScene() { return active; }
 
         public static void LoadScene(string sceneName) {
             if (builders.FindIndex(b => b.Key == sceneName) < 0) {
@@ -31,7 +23,6 @@ namespace UnityEngine.SceneManagement {
         internal static void Clear() {
             builders.Clear();
             pending = null;
-            active = new Scene { name = "", buildIndex = -1 };
         }
 
         internal static void PerformPendingLoad() {
@@ -42,7 +33,6 @@ namespace UnityEngine.SceneManagement {
                 EngineLoop.DestroyScene();
                 EngineLoop.ProcessDestroys();
                 List<MonoBehaviour> survivors = EngineLoop.Behaviours();
-                active = new Scene { name = name, buildIndex = index };
                 builders[index].Value();
                 foreach (MonoBehaviour mb in survivors) {
                     if (mb.awakened && !mb.destroyed && mb.isActiveAndEnabled) {

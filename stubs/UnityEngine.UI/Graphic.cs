@@ -1,8 +1,7 @@
-// Stand-in for UnityEngine.UI.Graphic and MaskableGraphic (Unity UI): colour and rect of a UI element, nothing drawn.
+// Stand-in for UnityEngine.UI.Graphic (Unity UI): colour and rect of a UI element, nothing drawn.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI {
-    [RequireComponent(typeof(RectTransform))]
     public abstract class Graphic : UIBehaviour {
         Color m_Color = Color.white;
 
@@ -12,8 +11,5 @@ namespace UnityEngine.UI {
         }
 
         public RectTransform rectTransform { get { return transform as RectTransform; } }
-    }
-
-    public abstract class MaskableGraphic : Graphic {
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.UI.Image (Unity UI): a sprite shown in the UI.
 namespace UnityEngine.UI {
-    public class Image : MaskableGraphic {
+    public class Image : Graphic {
         public Sprite sprite { get; set; }
 
         public void SetNativeSize() {

@@ -5,12 +5,9 @@ using UnityEngine.EventSystems;
 namespace UnityEngine.UI {
     [Serializable]
     public struct SpriteState {
-        public Sprite highlightedSprite { get; set; }
         public Sprite pressedSprite { get; set; }
-        public Sprite disabledSprite { get; set; }
     }
 
-    [RequireComponent(typeof(RectTransform))]
     public class Selectable : UIBehaviour {
         bool m_Interactable = true;
 

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.UI.Text (Unity UI): a text label's content and font.
 namespace UnityEngine.UI {
-    public class Text : MaskableGraphic {
+    public class Text : Graphic {
         string m_Text = "";
 
         public virtual string text {

@@ -22,11 +22,6 @@ namespace UnityEngine {
             return (int)h;
         }
 
-        T Get<T>(int id) {
-            object v;
-            return parameters.TryGetValue(id, out v) && v is T ? (T)v : default(T);
-        }
-
         public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
         public void SetTrigger(int id) {
             parameters[id] = true;
@@ -47,12 +42,8 @@ namespace UnityEngine {
         public void ResetTrigger(int id) { parameters[id] = false; }
         public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
         public void SetBool(int id, bool value) { parameters[id] = value; }
-        public bool GetBool(string name) { return GetBool(StringToHash(name)); }
-        public bool GetBool(int id) { return Get<bool>(id); }
         public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
         public void SetInteger(int id, int value) { parameters[id] = value; }
-        public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
-        public int GetInteger(int id) { return Get<int>(id); }
 
         public void AddEvent(string trigger, string function, float time) {
             int id = StringToHash(trigger);

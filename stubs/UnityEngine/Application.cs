@@ -1,11 +1,10 @@
-// Stand-in for UnityEngine.Application (Unity engine): host settings, quit request, log event, platform facts.
+// Stand-in for UnityEngine.Application (Unity engine): host settings, quit request, log event, internet reachability.
 using System;
 using System.IO;
 
 namespace UnityEngine {
     public enum LogType {
         Error = 0,
-        Assert = 1,
         Warning = 2,
         Log = 3,
         Exception = 4
@@ -13,19 +12,7 @@ namespace UnityEngine {
 
     public enum NetworkReachability {
         NotReachable = 0,
-        ReachableViaCarrierDataNetwork = 1,
         ReachableViaLocalAreaNetwork = 2
-    }
-
-    public enum RuntimePlatform {
-        OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        WindowsEditor = 7,
-        IPhonePlayer = 8,
-        Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16
     }
 
     public static class Application {
@@ -46,7 +33,6 @@ namespace UnityEngine {
             set { dataPath = value; }
         }
 
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static int targetFrameRate { get; set; }
         public static NetworkReachability internetReachability { get { return NetworkReachability.NotReachable; } }
 

@@ -29,9 +29,6 @@ namespace UnityEngine {
     public sealed class PhysicsMaterial2D : Object {
         public float friction = 0.4f;
 
-        public PhysicsMaterial2D() {
-        }
-
         public PhysicsMaterial2D(string name) { this.name = name; }
     }
 }

@@ -1,20 +1,6 @@
 // Stand-in for UnityEngine.Camera (Unity engine): screen space equals world space on a 1280x720 screen, no rendering.
 namespace UnityEngine {
     public class Camera : Behaviour {
-        public static Camera main {
-            get {
-                foreach (Object o in EngineLoop.FindActive(typeof(Camera))) {
-                    Camera c = (Camera)o;
-                    if (c.m_enabled && c.CompareTag("MainCamera")) {
-                        return c;
-                    }
-                }
-                return null;
-            }
-        }
-
-        public Vector3 ScreenToWorldPoint(Vector3 position) { return position; }
-
         public Vector3 WorldToViewportPoint(Vector3 position) { return new Vector3(position.x / 1280f, position.y / 720f, position.z); }
     }
 

@@ -92,16 +92,7 @@ namespace UnityEngine {
                 throw new ArgumentException("The Object you want to instantiate is null.");
             }
             GameObject go = original as GameObject;
-            if (go == null && original is Component) {
-                go = ((Component)original).gameObject;
-            }
             Dictionary<Object, Object> map = new Dictionary<Object, Object>(new RefComparer());
-            if (go == null) {
-                Object asset = (Object)Create(original.GetType());
-                CopyFields(original, asset, map, 0);
-                asset.name = original.name + "(Clone)";
-                return asset;
-            }
             GameObject clone = Shell(go, null, map);
             clone.m_active = false;
             foreach (KeyValuePair<Object, Object> p in new List<KeyValuePair<Object, Object>>(map)) {

@@ -4,19 +4,16 @@ using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine {
-    public class YieldInstruction {
-    }
-
-    public sealed class WaitForSeconds : YieldInstruction {
+    public sealed class WaitForSeconds {
         internal readonly float seconds;
 
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction {
+    public sealed class WaitForEndOfFrame {
     }
 
-    public sealed class Coroutine : YieldInstruction {
+    public sealed class Coroutine {
         internal MonoBehaviour owner;
         internal IEnumerator root;
         internal string methodName;
@@ -81,10 +78,6 @@ namespace UnityEngine {
                     continue;
                 }
                 object y = top.Current;
-                if (y is IEnumerator) {
-                    c.stack.Push((IEnumerator)y);
-                    continue;
-                }
                 c.wait = y;
                 c.yieldFrame = Time.frameCount;
                 c.yieldEof = eofSerial;

@@ -117,14 +117,6 @@ namespace UnityEngine {
             }
         }
 
-        public static void Pause(bool paused) {
-            foreach (MonoBehaviour mb in Behaviours()) {
-                if (mb.awakened && !mb.destroyed) {
-                    Lifecycle.Send(mb, "OnApplicationPause", paused);
-                }
-            }
-        }
-
         internal static List<MonoBehaviour> Behaviours() {
             List<MonoBehaviour> list = new List<MonoBehaviour>();
             foreach (Component c in components) {

@@ -12,9 +12,6 @@ namespace UnityEngine {
         string m_tag = "Untagged";
         int m_layer;
 
-        public GameObject() : this("New Game Object") {
-        }
-
         public GameObject(string name) : this(name, new Type[0]) {
         }
 
@@ -23,11 +20,6 @@ namespace UnityEngine {
             bool rect = Array.IndexOf(components, typeof(RectTransform)) >= 0;
             AttachTransform(rect ? new RectTransform() : new Transform());
             EngineLoop.Register(this);
-            foreach (Type t in components) {
-                if (t != typeof(Transform) && t != typeof(RectTransform)) {
-                    AddComponent(t);
-                }
-            }
         }
 
         internal GameObject(string name, bool rect) {

@@ -1,22 +1,16 @@
-// Stand-in for UnityEngine.Input (Unity engine): touch, mouse and button state that the host/tests simulate.
+// Stand-in for UnityEngine.Input (Unity engine): touch and mouse state that the host/tests simulate.
 using System.Collections.Generic;
 
 namespace UnityEngine {
     public enum TouchPhase {
         Began = 0,
         Moved = 1,
-        Stationary = 2,
         Ended = 3,
         Canceled = 4
     }
 
     public enum KeyCode {
-        None = 0,
-        Return = 13,
         Escape = 27,
-        Space = 32,
-        UpArrow = 273,
-        DownArrow = 274,
         RightArrow = 275,
         LeftArrow = 276
     }
@@ -31,9 +25,7 @@ namespace UnityEngine {
         static Touch[] current = new Touch[0];
         static Touch[] pending;
         static bool held, pendingDown, pendingUp, down, up;
-        static HashSet<string> pendingButtons = new HashSet<string>();
         static HashSet<string> buttons = new HashSet<string>();
-        static HashSet<KeyCode> pendingKeys = new HashSet<KeyCode>();
         static HashSet<KeyCode> keys = new HashSet<KeyCode>();
 
         public static Vector3 mousePosition { get; private set; }
@@ -58,24 +50,12 @@ namespace UnityEngine {
 
         public static void SetTouches(params Touch[] touches) { pending = touches; }
 
-        public static void PressButton(string buttonName) { pendingButtons.Add(buttonName); }
-
-        public static void PressKey(KeyCode key) { pendingKeys.Add(key); }
-
         internal static void BeginFrame() {
             down = pendingDown;
             up = pendingUp;
             pendingDown = pendingUp = false;
             current = pending ?? new Touch[0];
             pending = null;
-            HashSet<string> b = buttons;
-            buttons = pendingButtons;
-            pendingButtons = b;
-            pendingButtons.Clear();
-            HashSet<KeyCode> k = keys;
-            keys = pendingKeys;
-            pendingKeys = k;
-            pendingKeys.Clear();
         }
 
         internal static void EndFrame() {
@@ -89,8 +69,6 @@ namespace UnityEngine {
             EndFrame();
             pending = null;
             held = pendingDown = pendingUp = false;
-            pendingButtons.Clear();
-            pendingKeys.Clear();
             mousePosition = Vector3.zero;
         }
     }

@@ -1,6 +1,5 @@
 // Stand-in for Unity's native message dispatch (Unity engine): Awake/OnEnable/OnDisable/OnDestroy by reflection.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -53,10 +52,7 @@ namespace UnityEngine {
                 return false;
             }
             try {
-                object r = m.Invoke(b, args);
-                if (r is IEnumerator && b.m_gameObject.activeInHierarchy) {
-                    b.StartCoroutine((IEnumerator)r);
-                }
+                m.Invoke(b, args);
             } catch (TargetInvocationException e) {
                 Debug.LogException(e.InnerException);
             } catch (ArgumentException e) {
@@ -68,12 +64,6 @@ namespace UnityEngine {
         internal static Component AddComponent(GameObject go, Type type) {
             if (go.destroyed) {
                 throw new InvalidOperationException("AddComponent on a destroyed GameObject");
-            }
-            if (type == typeof(RectTransform)) {
-                return ToRectTransform(go);
-            }
-            if (typeof(Transform).IsAssignableFrom(type)) {
-                return null;
             }
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true)) {
                 if (go.GetComponent(rc.m_Type0) == null) {
@@ -93,32 +83,6 @@ namespace UnityEngine {
                 }
             }
             return c;
-        }
-
-        static RectTransform ToRectTransform(GameObject go) {
-            RectTransform rt = go.m_transform as RectTransform;
-            if (rt != null) {
-                return rt;
-            }
-            Transform old = go.m_transform;
-            rt = new RectTransform();
-            rt.m_gameObject = go;
-            rt.m_localPosition = old.m_localPosition;
-            rt.m_localRotation = old.m_localRotation;
-            rt.m_localScale = old.m_localScale;
-            rt.m_parent = old.m_parent;
-            rt.children = old.children;
-            foreach (Transform child in rt.children) {
-                child.m_parent = rt;
-            }
-            if (old.m_parent != null) {
-                List<Transform> siblings = old.m_parent.children;
-                siblings[IndexOfRef(siblings, old)] = rt;
-            }
-            go.components[IndexOfRef(go.components, old)] = rt;
-            go.m_transform = rt;
-            old.destroyed = true;
-            return rt;
         }
 
         static void Awake(MonoBehaviour mb) {
@@ -202,10 +166,6 @@ namespace UnityEngine {
                     RemoveRef(t.m_parent.children, t);
                 }
             } else if (comp != null && comp.m_gameObject != null) {
-                if (comp is Transform) {
-                    Debug.LogError("Destroying the transform component is not allowed.");
-                    return;
-                }
                 MonoBehaviour mb = comp as MonoBehaviour;
                 if (mb != null) {
                     Coroutines.Stop(mb, co => true);
@@ -218,8 +178,6 @@ namespace UnityEngine {
                 RemoveRef(comp.m_gameObject.components, comp);
                 comp.destroyed = true;
                 EngineLoop.Unregister(comp);
-            } else {
-                obj.destroyed = true;
             }
         }
 

@@ -88,9 +88,6 @@ namespace UnityEngine {
 
         public static void DontDestroyOnLoad(Object target) {
             GameObject go = target as GameObject;
-            if (go == null && target is Component) {
-                go = ((Component)target).gameObject;
-            }
             if (go == null) {
                 return;
             }

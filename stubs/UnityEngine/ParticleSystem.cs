@@ -7,11 +7,9 @@ namespace UnityEngine {
     public sealed class ParticleSystem : Component {
         [Serializable]
         public struct MinMaxCurve {
-            public float constantMin;
             public float constantMax;
 
             public MinMaxCurve(float constant) {
-                constantMin = constant;
                 constantMax = constant;
             }
         }

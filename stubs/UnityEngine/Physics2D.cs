@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine {
     public static class Physics2D {
-        public static Vector2 gravity { get; set; } = new Vector2(0, -9.81f);
+        public static Vector2 gravity { get; } = new Vector2(0, -9.81f);
 
         static Collider2D[] Colliders(int layerMask, Func<Rect, bool> test) {
             List<Collider2D> list = new List<Collider2D>();
@@ -44,19 +44,9 @@ namespace UnityEngine {
             Deliver(target, "OnCollisionEnter2D", Contact(target, other));
         }
 
-        public static void DeliverCollisionExit(GameObject target, GameObject other) {
-            Deliver(target, "OnCollisionExit2D", Contact(target, other));
-        }
-
         static Collision2D Contact(GameObject target, GameObject other) {
-            Rigidbody2D rb = other.GetComponentInParent<Rigidbody2D>();
-            Rigidbody2D own = target.GetComponentInParent<Rigidbody2D>();
             return new Collision2D {
-                gameObject = other,
-                collider = ColliderOf(other),
-                otherCollider = ColliderOf(target),
-                rigidbody = rb,
-                relativeVelocity = (rb != null ? rb.velocity : Vector2.zero) - (own != null ? own.velocity : Vector2.zero)
+                gameObject = other
             };
         }
 

@@ -40,7 +40,6 @@ namespace UnityEngine {
         }
 
         public Vector2 anchorMin {
-            get { return m_anchorMin; }
             set {
                 Vector2 ap = anchoredPosition;
                 m_anchorMin = value;
@@ -49,7 +48,6 @@ namespace UnityEngine {
         }
 
         public Vector2 anchorMax {
-            get { return m_anchorMax; }
             set {
                 Vector2 ap = anchoredPosition;
                 m_anchorMax = value;
@@ -59,11 +57,6 @@ namespace UnityEngine {
 
         public Vector2 pivot {
             get { return m_pivot; }
-            set {
-                Vector2 ap = anchoredPosition;
-                m_pivot = value;
-                anchoredPosition = ap;
-            }
         }
     }
 }

@@ -9,7 +9,7 @@ namespace UnityEngine {
         static readonly Dictionary<string, Object> registered = new Dictionary<string, Object>();
         static readonly Dictionary<string, Object> placeholders = new Dictionary<string, Object>();
         static readonly Type[] artTypes = {
-            typeof(Sprite), typeof(AudioClip), typeof(Material), typeof(Font), typeof(Texture2D), typeof(AudioMixer)
+            typeof(Sprite), typeof(AudioClip), typeof(Material), typeof(Font), typeof(AudioMixer)
         };
 
         public static void Register(string path, Object asset) {

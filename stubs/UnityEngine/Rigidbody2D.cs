@@ -1,8 +1,7 @@
 // Stand-in for UnityEngine.Rigidbody2D (Unity engine): body state only, no simulation; pose lives in the Transform.
 namespace UnityEngine {
     public enum ForceMode2D {
-        Force = 0,
-        Impulse = 1
+        Force = 0
     }
 
     public sealed class Rigidbody2D : Component {
@@ -27,7 +26,7 @@ namespace UnityEngine {
         public void AddForce(Vector2 force) { AddForce(force, ForceMode2D.Force); }
 
         public void AddForce(Vector2 force, ForceMode2D mode) {
-            velocity += force / mass * (mode == ForceMode2D.Force ? Time.fixedDeltaTime : 1f);
+            velocity += force / mass * Time.fixedDeltaTime;
         }
 
         public void AddTorque(float torque) { angularVelocity += torque / mass * Time.fixedDeltaTime; }

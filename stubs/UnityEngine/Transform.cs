@@ -43,7 +43,6 @@ namespace UnityEngine {
 
         public Vector3 eulerAngles {
             get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
         }
 
         public Vector3 lossyScale {
@@ -88,8 +87,6 @@ namespace UnityEngine {
 
         [Obsolete("FindChild has been deprecated. Use Transform.Find instead")]
         public Transform FindChild(string name) { return Find(name); }
-
-        public void SetParent(Transform parent) { SetParent(parent, true); }
 
         public void SetParent(Transform parent, bool worldPositionStays) {
             if (ReferenceEquals(parent, m_parent)) {
