@@ -7,7 +7,7 @@ public class Multiplayer : NetworkBehaviour
 {
 	public float input;
 
-	public bool readyToPlay = true;
+	public bool readyToPlay;
 
 	public static event Action OpponentReady;
 
@@ -20,6 +20,23 @@ public class Multiplayer : NetworkBehaviour
 		if (isLocalPlayer == isServer && MyNetworkManager.HostPlayer == null)
 		{
 			MyNetworkManager.HostPlayer = this;
+		}
+		if (isLocalPlayer)
+		{
+			SetReadyToPlay();
+		}
+	}
+
+	public void SetReadyToPlay()
+	{
+		readyToPlay = true;
+		if (isServer)
+		{
+			CallRpcSetReadyToPlay(true);
+		}
+		else
+		{
+			CallCmdSetReadyToPlay(true);
 		}
 	}
 

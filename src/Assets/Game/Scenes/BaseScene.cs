@@ -155,15 +155,7 @@ public abstract class BaseScene : MonoBehaviour
         Multiplayer player = _gman.multiplayerSettings.player;
         if (_gman.matchSettings.gameMode == Utils.GameMode.Multiplayer && player != null)
         {
-            player.readyToPlay = true;
-            if (NetworkServer.active)
-            {
-                player.CallRpcSetReadyToPlay(true);
-            }
-            else
-            {
-                player.CallCmdSetReadyToPlay(true);
-            }
+            player.SetReadyToPlay();
         }
     }
 
