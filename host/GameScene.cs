@@ -166,21 +166,15 @@ public static class GameScene
         GameObject panel = Ui.Obj("PanelDailyChallengeUI", canvas, false);
         DailyChallengeUI daily = panel.AddComponent<DailyChallengeUI>();
         daily.popUpAnimator = panel.AddComponent<Animator>();
-        daily.challengeTitleText = Localized("Title", panel, "daily_challenge");
-        daily.challengeNameText = Localized("Name", panel, "");
-        daily.challengeDescriptionText = Localized("Description", panel, "");
+        daily.challengeTitleText = Ui.Localized("Title", panel, "daily_challenge");
+        daily.challengeNameText = Ui.Localized("Name", panel, "");
+        daily.challengeDescriptionText = Ui.Localized("Description", panel, "");
         daily.progressText = Ui.Label("Progress", panel);
         daily.prizeText = Ui.Label("Prize", panel);
         daily.prizeImage = Ui.Img("PrizeImage", panel).gameObject;
         return panel;
     }
 
-    static LocalizedLabel Localized(string name, GameObject parent, string key)
-    {
-        LocalizedLabel label = Ui.Label(name, parent).gameObject.AddComponent<LocalizedLabel>();
-        label.localizationKey = key;
-        return label;
-    }
 
     static void GameOverMenu(GameObject canvas, GameUI ui)
     {

@@ -236,11 +236,11 @@ public static class MenuScene
         GameObject screen = Ui.Obj(name, parent, false);
         ModeSelectionMenu menu = screen.AddComponent<ModeSelectionMenu>();
         menu.menuType = type;
-        Localized(Ui.Btn("FootballButton", screen, menu.OnClickFootball).gameObject, "Text", "soccer");
-        Localized(Ui.Btn("ClassicButton", screen, menu.OnClickClassic).gameObject, "Text", "classic");
+        Ui.Localized("Text", Ui.Btn("FootballButton", screen, menu.OnClickFootball).gameObject, "soccer");
+        Ui.Localized("Text", Ui.Btn("ClassicButton", screen, menu.OnClickClassic).gameObject, "classic");
         if (koth)
         {
-            Localized(Ui.Btn("KothButton", screen, menu.OnClickKoth).gameObject, "Text", "kot_mode");
+            Ui.Localized("Text", Ui.Btn("KothButton", screen, menu.OnClickKoth).gameObject, "kot_mode");
         }
         BackButton(screen, "BackButton", null);
         return menu;
@@ -252,18 +252,18 @@ public static class MenuScene
         CarSelectionMenu menu = screen.AddComponent<CarSelectionMenu>();
         menu.menuType = Utils.Menus.CarSelection;
         GameObject p1 = Ui.Obj("P1Car", screen);
-        menu.p1CarLabel = Localized(p1, "Name", "");
+        menu.p1CarLabel = Ui.Localized("Name", p1, "");
         Ui.Btn("PreviousButton", p1, menu.OnClickPreviousCarP1);
         Ui.Btn("NextButton", p1, menu.OnClickNextCarP1);
         menu.p2CarSelection = Ui.Obj("P2Car", screen);
-        menu.p2CarLabel = Localized(menu.p2CarSelection, "Name", "");
+        menu.p2CarLabel = Ui.Localized("Name", menu.p2CarSelection, "");
         Ui.Btn("PreviousButton", menu.p2CarSelection, menu.OnClickPreviousCarP2);
         Ui.Btn("NextButton", menu.p2CarSelection, menu.OnClickNextCarP2);
         menu.multiplayerModes = Ui.Obj("MultiplayerModes", screen);
         menu.normalModeButton = Ui.Btn("ClassicButton", menu.multiplayerModes, menu.OnClickMultiplayerNormal);
-        Localized(menu.normalModeButton.gameObject, "Text", "classic");
+        Ui.Localized("Text", menu.normalModeButton.gameObject, "classic");
         menu.footballModeButton = Ui.Btn("FootballButton", menu.multiplayerModes, menu.OnClickMultiplayerFootball);
-        Localized(menu.footballModeButton.gameObject, "Text", "soccer");
+        Ui.Localized("Text", menu.footballModeButton.gameObject, "soccer");
         Ui.Btn("PlayButton", screen, menu.OnClickPlay);
         BackButton(screen, "BackButton", null);
         return menu;
@@ -275,19 +275,13 @@ public static class MenuScene
         SuperstarStadiumMenu menu = screen.AddComponent<SuperstarStadiumMenu>();
         menu.menuType = Utils.Menus.SuperstarStadium;
         menu.missionName = Ui.Label("MissionName", screen);
-        menu.missionDescription = Localized(screen, "MissionDescription", "");
-        menu.completedMark = Localized(screen, "Completed", "mission_complete").gameObject;
+        menu.missionDescription = Ui.Localized("MissionDescription", screen, "");
+        menu.completedMark = Ui.Localized("Completed", screen, "mission_complete").gameObject;
         Ui.Btn("PlayButton", screen, menu.OnClickPlay);
         BackButton(screen, "BackButton", null);
         return menu;
     }
 
-    static LocalizedLabel Localized(GameObject parent, string name, string key)
-    {
-        LocalizedLabel label = Ui.Label(name, parent).gameObject.AddComponent<LocalizedLabel>();
-        label.localizationKey = key;
-        return label;
-    }
 
     static Popup Popup(GameObject parent, string name, Utils.Popups type)
     {

@@ -28,6 +28,13 @@ public static class Ui
         return label;
     }
 
+    public static LocalizedLabel Localized(string name, GameObject parent, string key)
+    {
+        LocalizedLabel label = Label(name, parent).gameObject.AddComponent<LocalizedLabel>();
+        label.localizationKey = key;
+        return label;
+    }
+
     public static Image Img(string name, GameObject parent, bool active = true)
     {
         return Obj(name, parent, active).AddComponent<Image>();

@@ -199,20 +199,20 @@ namespace UnityEngine.Networking {
         }
 
         internal void SendCommand(NetworkBehaviour behaviour, string name, NetworkWriter arguments) {
-            NetworkWriter writer = Message(CommandMessage, behaviour);
-            writer.Write(name);
-            byte[] bytes = arguments.ToArray();
-            writer.Write(bytes, bytes.Length);
-            Send(client.connection.connectionId, writer);
+            Send(client.connection.connectionId, Call(CommandMessage, behaviour, name, arguments));
         }
 
         internal void SendRpc(NetworkBehaviour behaviour, string name, NetworkWriter arguments) {
-            NetworkWriter writer = Message(RpcMessage, behaviour);
+            SendToReady(Call(RpcMessage, behaviour, name, arguments));
+            Invoke(behaviour, name, new NetworkReader(arguments.ToArray()));
+        }
+
+        static NetworkWriter Call(byte type, NetworkBehaviour behaviour, string name, NetworkWriter arguments) {
+            NetworkWriter writer = Message(type, behaviour);
             writer.Write(name);
             byte[] bytes = arguments.ToArray();
             writer.Write(bytes, bytes.Length);
-            SendToReady(writer);
-            Invoke(behaviour, name, new NetworkReader(bytes));
+            return writer;
         }
 
         static NetworkWriter Message(byte type, string name) {
