@@ -73,6 +73,10 @@ public static class Program
                 Physics2D.DeliverCollisionEnter(Find(words[1]), Find(words[2]));
                 EngineLoop.RunFrames(1);
                 break;
+            case "key":
+                Key(words[1]);
+                EngineLoop.RunFrames(1);
+                break;
             case "quit":
                 Application.Quit();
                 break;
@@ -90,6 +94,19 @@ public static class Program
             throw new InvalidOperationException("no interactable button at " + path);
         }
         button.onClick.Invoke();
+    }
+
+    public static void Key(string name)
+    {
+        KeyCode key;
+        if (Enum.TryParse(name, out key))
+        {
+            Input.PressKey(key);
+        }
+        else
+        {
+            Input.PressButton(name);
+        }
     }
 
     static GameObject Find(string path)

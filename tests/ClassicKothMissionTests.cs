@@ -196,6 +196,11 @@ public class ClassicKothMissionTests : GameTest
             Assert.True(mission.completed);
             Assert.True(Find<BaseScene>("SceneManager").roundOver);
             Assert.Contains(96, Saved.openLevelIds);
+            Wait(2.1f);
+            Assert.False(Active("GameCanvas/PanelGameOverMenu/Buttons"));
+            Program.Key("Escape");
+            EngineLoop.RunFrames(3);
+            Assert.True(Active("Canvas/MenuHandler/MainMenu"));
         }
         Assert.Equal(coins + 100 + 4 + 4, Saved.coins);
         Assert.Equal(new[] { Gm.MissionOffsetForDate(date) }, Saved.completedDailyMissions.ToArray());

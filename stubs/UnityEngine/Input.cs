@@ -50,6 +50,11 @@ namespace UnityEngine {
 
         public static void SetTouches(params Touch[] touches) { pending = touches; }
 
+        // Host/test-facing: a key or a virtual button pressed for the next frame.
+        public static void PressKey(KeyCode key) { keys.Add(key); }
+
+        public static void PressButton(string buttonName) { buttons.Add(buttonName); }
+
         internal static void BeginFrame() {
             down = pendingDown;
             up = pendingUp;
