@@ -48,6 +48,7 @@ public static class Program
             }
         }
         EngineLoop.Quit();
+        Environment.Exit(0);
         return 0;
     }
 

@@ -69,13 +69,27 @@ public class MultiplayerTests : GameTest
 
         public void Dispose()
         {
-            Send("quit");
+            if (!_process.HasExited)
+            {
+                Send("quit");
+            }
             if (!_process.WaitForExit(10000))
             {
                 _process.Kill();
             }
             Directory.Delete(_data, true);
         }
+    }
+
+    // The larger matchmaking number hosts; the in-process phone draws its number from this seed.
+    static void Seed(Func<double, bool> fits)
+    {
+        int seed = 0;
+        while (!fits(new System.Random(seed).NextDouble()))
+        {
+            seed++;
+        }
+        UnityEngine.Random.InitState(seed);
     }
 
     static void Sleep()
@@ -114,29 +128,25 @@ public class MultiplayerTests : GameTest
         Action frame = () => EngineLoop.Frame();
         using (Phone client = new Phone("127.0.9.2"))
         {
-            client.Send("click " + Testing + "IncreaseOverride");
-            client.Send(Search);
+            client.Send("click " + Testing + "IncreaseOverride", "click " + Testing + "OpenAll", Search[0], "click Canvas/MenuHandler/CarSelectionMenu/P1Car/NextButton");
+            client.Send(Search[1], Search[2]);
             foreach (string command in Search)
             {
                 Click(command.Substring(6));
             }
-            int seed = 0;
-            while (new System.Random(seed).NextDouble() < 0.9999)
-            {
-                seed++;
-            }
-            UnityEngine.Random.InitState(seed);
+            Seed(number => number > 0.9999);
             string paired = client.Run(frame, "wait 8");
             Assert.Contains("Started client", paired);
             Assert.Contains("Started host", Log);
+            Assert.Equal(new[] { 5, 2 }, new[] { Find<CarBehavior>("CarP1").id, Find<CarBehavior>("CarP2").id });
 
             Assert.Contains("receiving rotation:", client.Run(frame, "click GameCanvas/PanelMultiplayerControlsRed/Left", "wait 1"));
             Assert.Equal(-20f, Find<Rigidbody2D>("CarP2/TyreBack").angularVelocity);
 
             Physics2D.DeliverTriggerEnter(Find("Level/ScoreCounter/NewGoalRed/Goal/Goal1"), ScoreCounter.getBall());
             string scored = client.Run(frame, "wait 1.5", "show", "click GameCanvas/Drones/RewardNormalDrone/Claim");
-            Assert.Contains("PanelFootballModeUI/P2GrayStars/Star10", scored);
-            Assert.Contains("WinText \"Red wins!\"", scored);
+            Assert.Contains("PanelFootballModeUI/P1GrayStars/Star1\n", scored);
+            Assert.Contains("WinText \"Blue wins!\"", scored);
 
             Click("GameCanvas/Drones/RewardNormalDrone/Claim");
             Click(Over + "Buttons/Retry");
@@ -146,11 +156,37 @@ public class MultiplayerTests : GameTest
             Assert.Contains("Level/ScoreCounter/Football(Clone)", rematch);
             Assert.False(Active("GameCanvas/PanelGameOverMenu") || Find<BaseScene>("SceneManager").roundOver);
 
-            Physics2D.DeliverTriggerEnter(Find("Level/ScoreCounter/NewGoalRed/Goal/Goal1"), ScoreCounter.getBall());
-            client.Run(frame, "wait 1.5", "click GameCanvas/Drones/RewardNormalDrone/Claim", "click " + Over + "Buttons/Back", "wait 1");
+            Physics2D.DeliverTriggerEnter(Find("Level/ScoreCounter/NewGoalBlue/Goal/Goal2"), ScoreCounter.getBall());
+            Wait(0.1f);
+            Assert.Equal("Red wins!", TextAt("GameCanvas/PanelFootballModeUI/WinText"));
+            Assert.Equal(1, Data.statistics.footballMatchesWon);
+            Assert.Contains("WinText \"Red wins!\"", client.Run(frame, "wait 1.5", "show", "click GameCanvas/Drones/RewardNormalDrone/Claim", "click " + Over + "Buttons/Back", "wait 1"));
             Wait(0.5f);
             Assert.Equal("Your opponent left the game.", TextAt("Canvas/MenuHandler/InfoPopup/Description"));
             Assert.False(NetworkServer.active || NetworkClient.active);
+        }
+    }
+
+    [Fact]
+    public void APhoneThatQuitsMidMatchSendsTheOtherBackToTheMenu()
+    {
+        NetworkTransport.address = "127.0.9.1";
+        StartAtPhase(2);
+        using (Phone host = new Phone("127.0.9.2"))
+        {
+            host.Send(Search);
+            foreach (string command in Search)
+            {
+                Click(command.Substring(6));
+            }
+            Seed(number => number < 0.0001);
+            Assert.Contains("Started host", host.Run(() => EngineLoop.Frame(), "wait 8"));
+            Assert.Contains("Started client", Log);
+
+            host.Send("quit");
+            Wait(3);
+            Assert.Equal("Your opponent left the game.", TextAt("Canvas/MenuHandler/InfoPopup/Description"));
+            Assert.False(NetworkClient.active || NetworkTransport.IsStarted);
         }
     }
 

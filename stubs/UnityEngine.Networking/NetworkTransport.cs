@@ -1,10 +1,12 @@
 // Stand-in for UnityEngine.Networking.NetworkTransport (UNet LLAPI): hosts are UDP sockets on this phone's address,
 // a broadcast goes to every address of that address's /24 (every phone on this machine), connections are made with
-// retried requests, and events are handed out as their datagrams arrive.
+// retried requests, and events are handed out as their datagrams arrive. As UNet's own thread does, a timer keeps
+// connections alive while the game does not poll; a connection that stays silent (the other phone quit) disconnects.
 using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using UnityEngine.Networking.Types;
 
 namespace UnityEngine.Networking {
@@ -12,15 +14,15 @@ namespace UnityEngine.Networking {
         // Host/test-facing (not Unity API): this phone's address on this machine (the host's --address).
         public static string address = "127.0.0.1";
 
-        const byte BroadcastDatagram = 1, ConnectRequest = 2, ConnectAccept = 3, DataDatagram = 4, DisconnectDatagram = 5;
-        const int ConnectAttempts = 10;
-        const float ConnectInterval = 0.5f;
+        const byte BroadcastDatagram = 1, ConnectRequest = 2, ConnectAccept = 3, DataDatagram = 4, DisconnectDatagram = 5, Heartbeat = 6;
+        const int ConnectAttempts = 10, HeartbeatInterval = 500;
+        const float ConnectInterval = 0.5f, DisconnectTimeout = 2f;
 
         class Connection {
             internal IPEndPoint remote;
             internal int remoteId, attempts;
             internal bool connected;
-            internal float nextAttempt;
+            internal float nextAttempt, heard;
         }
 
         class Host {
@@ -46,12 +48,22 @@ namespace UnityEngine.Networking {
         static readonly Dictionary<int, Host> hosts = new Dictionary<int, Host>();
         static readonly List<Event> events = new List<Event>();
         static int nextHostId;
+        static Timer heartbeats;
+        static Action[] beats = new Action[0];
 
         public static bool IsStarted { get; private set; }
 
-        public static void Init() { IsStarted = true; }
+        public static void Init() {
+            IsStarted = true;
+            heartbeats = heartbeats ?? new Timer(_ => Array.ForEach(beats, beat => beat()), null, 0, HeartbeatInterval);
+        }
 
         public static void Shutdown() {
+            if (heartbeats != null) {
+                heartbeats.Dispose();
+                heartbeats = null;
+            }
+            beats = new Action[0];
             foreach (Host h in hosts.Values) {
                 h.socket.Close();
             }
@@ -181,9 +193,19 @@ namespace UnityEngine.Networking {
         }
 
         public static NetworkEventType Receive(out int hostId, out int connectionId, out int channelId, byte[] buffer, int bufferSize, out int receivedSize, out byte error) {
+            List<Action> alive = new List<Action>();
             foreach (KeyValuePair<int, Host> h in new List<KeyValuePair<int, Host>>(hosts)) {
                 Poll(h.Key, h.Value);
+                foreach (Connection c in h.Value.connections.Values) {
+                    if (c.connected) {
+                        Host host = h.Value;
+                        IPEndPoint to = c.remote;
+                        byte[] beat = Message(Heartbeat, BitConverter.GetBytes(c.remoteId));
+                        alive.Add(() => SendTo(host, to, beat));
+                    }
+                }
             }
+            beats = alive.ToArray();
             hostId = -1;
             connectionId = 0;
             channelId = 0;
@@ -227,6 +249,10 @@ namespace UnityEngine.Networking {
 
             float now = Time.realtimeSinceStartup;
             foreach (KeyValuePair<int, Connection> c in new List<KeyValuePair<int, Connection>>(h.connections)) {
+                if (c.Value.connected && now - c.Value.heard > DisconnectTimeout) {
+                    h.connections.Remove(c.Key);
+                    Add(NetworkEventType.DisconnectEvent, hostId, c.Key, null);
+                }
                 if (c.Value.connected || now < c.Value.nextAttempt) {
                     continue;
                 }
@@ -270,7 +296,7 @@ namespace UnityEngine.Networking {
                             break;
                         }
                         local = h.nextConnectionId++;
-                        h.connections[local] = new Connection { remote = from, remoteId = id, connected = true };
+                        h.connections[local] = new Connection { remote = from, remoteId = id, connected = true, heard = Time.realtimeSinceStartup };
                         Add(NetworkEventType.ConnectEvent, hostId, local, null);
                     }
                     SendTo(h, from, Message(ConnectAccept, BitConverter.GetBytes(id), BitConverter.GetBytes(local)));
@@ -278,13 +304,18 @@ namespace UnityEngine.Networking {
                 case ConnectAccept:
                     if (h.connections.TryGetValue(id, out c) && !c.connected) {
                         c.connected = true;
+                        c.heard = Time.realtimeSinceStartup;
                         c.remoteId = BitConverter.ToInt32(body, 4);
                         Add(NetworkEventType.ConnectEvent, hostId, id, null);
                     }
                     break;
                 case DataDatagram:
+                case Heartbeat:
                     if (h.connections.TryGetValue(id, out c) && c.connected) {
-                        Add(NetworkEventType.DataEvent, hostId, id, Slice(body, 4, body.Length - 4));
+                        c.heard = Time.realtimeSinceStartup;
+                        if (type == DataDatagram) {
+                            Add(NetworkEventType.DataEvent, hostId, id, Slice(body, 4, body.Length - 4));
+                        }
                     }
                     break;
                 case DisconnectDatagram:
@@ -302,7 +333,7 @@ namespace UnityEngine.Networking {
         static void SendTo(Host h, IPEndPoint to, byte[] datagram) {
             try {
                 h.socket.SendTo(datagram, to);
-            } catch (SocketException) {
+            } catch (Exception e) when (e is SocketException || e is ObjectDisposedException) {
             }
         }
 

@@ -9,6 +9,8 @@ public class Multiplayer : NetworkBehaviour
 
 	public bool readyToPlay;
 
+	public int car;
+
 	public static event Action OpponentReady;
 
 	private void Start()
@@ -23,6 +25,11 @@ public class Multiplayer : NetworkBehaviour
 		}
 		if (isLocalPlayer)
 		{
+			car = GameManager.Instance.matchSettings.p1Car;
+			if (!isServer)
+			{
+				CallCmdSetCar(car);
+			}
 			SetReadyToPlay();
 		}
 	}
@@ -57,15 +64,18 @@ public class Multiplayer : NetworkBehaviour
 	public override bool OnSerialize(NetworkWriter writer, bool initialState)
 	{
 		writer.Write(input);
+		writer.WritePackedUInt32((uint)car);
 		return true;
 	}
 
 	public override void OnDeserialize(NetworkReader reader, bool initialState)
 	{
 		float value = reader.ReadSingle();
+		int carId = (int)reader.ReadPackedUInt32();
 		if (!isLocalPlayer)
 		{
 			input = value;
+			car = carId;
 		}
 	}
 
@@ -74,6 +84,13 @@ public class Multiplayer : NetworkBehaviour
 		NetworkWriter writer = new NetworkWriter();
 		writer.Write(value);
 		SendCommandInternal(writer, 0, "CmdSetInput");
+	}
+
+	public void CallCmdSetCar(int carId)
+	{
+		NetworkWriter writer = new NetworkWriter();
+		writer.WritePackedUInt32((uint)carId);
+		SendCommandInternal(writer, 0, "CmdSetCar");
 	}
 
 	public void CallRpcSetReadyToPlay(bool ready)
@@ -151,6 +168,12 @@ public class Multiplayer : NetworkBehaviour
 	private void CmdSetInput(float value)
 	{
 		input = value;
+	}
+
+	[Command]
+	private void CmdSetCar(int carId)
+	{
+		car = carId;
 	}
 
 	[ClientRpc]

@@ -39,6 +39,7 @@ public class MyNetworkManager : NetworkLobbyManager
 		BaseScene scene = FindObjectOfType<BaseScene>();
 		if (!disconnectionInfo.disconnectedMyself && scene != null)
 		{
+			disconnectionInfo.error = MultiplayerErrors.OpponentLeft;
 			scene.Back();
 		}
 	}

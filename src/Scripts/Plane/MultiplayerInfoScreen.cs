@@ -15,7 +15,7 @@ public class MultiplayerInfoScreen : MonoBehaviour
 	public void OnClickBack()
 	{
 		FindObjectOfType<NetworkConnector>().StopMatchmaking(true);
-		NetworkTransport.Shutdown();
+		NetworkManager.singleton.StopClient();
 		GetComponentInParent<GameUI>().OnClickBack();
 	}
 }

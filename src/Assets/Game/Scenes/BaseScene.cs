@@ -98,7 +98,7 @@ public abstract class BaseScene : MonoBehaviour
             return;
         }
 
-        if (helmet.GetComponentInParent<CarBehavior>().GetPlayer() == 1)
+        if (LocalPlayer(helmet.GetComponentInParent<CarBehavior>().GetPlayer()) == 1)
         {
             _helmet1Hit = true;
         }
@@ -314,11 +314,17 @@ public abstract class BaseScene : MonoBehaviour
 
     protected void OnPlayerScored(int player, int score, bool playerWon)
     {
-        PlayerScored?.Invoke(player, score, playerWon);
+        PlayerScored?.Invoke(LocalPlayer(player), score, playerWon);
         if (NetworkServer.active && MyNetworkManager.HostPlayer != null)
         {
             MyNetworkManager.HostPlayer.CallRpcPlayerScored(player, score);
         }
+    }
+
+    // On the client, player 1 of the UI and of the round's outcome is its own car, the host's player 2.
+    protected static int LocalPlayer(int player)
+    {
+        return NetworkClient.active && !NetworkServer.active && player != 0 ? 3 - player : player;
     }
 
     private static Multiplayer ClientPlayer()
@@ -347,6 +353,12 @@ public abstract class BaseScene : MonoBehaviour
 
     protected CarBehavior LoadCar(int carId, int helmetId, int player, bool ai, Vector3 position)
     {
+        Multiplayer multiplayer = null;
+        if (_gman.matchSettings.gameMode == Utils.GameMode.Multiplayer)
+        {
+            multiplayer = player == 1 ? MyNetworkManager.HostPlayer : ClientPlayer();
+            carId = multiplayer.car;
+        }
         if (carId == 0)
         {
             List<int> ownedCars = new List<int>(_gman.PlayerData.openCarIds);
@@ -369,12 +381,7 @@ public abstract class BaseScene : MonoBehaviour
         carObject.SetActive(true);
         CarBehavior car = carObject.GetComponent<CarBehavior>();
 
-        Multiplayer multiplayer = null;
-        if (_gman.matchSettings.gameMode == Utils.GameMode.Multiplayer && player == 2)
-        {
-            multiplayer = ClientPlayer();
-        }
-        car.InitCar(player, helmetId, ai, multiplayer);
+        car.InitCar(player, helmetId, ai, player == 1 && NetworkServer.active ? null : multiplayer);
         cars.Add(car);
 
         if (player == 1)

@@ -50,7 +50,7 @@ public class ClassicScene : BaseScene
         int score = player == 1 ? ++_score1 : ++_score2;
         bool won = score >= _gman.matchLength;
         EndRound(player == 1);
-        OnPlayerScored(player, score, won);
+        OnPlayerScored(LocalPlayer(player), score, won);
     }
 
     public void HostPlayerScored(int player, int score)

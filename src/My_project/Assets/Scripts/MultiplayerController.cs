@@ -7,7 +7,7 @@ public class MultiplayerController : ICarController {
     }
 
     public float GetControl() {
-        return -_multiplayer.input;
+        return _multiplayer == MyNetworkManager.HostPlayer ? _multiplayer.input : -_multiplayer.input;
     }
 
     public float GetJump(GameUI ui) {
