@@ -98,5 +98,25 @@ public class SaveLoadTests : GameTest
 
         Assert.Equal(0, Data.characterUpgradePoints[4]);
         Assert.Equal(CurrentBundleVersion.version, Saved.saveVersion);
+        Assert.Equal(0, Data.adNetworkId);
+
+        Data.saveVersion = "1.10";
+        Restart();
+
+        Assert.InRange(Saved.adNetworkId, 1, 3);
+        Assert.Equal(CurrentBundleVersion.version, Saved.saveVersion);
+    }
+
+    [Fact]
+    public void ADamagedSaveStartsANewGame()
+    {
+        File.WriteAllText(Path.Combine(DataDir, "gamedatau"), "not a save");
+
+        Start();
+
+        Assert.True(Gm.FirstRun);
+        Assert.Equal(200, Data.coins);
+        Assert.Contains("Save file load failed", Log);
+        Assert.True(Find("Canvas/MenuHandler/MainMenu").activeSelf);
     }
 }

@@ -93,6 +93,7 @@ public class GameManager : SingletonBase<GameManager>
 	private Dictionary<int, CarBehavior> _carDictionary;
 	private Dictionary<int, Arena> _levelDictionary;
 	private Dictionary<int, StaticDataObjects.Helmet> _helmetDictionary;
+	private Dictionary<MissionPoolType, MissionPool> _missionPools = new Dictionary<MissionPoolType, MissionPool>();
 	
 	public Dictionary<string, HashSet<string> > activeCampaigns = new Dictionary<string, HashSet<string> >();
 	
@@ -533,8 +534,6 @@ public class GameManager : SingletonBase<GameManager>
 
 	private void ApplySaveDataVersionFixes()
 	{
-		PlayerData.saveVersion = CurrentBundleVersion.version;
-		
 		//To deal with upgrading players from 1.12 to 1.14 where score is not increasing for cars
 		if(!PlayerData.characterUpgradePoints.ContainsKey(4))
 		{
@@ -563,6 +562,7 @@ public class GameManager : SingletonBase<GameManager>
 			}
 		}
 
+		PlayerData.saveVersion = CurrentBundleVersion.version;
 		SingletonBase<GameManager>.Instance.SaveGame();
 	}
 
@@ -731,8 +731,18 @@ public class GameManager : SingletonBase<GameManager>
 			
 			AheadBinaryFormatter bf = new AheadBinaryFormatter();
 			FileStream file = System.IO.File.Open(Application.persistentDataPath + "/" + saveFileName, FileMode.Open);
-			PlayerData = ((PlayerDataObject)bf.Deserialize(file));
-			file.Close();
+			try
+			{
+				PlayerData = ((PlayerDataObject)bf.Deserialize(file));
+			}
+			catch (Exception)
+			{
+				Debug.LogError("Save file load failed");
+			}
+			finally
+			{
+				file.Close();
+			}
 		}
 
 		if(!newSaveFileAvailable)
@@ -753,7 +763,7 @@ public class GameManager : SingletonBase<GameManager>
 				  , MissionPoolType.Dinosaurs
 				  };
 
-		Dictionary<MissionPoolType, MissionPool> pools = new Dictionary<MissionPoolType, MissionPool>();
+		Dictionary<MissionPoolType, MissionPool> pools = _missionPools;
 
 		foreach (MissionPoolType poolType in missionPoolOrder)
 		{
@@ -885,6 +895,7 @@ public class GameManager : SingletonBase<GameManager>
 		}
 
 		MissionPool pool = null;
+		_missionPools.TryGetValue(m.poolId, out pool);
 		if (pool == null)
 		{
 			return;
@@ -1762,6 +1773,7 @@ public class GameManager : SingletonBase<GameManager>
 		}
 
 		MissionPool missionPool = null;
+		_missionPools.TryGetValue(mission.poolId, out missionPool);
 
 		if (missionPool == null)
 		{
