@@ -124,9 +124,9 @@ public class FootballModeUI : MonoBehaviour
 		}
 		if (p2ScoreStars.Length > GameManager.Instance.matchLength)
 		{
-			for (int i = 0; i < p1ScoreStars.Length; i++)
+			for (int i = 0; i < p2ScoreStars.Length; i++)
 			{
-				if (i < p1ScoreStars.Length - GameManager.Instance.matchLength)
+				if (i < p2ScoreStars.Length - GameManager.Instance.matchLength)
 				{
 					p2ScoreStars[i].SetActive(false);
 					p2BlancStars[i].SetActive(false);

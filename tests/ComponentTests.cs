@@ -126,7 +126,13 @@ public class ComponentTests : GameTest
         plane.TriggerCheckFrequencyInSeconds = 0.1f;
         Reached reached = new Reached { plane = plane };
         plane.triggers.Add(reached);
+        GameObject idle = Child("IdlePlane", level, 200, 200);
+        Plane idlePlane = idle.AddComponent<Plane>();
+        idlePlane.PlaneBody = idle.AddComponent<Rigidbody2D>();
+        idlePlane.FlightPointContainer = container;
         level.SetActive(true);
+        idle.SetActive(false);
+        idle.SetActive(true);
         Action<int> fly = frames =>
         {
             for (int i = 0; i < frames; i++)
@@ -153,6 +159,12 @@ public class ComponentTests : GameTest
         fly(300);
         Assert.Equal(points, reached.points.GetRange(0, 3));
         Assert.Equal(loop ? points[0] : points[2], plane.target);
+
+        int count = reached.points.Count;
+        plane.StartMoving();
+        Assert.Equal(points[0], plane.target);
+        fly(300);
+        Assert.Equal(points[0], reached.points[count]);
     }
 
     [Fact]

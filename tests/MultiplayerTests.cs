@@ -172,16 +172,21 @@ public class MultiplayerTests : GameTest
     {
         NetworkTransport.address = "127.0.9.1";
         StartAtPhase(2);
+        Action frame = () => EngineLoop.Frame();
         using (Phone host = new Phone("127.0.9.2"))
         {
-            host.Send(Search);
+            host.Send("click " + Testing + "OpenAll", Search[0], "click Canvas/MenuHandler/CarSelectionMenu/P1Car/NextButton", Search[1], Search[2]);
             foreach (string command in Search)
             {
                 Click(command.Substring(6));
             }
             Seed(number => number < 0.0001);
-            Assert.Contains("Started host", host.Run(() => EngineLoop.Frame(), "wait 8"));
+            Assert.Contains("Started host", host.Run(frame, "wait 8"));
             Assert.Contains("Started client", Log);
+            Assert.Equal(2, Find<CarBehavior>("CarP1").id);
+
+            host.Run(frame, "click GameCanvas/PanelMultiplayerControlsBlue/Left", "wait 1");
+            Assert.NotEqual(0f, Find<Rigidbody2D>("CarP1/TyreBack").angularVelocity);
 
             host.Send("quit");
             Wait(3);

@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Networking.NetworkManager (UNet HLAPI): starts this phone's host (server and local client)
 // or client over NetworkTransport, loads the online scene, spawns a player object for every connection on every phone
-// and carries commands, client RPCs and OnSerialize state (each frame) between the phones. A networked script is
-// found on the other phone by its GameObject's name and its type.
+// and carries commands, client RPCs and OnSerialize state (at spawn, then each frame that the script set a dirty bit)
+// between the phones. A networked script is found on the other phone by its GameObject's name and its type.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -137,8 +137,9 @@ namespace UnityEngine.Networking {
             if (NetworkServer.active) {
                 foreach (NetworkBehaviour behaviour in FindObjectsOfType<NetworkBehaviour>()) {
                     NetworkWriter writer = Message(StateMessage, behaviour);
-                    if (behaviour.OnSerialize(writer, false)) {
+                    if (behaviour.syncVarDirtyBits != 0 && behaviour.OnSerialize(writer, false)) {
                         SendToReady(writer);
+                        behaviour.ClearAllDirtyBits();
                     }
                 }
             }
@@ -150,7 +151,7 @@ namespace UnityEngine.Networking {
             if (type == ReadyMessage && from != null) {
                 from.isReady = true;
                 foreach (GameObject player in players) {
-                    Send(from.connectionId, Announce(player.name, false));
+                    Announce(from.connectionId, player, false);
                 }
                 from.player = SpawnPlayer(from);
                 return;
@@ -174,7 +175,7 @@ namespace UnityEngine.Networking {
             GameObject player = Spawn("Player" + nextPlayer++, owner == null);
             foreach (NetworkConnection connection in connections) {
                 if (connection.isReady) {
-                    Send(connection.connectionId, Announce(player.name, connection == owner));
+                    Announce(connection.connectionId, player, connection == owner);
                 }
             }
             return player;
@@ -192,10 +193,16 @@ namespace UnityEngine.Networking {
             return player;
         }
 
-        static NetworkWriter Announce(string name, bool local) {
-            NetworkWriter writer = Message(SpawnMessage, name);
+        void Announce(int connectionId, GameObject player, bool local) {
+            NetworkWriter writer = Message(SpawnMessage, player.name);
             writer.Write(local);
-            return writer;
+            Send(connectionId, writer);
+            foreach (NetworkBehaviour behaviour in player.GetComponents<NetworkBehaviour>()) {
+                writer = Message(StateMessage, behaviour);
+                if (behaviour.OnSerialize(writer, true)) {
+                    Send(connectionId, writer);
+                }
+            }
         }
 
         internal void SendCommand(NetworkBehaviour behaviour, string name, NetworkWriter arguments) {

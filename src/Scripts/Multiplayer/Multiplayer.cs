@@ -57,6 +57,10 @@ public class Multiplayer : NetworkBehaviour
 			{
 				CallCmdSetInput(value);
 			}
+			else if (value != input)
+			{
+				SetDirtyBit(1u);
+			}
 			input = value;
 		}
 	}

@@ -50,6 +50,14 @@ public class SyncTransform : NetworkBehaviour
 		_bodies = GetComponentsInChildren<Rigidbody2D>(true);
 	}
 
+	private void Update()
+	{
+		if (isServer)
+		{
+			SetDirtyBit(1u);
+		}
+	}
+
 	public override bool OnSerialize(NetworkWriter writer, bool initialState)
 	{
 		transforms.Clear();

@@ -231,9 +231,11 @@ public class Plane : MonoBehaviour
         }
 
         currentFlightPoint = -1;
+        hoverCurrentPoint = false;
         planeIsActive = true;
         SetNextFlightPoint();
 
+        StopAllCoroutines();
         StartCoroutine(MoveThroughFlightPaths());
     }
 
@@ -253,7 +255,7 @@ public class Plane : MonoBehaviour
     {
         planeIsActive = true;
 
-		if (suspended) {
+		if (suspended && currentFlightPoint != -1) {
 			StartCoroutine (MoveThroughFlightPaths ());
 		}
 
@@ -316,11 +318,13 @@ public class Plane : MonoBehaviour
         {
             // Check the distance to the current flight point
             if ( (target - transform.position).magnitude < (TriggerDistance/10f) ) {
-                InformTriggers();
+                if (!hoverCurrentPoint)
+                    InformTriggers();
                 SetNextFlightPoint();
 				hover = true;
 			} else if ( (target - transform.position).magnitude < TriggerDistance ) {
-                InformTriggers();
+                if (!hoverCurrentPoint)
+                    InformTriggers();
                 SetNextFlightPoint();
 				hover = false;
             }

@@ -287,6 +287,8 @@ public class ScoreCounter : MonoBehaviour
                 ball = Instantiate(specialBall, ballSpawn.transform.position, Quaternion.identity);
             }
         }
+        currentBall = ball;
+        ballLauncher.GetComponent<BallLauncher>().AddToLaunchQueue(ball);
     }
 
     public void UseSpecialBall(int indx)
@@ -297,6 +299,8 @@ public class ScoreCounter : MonoBehaviour
         }
 
         ball = Instantiate(specialBalls[indx], ballSpawn.transform.position, Quaternion.identity);
+        currentBall = ball;
+        ballLauncher.GetComponent<BallLauncher>().AddToLaunchQueue(ball);
     }
 
     public void UseEnergyBall()
@@ -313,6 +317,8 @@ public class ScoreCounter : MonoBehaviour
                 ball = Instantiate(specialBall, ballSpawn.transform.position, Quaternion.identity);
             }
         }
+        currentBall = ball;
+        ballLauncher.GetComponent<BallLauncher>().AddToLaunchQueue(ball);
     }
 
     public void UseCowBall()
@@ -329,6 +335,8 @@ public class ScoreCounter : MonoBehaviour
                 ball = Instantiate(specialBall, ballSpawn.transform.position, Quaternion.identity);
             }
         }
+        currentBall = ball;
+        ballLauncher.GetComponent<BallLauncher>().AddToLaunchQueue(ball);
     }
 
     public void OnDestroy()

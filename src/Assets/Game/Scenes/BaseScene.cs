@@ -86,7 +86,7 @@ public abstract class BaseScene : MonoBehaviour
             {
                 bool p1Wins = _roundSettings.playerToWinByTime == 1;
                 OnPlayerScored(p1Wins ? 1 : 2, 0, true);
-                EndRound(p1Wins);
+                EndRound(LocalPlayer(p1Wins ? 1 : 2) == 1);
             }
         }
     }

@@ -213,7 +213,7 @@ public class KothScene : BaseScene
 
             if (m.summonP2CarsAndHelmetsInOrder && m.carPoolP2 != null && m.carPoolP2.Count > 0)
             {
-                return (int)m.carPoolP2[Mathf.Min(m.carPoolP2.Count - 1, m.p2PoolIndex)];
+                return (int)m.carPoolP2[Mathf.Min(m.carPoolP2.Count - 1, m.helmetPoolP2 != null && m.helmetPoolP2.Count > 0 ? m.p2PoolIndex : m.p2PoolIndex++)];
             }
             else if (m.useAlternativeCarPool && m.alternativeCarPoolP2 != null && m.alternativeCarPoolP2.Count > 0)
             {

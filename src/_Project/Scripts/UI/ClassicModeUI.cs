@@ -147,6 +147,7 @@ public class ClassicModeUI : MonoBehaviour
             if (index >= 0 && index < p1ScoreStars.Length)
             {
                 p1ScoreStars[index].SetActive(true);
+                p1BlancStars[index].SetActive(false);
                 p1ScoreStars[index].GetComponent<Animator>().SetTrigger("Run");
             }
 
