@@ -20,6 +20,7 @@ public class FpsCounter : MonoBehaviour
 		{
 			UnityEngine.Object.Destroy(base.gameObject);
 		}
+		previousMeasureTime = Time.realtimeSinceStartup;
 	}
 
 	private void Start()

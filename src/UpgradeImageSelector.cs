@@ -9,7 +9,7 @@ public class UpgradeImageSelector : MonoBehaviour {
 	{
         foreach(Sprite image in images)
         {
-            if(image.name.Contains("_" + id))
+            if(image.name.EndsWith("_" + id))
             {
                 GetComponent<Image>().sprite = image;
                 GetComponent<Image>().enabled = true;

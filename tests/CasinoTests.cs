@@ -58,6 +58,17 @@ public class CasinoTests : GameTest
         Assert.Null(GameObject.Find(Casino + "WinPopup"));
     }
 
+    [Fact]
+    public void TheSecondSpinPaysAnotherPrizeWhenNoSlotLevelIsLocked()
+    {
+        OpenCasino(250);
+        Spin();
+        Data.openLevelIds.UnionWith(Gm.GetLockedItems(Utils.ItemType.Level, Utils.UnlockedBy.SlotMachine));
+
+        Assert.NotEqual("Beach Stadium!", Spin());
+        Assert.False(Saved.firstLevelWon);
+    }
+
     [Theory]
     [InlineData(39, 1, 0, 0, 0, "Sports Car!")]
     [InlineData(2, 0, 1, 0, 0, "Classic Arena!")]

@@ -372,7 +372,7 @@ public class ComponentTests : GameTest
         selector.SetImage(2);
         Assert.Equal("upgrade_2", selector.GetComponent<Image>().sprite.name);
         Assert.True(selector.GetComponent<Image>().enabled);
-        Assert.Null(platform.spriteState.pressedSprite);
+        Assert.Equal("pressed", platform.spriteState.pressedSprite.name);
         Assert.Equal("OpenSans", title.font.name);
 
         Click("Canvas/MenuHandler/MainMenu/Panel/GiftPopup/Gift");
@@ -417,5 +417,12 @@ public class ComponentTests : GameTest
         Touch(1, 900, TouchPhase.Ended);
         Assert.Equal(-900, content.anchoredPosition.x, 1);
         Assert.Equal(4, Gm.activeCharacter);
+
+        Touch(2, 500, TouchPhase.Began);
+        Input.SetMouse(new Vector3(500, 360, 0), true);
+        Touch(2, 380, TouchPhase.Moved);
+        Input.SetMouse(new Vector3(500, 360, 0), false);
+        Touch(2, 380, TouchPhase.Ended);
+        Assert.Equal(5, Gm.activeCharacter);
     }
 }

@@ -90,6 +90,7 @@ public class DailyChallengeTests : GameTest
         Assert.NotSame(first, Data.dailySportsChallenge);
         Assert.False(Data.waitingForNewLevel);
         Assert.True(Active(Tab + "Details/OnGoing") && !Active(Tab + "Details/Waiting"));
+        Assert.Equal("0/" + Data.dailySportsChallenge.requirement, TextAt(Tab + "Details/OnGoing/Status"));
         LoadScene("Menu");
         Click(Tab + "DetailsButton");
         Assert.Equal("0/" + Data.dailySportsChallenge.requirement, TextAt(Tab + "Details/OnGoing/Status"));

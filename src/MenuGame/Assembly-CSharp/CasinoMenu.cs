@@ -466,7 +466,7 @@ public class CasinoMenu : MonoBehaviour {
 				SingletonBase<GameManager>.Instance.PlayerData.firstUpgradePointWon = true;
 				SingletonBase<GameManager>.Instance.SaveGame();
 			}
-			else if(!SingletonBase<GameManager>.Instance.PlayerData.firstLevelWon)
+			else if(!SingletonBase<GameManager>.Instance.PlayerData.firstLevelWon && _gman.GetLockedItems(Utils.ItemType.Level, Utils.UnlockedBy.SlotMachine).Count > 0)
 			{
 				upgradeRandom = carChance + levelChance;
 			}

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 public abstract class TouchArea : MonoBehaviour {
@@ -10,6 +11,7 @@ public abstract class TouchArea : MonoBehaviour {
 
     bool _mouseButtonDown;
     int _touchesDown;
+    HashSet<int> _fingersDown = new HashSet<int>();
 
 	// Use this for initialization
 	void Start () {
@@ -38,17 +40,18 @@ public abstract class TouchArea : MonoBehaviour {
                     continue;
 
                 TouchBegan(touch.fingerId, touchPosition);
+                _fingersDown.Add(touch.fingerId);
                 ++ _touchesDown;
                 receivedTouch = true;
             }
             else if(touch.phase == TouchPhase.Moved) {
                 TouchMoved(touch.fingerId, touchPosition);
             }
-            else if (touch.phase == TouchPhase.Ended) {
+            else if (touch.phase == TouchPhase.Ended && _fingersDown.Remove(touch.fingerId)) {
                 TouchEnded(touch.fingerId, touchPosition);
                 -- _touchesDown;
             }
-            else if(touch.phase == TouchPhase.Canceled) {
+            else if(touch.phase == TouchPhase.Canceled && _fingersDown.Remove(touch.fingerId)) {
                 TouchCanceled(touch.fingerId);
                 -- _touchesDown;
             }
@@ -69,7 +72,7 @@ public abstract class TouchArea : MonoBehaviour {
                 TouchMoved(-1, touchPosition);
             }
 
-            if (Input.GetMouseButtonUp(0)) {
+            if (Input.GetMouseButtonUp(0) && _mouseButtonDown) {
                 TouchEnded(-1, touchPosition);
                 _mouseButtonDown = false;
             }

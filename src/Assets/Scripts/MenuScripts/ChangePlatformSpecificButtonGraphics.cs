@@ -12,11 +12,14 @@ public class ChangePlatformSpecificButtonGraphics : MonoBehaviour {
 	void Start () {
 		Button button = GetComponent<Button> ();
 		Image buttonImage = GetComponent<Image> ();
-		SpriteState spriteState = new SpriteState ();
+		SpriteState spriteState = button.spriteState;
 
 		#if UNITY_ANDROID
 		buttonImage.sprite = AssetManager.Instance.GetSprite(androidButtonUpSpriteName);
 		spriteState.pressedSprite = AssetManager.Instance.GetSprite(androidButtonDownSpriteName);
+		#elif UNITY_IOS
+		buttonImage.sprite = AssetManager.Instance.GetSprite(iosButtonUpSpriteName);
+		spriteState.pressedSprite = AssetManager.Instance.GetSprite(iosButtonDownSpriteName);
 		#endif
 
 		button.spriteState = spriteState;

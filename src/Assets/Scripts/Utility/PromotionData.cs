@@ -43,7 +43,7 @@ namespace Utils
                 i.canShow = (() => {
                     GameManager g = SingletonBase<GameManager>.Instance;
                     int myItemsCount = g.PlayerData.openCarIds.Count + g.PlayerData.openLevelIds.Count;
-                    int maxItemsCount = g.GetLockedItems(ItemType.Car, UnlockedBy.SlotMachine).Count + g.GetLockedItems(ItemType.Level, UnlockedBy.SlotMachine).Count + g.GetLockedItems(ItemType.Level, UnlockedBy.SlotMachine).Count;
+                    int maxItemsCount = g.GetLockedItems(ItemType.Car, UnlockedBy.SlotMachine).Count + g.GetLockedItems(ItemType.Level, UnlockedBy.SlotMachine).Count + g.GetLockedItems(ItemType.Helmet, UnlockedBy.SlotMachine).Count;
                     if(g.PlayerData.coins >= 1000 && myItemsCount < maxItemsCount)
                         return true;
                     return false;

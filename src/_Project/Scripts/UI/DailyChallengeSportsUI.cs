@@ -45,7 +45,7 @@ public class DailyChallengeSportsUI : MonoBehaviour
         showDetailObjects(SingletonBase<GameManager>.Instance.PlayerData.waitingForNewLevel);
 
         UpdateBoxes();
-
+        isEnabled = true;
     }
 
     void OnDisable()

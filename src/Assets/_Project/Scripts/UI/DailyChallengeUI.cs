@@ -44,8 +44,11 @@ public class DailyChallengeUI : MonoBehaviour
             prizeImage.SetActive(false);
             progressText.gameObject.SetActive(false);
 
-            SetTimerLabel();
-            StartCoroutine(UpdateTimeField());
+            if (!SetTimerLabel())
+            {
+                StopCoroutine("UpdateTimeField");
+                StartCoroutine("UpdateTimeField");
+            }
         }
         else
         {
@@ -82,7 +85,7 @@ public class DailyChallengeUI : MonoBehaviour
 
         if(SingletonBase<GameManager>.Instance.CurrentDailyChallenge.descriptionReplaceStrings != null)
         {
-            challengeDescriptionText.SetKey(SingletonBase<GameManager>.Instance.CurrentDailyChallenge.descriptionKey, SingletonBase<GameManager>.Instance.CurrentDailyChallenge.descriptionReplaceStrings);
+            challengeDescriptionText.SetKey(SingletonBase<GameManager>.Instance.CurrentDailyChallenge.descriptionKey, Array.ConvertAll(SingletonBase<GameManager>.Instance.CurrentDailyChallenge.descriptionReplaceStrings, SingletonBase<LocalizationManager>.Instance.GetString));
         }
         else
         {

@@ -81,7 +81,7 @@ public class DailySportsChallenge {
             if ((ec.type == type)) {
                 ec.amountComplete += amount;
 
-                if (ec.amountComplete >= ec.amountRequired && ec.victoryCondition) {
+                if (ec.amountComplete >= ec.amountRequired && ec.victoryCondition && status < requirement) {
                     Complete();
                 }
 

@@ -52,7 +52,7 @@ public class DroneMenuItem : MonoBehaviour
         _moveTimePosition = 0.0f;
         this.positionIndex = positionIndex;
 
-        return _moveTime * Handler.MoveSpeedMultiplier;
+        return _moveTime / Handler.MoveSpeedMultiplier;
     }
 
     public float MoveToHide()
@@ -70,7 +70,7 @@ public class DroneMenuItem : MonoBehaviour
         _movingDirection = -1;
         _moveTimePosition = 0.0f;
 
-        return _moveTime * Handler.MoveSpeedMultiplier;
+        return _moveTime / Handler.MoveSpeedMultiplier;
     }
 
     public virtual void UpdateFlight(float dt)
