@@ -136,8 +136,11 @@ namespace UnityEngine.Networking {
             }
             if (NetworkServer.active) {
                 foreach (NetworkBehaviour behaviour in FindObjectsOfType<NetworkBehaviour>()) {
+                    if (behaviour.syncVarDirtyBits == 0) {
+                        continue;
+                    }
                     NetworkWriter writer = Message(StateMessage, behaviour);
-                    if (behaviour.syncVarDirtyBits != 0 && behaviour.OnSerialize(writer, false)) {
+                    if (behaviour.OnSerialize(writer, false)) {
                         SendToReady(writer);
                         behaviour.ClearAllDirtyBits();
                     }
