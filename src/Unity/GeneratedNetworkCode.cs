@@ -6,19 +6,6 @@ using System.Runtime.InteropServices;
 using UnityEngine.Networking;
 using Utils;
 
-////////////////////////////////////////////   ENUMS   /////////////////////////////////////////////////
-
-public enum CarID
-{
-    motocross2 = 1,
-    sportscar = 2,
-    monster = 3,
-    offroad_sheriff = 4,
-    formula = 5
-};
-
-////////////////////////////////////////////   SCRIPTS   ///////////////////////////////////////////////
-
 namespace Unity
 {
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
