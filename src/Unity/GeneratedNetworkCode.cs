@@ -13,13 +13,13 @@ namespace Unity
     {
         public static int[] _ReadArrayInt32_None(NetworkReader reader)
         {
-            int num = (int)reader.ReadUInt16();
-            if (num == 0)
+            int count = reader.ReadUInt16();
+            if (count == 0)
             {
                 return new int[0];
             }
-            int[] array = new int[num];
-            for (int i = 0; i < num; i++)
+            int[] array = new int[count];
+            for (int i = 0; i < count; i++)
             {
                 array[i] = (int)reader.ReadPackedUInt32();
             }
@@ -33,11 +33,10 @@ namespace Unity
                 writer.Write((ushort)0);
                 return;
             }
-            ushort count = (ushort)value.Length;
-            writer.Write(count);
-            for (ushort num = 0; num < value.Length; num += 1)
+            writer.Write((ushort)value.Length);
+            for (ushort i = 0; i < value.Length; i++)
             {
-                writer.WritePackedUInt32((uint)value[(int)num]);
+                writer.WritePackedUInt32((uint)value[i]);
             }
         }
 
@@ -48,11 +47,10 @@ namespace Unity
                 writer.Write((ushort)0);
                 return;
             }
-            ushort count = (ushort)value.Length;
-            writer.Write(count);
-            for (ushort num = 0; num < value.Length; num += 1)
+            writer.Write((ushort)value.Length);
+            for (ushort i = 0; i < value.Length; i++)
             {
-                writer.WritePackedUInt32((uint)value[(int)num]);
+                writer.WritePackedUInt32((uint)value[i]);
             }
         }
 
@@ -63,11 +61,10 @@ namespace Unity
                 writer.Write((ushort)0);
                 return;
             }
-            ushort count = (ushort)value.Length;
-            writer.Write(count);
-            for (ushort num = 0; num < value.Length; num += 1)
+            writer.Write((ushort)value.Length);
+            for (ushort i = 0; i < value.Length; i++)
             {
-                writer.WritePackedUInt32((uint)value[(int)num]);
+                writer.WritePackedUInt32((uint)value[i]);
             }
         }
 
@@ -78,23 +75,22 @@ namespace Unity
                 writer.Write((ushort)0);
                 return;
             }
-            ushort count = (ushort)value.Length;
-            writer.Write(count);
-            for (ushort num = 0; num < value.Length; num += 1)
+            writer.Write((ushort)value.Length);
+            for (ushort i = 0; i < value.Length; i++)
             {
-                writer.WritePackedUInt32((uint)value[(int)num]);
+                writer.WritePackedUInt32((uint)value[i]);
             }
         }
 
         public static float[] _ReadArraySingle_None(NetworkReader reader)
         {
-            int num = (int)reader.ReadUInt16();
-            if (num == 0)
+            int count = reader.ReadUInt16();
+            if (count == 0)
             {
                 return new float[0];
             }
-            float[] array = new float[num];
-            for (int i = 0; i < num; i++)
+            float[] array = new float[count];
+            for (int i = 0; i < count; i++)
             {
                 array[i] = reader.ReadSingle();
             }
@@ -108,11 +104,10 @@ namespace Unity
                 writer.Write((ushort)0);
                 return;
             }
-            ushort count = (ushort)value.Length;
-            writer.Write(count);
-            for (ushort num = 0; num < value.Length; num += 1)
+            writer.Write((ushort)value.Length);
+            for (ushort i = 0; i < value.Length; i++)
             {
-                writer.Write(value[(int)num]);
+                writer.Write(value[i]);
             }
         }
 
@@ -123,11 +118,10 @@ namespace Unity
                 writer.Write((ushort)0);
                 return;
             }
-            ushort count = (ushort)value.Length;
-            writer.Write(count);
-            for (ushort num = 0; num < value.Length; num += 1)
+            writer.Write((ushort)value.Length);
+            for (ushort i = 0; i < value.Length; i++)
             {
-                writer.Write(value[(int)num]);
+                writer.Write(value[i]);
             }
         }
 
@@ -138,11 +132,10 @@ namespace Unity
                 writer.Write((ushort)0);
                 return;
             }
-            ushort count = (ushort)value.Length;
-            writer.Write(count);
-            for (ushort num = 0; num < value.Length; num += 1)
+            writer.Write((ushort)value.Length);
+            for (ushort i = 0; i < value.Length; i++)
             {
-                writer.Write(value[(int)num]);
+                writer.Write(value[i]);
             }
         }
 
@@ -153,11 +146,10 @@ namespace Unity
                 writer.Write((ushort)0);
                 return;
             }
-            ushort count = (ushort)value.Length;
-            writer.Write(count);
-            for (ushort num = 0; num < value.Length; num += 1)
+            writer.Write((ushort)value.Length);
+            for (ushort i = 0; i < value.Length; i++)
             {
-                writer.Write(value[(int)num]);
+                writer.Write(value[i]);
             }
         }
 
@@ -168,11 +160,10 @@ namespace Unity
                 writer.Write((ushort)0);
                 return;
             }
-            ushort count = (ushort)value.Length;
-            writer.Write(count);
-            for (ushort num = 0; num < value.Length; num += 1)
+            writer.Write((ushort)value.Length);
+            for (ushort i = 0; i < value.Length; i++)
             {
-                writer.Write(value[(int)num]);
+                writer.Write(value[i]);
             }
         }
 
@@ -183,11 +174,10 @@ namespace Unity
                 writer.Write((ushort)0);
                 return;
             }
-            ushort count = (ushort)value.Length;
-            writer.Write(count);
-            for (ushort num = 0; num < value.Length; num += 1)
+            writer.Write((ushort)value.Length);
+            for (ushort i = 0; i < value.Length; i++)
             {
-                writer.Write(value[(int)num]);
+                writer.Write(value[i]);
             }
         }
 
@@ -198,11 +188,10 @@ namespace Unity
                 writer.Write((ushort)0);
                 return;
             }
-            ushort count = (ushort)value.Length;
-            writer.Write(count);
-            for (ushort num = 0; num < value.Length; num += 1)
+            writer.Write((ushort)value.Length);
+            for (ushort i = 0; i < value.Length; i++)
             {
-                writer.Write(value[(int)num]);
+                writer.Write(value[i]);
             }
         }
 
@@ -213,11 +202,10 @@ namespace Unity
                 writer.Write((ushort)0);
                 return;
             }
-            ushort count = (ushort)value.Length;
-            writer.Write(count);
-            for (ushort num = 0; num < value.Length; num += 1)
+            writer.Write((ushort)value.Length);
+            for (ushort i = 0; i < value.Length; i++)
             {
-                writer.Write(value[(int)num]);
+                writer.Write(value[i]);
             }
         }
 
@@ -228,11 +216,10 @@ namespace Unity
                 writer.Write((ushort)0);
                 return;
             }
-            ushort count = (ushort)value.Length;
-            writer.Write(count);
-            for (ushort num = 0; num < value.Length; num += 1)
+            writer.Write((ushort)value.Length);
+            for (ushort i = 0; i < value.Length; i++)
             {
-                writer.Write(value[(int)num]);
+                writer.Write(value[i]);
             }
         }
 
@@ -243,11 +230,10 @@ namespace Unity
                 writer.Write((ushort)0);
                 return;
             }
-            ushort count = (ushort)value.Length;
-            writer.Write(count);
-            for (ushort num = 0; num < value.Length; num += 1)
+            writer.Write((ushort)value.Length);
+            for (ushort i = 0; i < value.Length; i++)
             {
-                writer.Write(value[(int)num]);
+                writer.Write(value[i]);
             }
         }
 
@@ -258,22 +244,20 @@ namespace Unity
                 writer.Write((ushort)0);
                 return;
             }
-            ushort count = (ushort)value.Length;
-            writer.Write(count);
-            for (ushort num = 0; num < value.Length; num += 1)
+            writer.Write((ushort)value.Length);
+            for (ushort i = 0; i < value.Length; i++)
             {
-                writer.Write(value[(int)num]);
+                writer.Write(value[i]);
             }
         }
 
         public static void _ReadStructMySyncList_SyncTransform(NetworkReader reader, SyncTransform.MySyncList instance)
         {
-            ushort num = reader.ReadUInt16();
+            ushort count = reader.ReadUInt16();
             instance.Clear();
-            for (ushort num2 = 0; num2 < num; num2 += 1)
+            for (ushort i = 0; i < count; i++)
             {
-                SyncTransform.TransformInfo item = instance.DeserializeItem(reader);
-                instance.AddInternal(item);
+                instance.AddInternal(instance.DeserializeItem(reader));
             }
         }
 
@@ -281,10 +265,9 @@ namespace Unity
         {
             ushort count = value.Count;
             writer.Write(count);
-            for (ushort num = 0; num < count; num += 1)
+            for (ushort i = 0; i < count; i++)
             {
-                SyncTransform.TransformInfo item = value.GetItem((int)num);
-                value.SerializeItem(writer, item);
+                value.SerializeItem(writer, value.GetItem(i));
             }
         }
     }
