@@ -112,8 +112,8 @@ public class GameUI : MonoBehaviour
 		GameManager gameManager = SingletonBase<GameManager>.Instance;
 		if (gameManager.matchSettings.gameMode == Utils.GameMode.Football) {
 			LocalizedLabel locLabel = tutorialSplash.transform.Find ("HelpText").gameObject.GetComponent<LocalizedLabel> ();
-			string[] localizationKeys = new string[]{ SingletonBase<GameManager>.Instance.matchLength.ToString () };
-			locLabel.SetKey ("score_x_goals", localizationKeys);
+			string[] replaceStrings = new string[]{ SingletonBase<GameManager>.Instance.matchLength.ToString () };
+			locLabel.SetKey ("score_x_goals", replaceStrings);
 		}
 		SetupCoins ();
 		// display panel depending on game mode
@@ -575,8 +575,8 @@ public class GameUI : MonoBehaviour
 			SingletonBase<GameManager>.Instance.matchLength = 3;
 		}
 		LocalizedLabel locLabel = tutorialSplash.transform.Find ("HelpText").gameObject.GetComponent<LocalizedLabel> ();
-		string[] localizationKeys = new string[]{ SingletonBase<GameManager>.Instance.matchLength.ToString () };
-		locLabel.SetKey ("score_x_goals", localizationKeys);
+		string[] replaceStrings = new string[]{ SingletonBase<GameManager>.Instance.matchLength.ToString () };
+		locLabel.SetKey ("score_x_goals", replaceStrings);
 		panelFootballModeUI.GetComponent<FootballModeUI>().SetCorrectStarAmount();
 	}
 		
@@ -616,8 +616,8 @@ public class GameUI : MonoBehaviour
 				SingletonBase<GameManager>.Instance.matchLength = 5;
 			}
 			LocalizedLabel locLabel = tutorialSplash.transform.Find ("HelpText").gameObject.GetComponent<LocalizedLabel> ();
-			string[] localizationKeys = new string[]{ SingletonBase<GameManager>.Instance.matchLength.ToString () };
-			locLabel.SetKey ("score_x_goals", localizationKeys);
+			string[] replaceStrings = new string[]{ SingletonBase<GameManager>.Instance.matchLength.ToString () };
+			locLabel.SetKey ("score_x_goals", replaceStrings);
 			SingletonBase<GameManager>.Instance.PlayerData.twovstwocounter = 0;
 			tutorialSplash.SetActive(true);
 			specialOfferSplash.SetActive(false);
