@@ -225,7 +225,7 @@ public class MainMenu : MenuScreenBase
     {
         base.DidExitMenu();
 
-        bool value = GameManager.Instance.PlayerData.askLogin;
+        bool askLoginBefore = GameManager.Instance.PlayerData.askLogin;
         if(Social.localUser.authenticated == true)
         {
             GameManager.Instance.PlayerData.askLogin = true;
@@ -236,7 +236,7 @@ public class MainMenu : MenuScreenBase
         }
 
 		
-        if(value != GameManager.Instance.PlayerData.askLogin)
+        if(askLoginBefore != GameManager.Instance.PlayerData.askLogin)
         {
             GameManager.Instance.SaveGame();
         }
@@ -255,17 +255,17 @@ public class MainMenu : MenuScreenBase
 			
             // popup setup 
             Popup popup = MenuHandlerScript.GetPopup(Utils.Popups.UpdateAvailable);
-            Popup.BtnDelegate pd1 = () =>
+            Popup.BtnDelegate onClose = () =>
 			{
 				popup.Hide();
 			};
-            Popup.BtnDelegate pd2 = () =>
+            Popup.BtnDelegate onOpenStore = () =>
 			{
                 Application.OpenURL("https://play.google.com/store/apps/details?id=com.pribevik.driveaheadsports");
 			};
-            string storeV = CurrentBundleVersion.version + " → " + _gman.daStoreInfo.currentStoreVersion;
-            popup.Init(SingletonBase<LocalizationManager>.Instance.GetString("a_new_version_is_available_for_download"), storeV, string.Empty, 
-                string.Empty, string.Empty, null, new Vector2(), pd1, pd2);
+            string versionText = CurrentBundleVersion.version + " → " + _gman.daStoreInfo.currentStoreVersion;
+            popup.Init(SingletonBase<LocalizationManager>.Instance.GetString("a_new_version_is_available_for_download"), versionText, string.Empty, 
+                string.Empty, string.Empty, null, new Vector2(), onClose, onOpenStore);
             MenuHandlerScript.ShowPopup(popup, false);
             // popup setup end
             _gman.daStoreInfo.updateAvailable = false;
@@ -292,17 +292,17 @@ public class MainMenu : MenuScreenBase
     {
         Popup popup = MenuHandlerScript.GetPopup(Utils.Popups.NoCoins);
 
-        Popup.BtnDelegate pd1 = () =>
+        Popup.BtnDelegate onClose = () =>
 		{
 			popup.Hide();
 			
 		};
-        Popup.BtnDelegate pd2 = () =>
+        Popup.BtnDelegate onQuit = () =>
 		{
 			Application.Quit();
 		};
         popup.Init(_lman.GetString("prompt_exit"), _lman.GetString("exit_description"), string.Empty,
-            string.Empty, string.Empty, null, new Vector2(), pd1, pd2);
+            string.Empty, string.Empty, null, new Vector2(), onClose, onQuit);
 
         Sprite up = SingletonBase<AssetManager>.Instance.GetSprite("button_quit_up");
         Sprite down = SingletonBase<AssetManager>.Instance.GetSprite("button_quit_down");
@@ -347,7 +347,7 @@ public class MainMenu : MenuScreenBase
         if(_gman.PlayerData.gamePhase <= 0)
         {
 			
-            bool value = GameManager.Instance.PlayerData.askLogin;
+            bool askLoginBefore = GameManager.Instance.PlayerData.askLogin;
             // Check if we can auto login
             if(Social.localUser.authenticated == true)
             {
@@ -359,7 +359,7 @@ public class MainMenu : MenuScreenBase
             }
 
 			
-            if(value != GameManager.Instance.PlayerData.askLogin)
+            if(askLoginBefore != GameManager.Instance.PlayerData.askLogin)
             {
                 GameManager.Instance.SaveGame();
             }
@@ -486,12 +486,12 @@ public class MainMenu : MenuScreenBase
                        {
                            GameManager.Instance.PlayerData.askLogin = false;
                            Popup popup = MenuHandlerScript.GetPopup(Utils.Popups.Info);
-                           Popup.BtnDelegate pd1 = () =>
+                           Popup.BtnDelegate onClose = () =>
                            {
                                popup.Hide();
                            };
                            popup.Init(SingletonBase<LocalizationManager>.Instance.GetString("sorry"), SingletonBase<LocalizationManager>.Instance.GetString("cannot_sign_in"), string.Empty,
-                               string.Empty, string.Empty, null, new Vector2(), pd1);
+                               string.Empty, string.Empty, null, new Vector2(), onClose);
                            MenuHandlerScript.ShowPopup(popup, false);
                            //display signin error
                        }
