@@ -384,9 +384,9 @@ public class MainMenu : MenuScreenBase
             GameManager.Instance.activeScene = Utils.Scenes.Main;
 
             // Sets both cars and helmets to Pra and picks the level, then starts the match.
-            _gman.matchSettings.p2Car = 5;
+            _gman.matchSettings.p2Car = (int)CarID.formula;
             _gman.matchSettings.p2Helmet = 5;
-            _gman.matchSettings.p1Car = 5;
+            _gman.matchSettings.p1Car = (int)CarID.formula;
             _gman.matchSettings.p1Helmet = 5;
             _gman.matchSettings.level = 51;
 
@@ -548,7 +548,7 @@ public class MainMenu : MenuScreenBase
         }
         _gman.PlayerData.openCarIds.Clear();
         _gman.PlayerData.openLevelIds.Clear();
-        _gman.PlayerData.openCarIds.UnionWith(new int[] { 5 });
+        _gman.PlayerData.openCarIds.UnionWith(new int[] { (int)CarID.formula });
         _gman.PlayerData.openLevelIds.UnionWith(new int[] { 51 });
 
         for(int i = 0; i < _gman.PlayerData.handlingLevels.Count; ++i)
