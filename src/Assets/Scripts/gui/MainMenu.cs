@@ -136,7 +136,7 @@ public class MainMenu : MenuScreenBase
     {
         base.WillEnterMenu();
 
-        //#1 - Set Debug Mode on once. We can no longer drag and drop it in the menu field of hierarchy
+        //Set Debug Mode on once. We can no longer drag and drop it in the menu field of hierarchy
         if(Debug.isDebugBuild)
         {
             GameManager.Instance.dailyMissionTestDate = GameManager.Instance.GetServerOrDeviceTime();
@@ -148,7 +148,7 @@ public class MainMenu : MenuScreenBase
             testingMenu.SetActive(false);
         }
 
-        //#2 - CHECK if its the player's first time playing the game.
+        //CHECK if its the player's first time playing the game.
 
         if(GameManager.Instance.PlayerData.gamePhase == 0)
         {
@@ -379,7 +379,7 @@ public class MainMenu : MenuScreenBase
             _gman.matchSettings.p2Helmet = -1;
             _gman.matchSettings.gameMode = Utils.GameMode.Football;
 
-            // #1 Pra swaps to the Game Scene, bypassing car selection
+            // Pra swaps to the Game Scene, bypassing car selection
             UnityEngine.SceneManagement.SceneManager.LoadScene("Game");
             GameManager.Instance.activeScene = Utils.Scenes.Main;
 
