@@ -194,13 +194,13 @@ public class CarBehavior : MonoBehaviour {
             foreach (GameObject tyre in _tyres) {
                 TyreBehaviour tyreBehaviour = tyre.GetComponent<TyreBehaviour>();
                 if (tyreBehaviour.addWheelJointAutomatically) {
-                    Transform parentTransform = tyre.transform;
+                    Transform tyreTransform = tyre.transform;
                     // Tyre Joint
                     WheelJoint2D wheelJoint = Body
                         .gameObject.AddComponent<WheelJoint2D>();
                     wheelJoint.anchor = new Vector2(
-                        parentTransform.localPosition.x,
-                        parentTransform.localPosition.y);
+                        tyreTransform.localPosition.x,
+                        tyreTransform.localPosition.y);
                     wheelJoint.connectedAnchor = new Vector2(0, 0);
                     JointSuspension2D newJointSuspension = new JointSuspension2D();
                     newJointSuspension.dampingRatio = suspensionDamping;
@@ -367,14 +367,14 @@ public class CarBehavior : MonoBehaviour {
     /// </summary>
     private void jump() {
 
-        Vector2 forward = Quaternion.AngleAxis(transform.gameObject.transform.GetChild(0).GetComponent<Rigidbody2D>().rotation, Vector3.forward) * new Vector2(0, JumpForce);
+        Vector2 jumpVelocity = Quaternion.AngleAxis(transform.gameObject.transform.GetChild(0).GetComponent<Rigidbody2D>().rotation, Vector3.forward) * new Vector2(0, JumpForce);
 
         for (int i = 0; i < transform.gameObject.transform.childCount; i++) {
 
-            Rigidbody2D rd = transform.gameObject.transform.GetChild(i).GetComponent<Rigidbody2D>();
-            if (rd != null) {
+            Rigidbody2D rigidbody = transform.gameObject.transform.GetChild(i).GetComponent<Rigidbody2D>();
+            if (rigidbody != null) {
 
-                rd.velocity += forward;
+                rigidbody.velocity += jumpVelocity;
             }
         }
 
@@ -456,17 +456,17 @@ public class CarBehavior : MonoBehaviour {
                 }
 
                 // Apply more force to the ground to reduce sudden direction changes if we are not at max speed yet
-                float bodyDegreeRotation = 0.017453292f * Body.rotation;
-                Vector2 bodyDirection = new Vector2(Mathf.Cos(bodyDegreeRotation), Mathf.Sin(bodyDegreeRotation));
+                float bodyRadianRotation = Mathf.Deg2Rad * Body.rotation;
+                Vector2 bodyDirection = new Vector2(Mathf.Cos(bodyRadianRotation), Mathf.Sin(bodyRadianRotation));
                 float carVelocity = Vector2.Dot(Body.velocity, bodyDirection);
                 if (_glueForceTimer >= fullGlueForceTime && _groundAirRatio > 0 && _groundAirRatio < 0.5f &&
                    carVelocity < _maxGroundVelocity) {
-                    float degreeRotation =
+                    float downRadianRotation =
 
-                         -1.57079637f + bodyDegreeRotation;
+                         -1.57079637f + bodyRadianRotation;
 
                     Vector2 direction =
-                        new Vector2(Mathf.Cos(degreeRotation), Mathf.Sin(degreeRotation));
+                        new Vector2(Mathf.Cos(downRadianRotation), Mathf.Sin(downRadianRotation));
 
                     Body.AddForce(direction * Body.mass * glueForce);
 
@@ -493,7 +493,7 @@ public class CarBehavior : MonoBehaviour {
                 else { //Body-Weight, Tyre
                     SpriteRendererAlphaFade sr = grandChild.GetComponent<SpriteRendererAlphaFade>();
                     if (sr == null) {
-                        sr = grandChild.gameObject.AddComponent<SpriteRendererAlphaFade>() as SpriteRendererAlphaFade;
+                        sr = grandChild.gameObject.AddComponent<SpriteRendererAlphaFade>();
                     }
                     sr.waitTime = waitTime * 0.9f;
                     sr.fadeTime = fadeTime * 0.9f;
@@ -507,7 +507,7 @@ public class CarBehavior : MonoBehaviour {
                 SpriteRendererAlphaFade sr = child.GetComponent<SpriteRendererAlphaFade>();
 
                 if (sr == null) {
-                    sr = child.gameObject.AddComponent<SpriteRendererAlphaFade>() as SpriteRendererAlphaFade;
+                    sr = child.gameObject.AddComponent<SpriteRendererAlphaFade>();
                 }
                 sr.waitTime = waitTime;
                 sr.fadeTime = fadeTime;
@@ -833,11 +833,11 @@ public class CarBehavior : MonoBehaviour {
                 }
             }
             // Flip joint angles
-            WheelJoint2D[] tyres = GetComponentsInChildren<WheelJoint2D>();
-            for (int i = 0; i < tyres.Length; i++) {
-                JointSuspension2D newSuspention = tyres[i].suspension;
-                newSuspention.angle = Mathf.Abs(180 - newSuspention.angle);
-                tyres[i].suspension = newSuspention;
+            WheelJoint2D[] wheelJoints = GetComponentsInChildren<WheelJoint2D>();
+            for (int i = 0; i < wheelJoints.Length; i++) {
+                JointSuspension2D newSuspension = wheelJoints[i].suspension;
+                newSuspension.angle = Mathf.Abs(180 - newSuspension.angle);
+                wheelJoints[i].suspension = newSuspension;
             }
             HingeJoint2D[] joints = GetComponentsInChildren<HingeJoint2D>();
             for (int i = 0; i < joints.Length; i++) {
