@@ -431,7 +431,7 @@ public class CasinoMenu : MonoBehaviour {
 
 		bool found = false;
 
-		List<int> randomUpgradePoints = new List<int>();
+		List<int> upgradeableCarIds = new List<int>();
 
         for (int i = 0; i < StaticDataObjects.Cars.Length; i++)
         {
@@ -452,26 +452,26 @@ public class CasinoMenu : MonoBehaviour {
 
 			if(currentOverallLevel < maxLevel && SingletonBase<GameManager>.Instance.PlayerData.openCarIds.Contains(i+1))
 			{
-				randomUpgradePoints.Add(i+1);
+				upgradeableCarIds.Add(i+1);
 			}
         }
 		
 		while (!found == true)
 		{
-			int upgradeRandom = UnityEngine.Random.Range(1, totalWeight + 1 );
+			int prizeRoll = UnityEngine.Random.Range(1, totalWeight + 1 );
 
 			if(!SingletonBase<GameManager>.Instance.PlayerData.firstUpgradePointWon)
 			{
-				upgradeRandom = carChance+levelChance+upgradePointChance1+upgradePointChance2+upgradePointChance3;
+				prizeRoll = carChance+levelChance+upgradePointChance1+upgradePointChance2+upgradePointChance3;
 				SingletonBase<GameManager>.Instance.PlayerData.firstUpgradePointWon = true;
 				SingletonBase<GameManager>.Instance.SaveGame();
 			}
 			else if(!SingletonBase<GameManager>.Instance.PlayerData.firstLevelWon && _gman.GetLockedItems(Utils.ItemType.Level, Utils.UnlockedBy.SlotMachine).Count > 0)
 			{
-				upgradeRandom = carChance + levelChance;
+				prizeRoll = carChance + levelChance;
 			}
 
-			if (upgradeRandom <= carChance)
+			if (prizeRoll <= carChance)
 			{
 				if (_gman.GetLockedItems(Utils.ItemType.Car, Utils.UnlockedBy.SlotMachine).Count > 0)
 				{
@@ -480,7 +480,7 @@ public class CasinoMenu : MonoBehaviour {
 				}									
 			}
 			//Level
-			else if (upgradeRandom <= carChance + levelChance)
+			else if (prizeRoll <= carChance + levelChance)
 			{
 				if (_gman.GetLockedItems(Utils.ItemType.Level, Utils.UnlockedBy.SlotMachine).Count > 0)
 				{
@@ -491,28 +491,28 @@ public class CasinoMenu : MonoBehaviour {
 			//UpgardePoints
 			else
 			{
-				if(upgradeRandom <= carChance + levelChance + upgradePointChance1 && randomUpgradePoints.Count > 0)
+				if(prizeRoll <= carChance + levelChance + upgradePointChance1 && upgradeableCarIds.Count > 0)
 				{
-					prizeItemId = randomUpgradePoints[UnityEngine.Random.Range(0, randomUpgradePoints.Count)];
+					prizeItemId = upgradeableCarIds[UnityEngine.Random.Range(0, upgradeableCarIds.Count)];
 					return Prize.UpgradePoint1;
 				}	
-				else if(upgradeRandom <= carChance + levelChance + upgradePointChance1 + upgradePointChance2 && randomUpgradePoints.Count > 0)
+				else if(prizeRoll <= carChance + levelChance + upgradePointChance1 + upgradePointChance2 && upgradeableCarIds.Count > 0)
 				{
-					prizeItemId = randomUpgradePoints[UnityEngine.Random.Range(0, randomUpgradePoints.Count)];
+					prizeItemId = upgradeableCarIds[UnityEngine.Random.Range(0, upgradeableCarIds.Count)];
 					return Prize.UpgradePoint2;
 				}	
-				else if(upgradeRandom <= carChance + levelChance + upgradePointChance1 + upgradePointChance2 + upgradePointChance3 && randomUpgradePoints.Count > 0)
+				else if(prizeRoll <= carChance + levelChance + upgradePointChance1 + upgradePointChance2 + upgradePointChance3 && upgradeableCarIds.Count > 0)
 				{
-					prizeItemId = randomUpgradePoints[UnityEngine.Random.Range(0, randomUpgradePoints.Count)];
+					prizeItemId = upgradeableCarIds[UnityEngine.Random.Range(0, upgradeableCarIds.Count)];
 					return Prize.UpgradePoint3;
 				}	
-				else if(upgradeRandom <= carChance + levelChance + upgradePointChance1 + upgradePointChance2 + upgradePointChance3 + upgradePointChance10 && randomUpgradePoints.Count > 0)
+				else if(prizeRoll <= carChance + levelChance + upgradePointChance1 + upgradePointChance2 + upgradePointChance3 + upgradePointChance10 && upgradeableCarIds.Count > 0)
 				{
-					prizeItemId = randomUpgradePoints[UnityEngine.Random.Range(0, randomUpgradePoints.Count)];
+					prizeItemId = upgradeableCarIds[UnityEngine.Random.Range(0, upgradeableCarIds.Count)];
 
 					return Prize.UpgradePoint10;
 				}
-				else if(upgradeRandom <= carChance + levelChance + upgradePointChance1 + upgradePointChance2 + upgradePointChance3 + upgradePointChance10 + coins50Chance)
+				else if(prizeRoll <= carChance + levelChance + upgradePointChance1 + upgradePointChance2 + upgradePointChance3 + upgradePointChance10 + coins50Chance)
 				{
 					SingletonBase<GameManager>.Instance.PlayerData.coins += 50;
 					_cashAmount = 50;
@@ -540,7 +540,7 @@ public class CasinoMenu : MonoBehaviour {
 
 	public static Sprite GetThumbSprite(Prize prizeType, int id)
 	{
-		Sprite lockImage = null;
+		Sprite thumbSprite = null;
 		StringBuilder spriteBuilder = new StringBuilder();
 		
 		switch(prizeType)
@@ -552,7 +552,7 @@ public class CasinoMenu : MonoBehaviour {
                     {
                         spriteBuilder.Append(car.nameKey);
                         spriteBuilder.Append("_red_built");
-                        lockImage = SingletonBase<AssetManager>.Instance.GetSprite(spriteBuilder.ToString());
+                        thumbSprite = SingletonBase<AssetManager>.Instance.GetSprite(spriteBuilder.ToString());
                     }
                 }
                 break;
@@ -560,43 +560,43 @@ public class CasinoMenu : MonoBehaviour {
 		    case Prize.Level:
 			    spriteBuilder.Append("level");
 			    spriteBuilder.Append(id);
-				lockImage = SingletonBase<AssetManager>.Instance.GetSprite(spriteBuilder.ToString());
+				thumbSprite = SingletonBase<AssetManager>.Instance.GetSprite(spriteBuilder.ToString());
 			    break;
 			
 			case Prize.UpgradePoint1:
 				spriteBuilder.Append("upgradepoint1_");
 				spriteBuilder.Append(id);
-				lockImage = SingletonBase<AssetManager>.Instance.GetSprite(spriteBuilder.ToString());
+				thumbSprite = SingletonBase<AssetManager>.Instance.GetSprite(spriteBuilder.ToString());
 				break;
 				
 			case Prize.UpgradePoint2:
 				spriteBuilder.Append("upgradepoint2_");
 				spriteBuilder.Append(id);
-				lockImage = SingletonBase<AssetManager>.Instance.GetSprite(spriteBuilder.ToString());
+				thumbSprite = SingletonBase<AssetManager>.Instance.GetSprite(spriteBuilder.ToString());
 				break;
 				
 			case Prize.UpgradePoint3:
 				spriteBuilder.Append("upgradepoint3_");
 				spriteBuilder.Append(id);
-				lockImage = SingletonBase<AssetManager>.Instance.GetSprite(spriteBuilder.ToString());
+				thumbSprite = SingletonBase<AssetManager>.Instance.GetSprite(spriteBuilder.ToString());
 				break;
 				
 			case Prize.UpgradePoint10:
 				spriteBuilder.Append("upgradepoint10_");
 				spriteBuilder.Append(id);
-				lockImage = SingletonBase<AssetManager>.Instance.GetSprite(spriteBuilder.ToString());
+				thumbSprite = SingletonBase<AssetManager>.Instance.GetSprite(spriteBuilder.ToString());
 				break;
 				
 			case Prize.Coins125:
-				lockImage = SingletonBase<AssetManager>.Instance.GetSprite("coins50");
+				thumbSprite = SingletonBase<AssetManager>.Instance.GetSprite("coins50");
 				break;
 				
 			case Prize.Coins250:
-				lockImage = SingletonBase<AssetManager>.Instance.GetSprite("coins75");
+				thumbSprite = SingletonBase<AssetManager>.Instance.GetSprite("coins75");
 				break;
 		}
 
-		return lockImage;
+		return thumbSprite;
 	}
 
 	private int[] HashSetToIntArray(HashSet<int> hashSet)
@@ -624,9 +624,9 @@ public class CasinoMenu : MonoBehaviour {
 		
 		Prize prize = GiveRandomPrize();
 		Debug.Log("prize won: " + prize);
-		var carDataArray = _gman.PlayerData.openCarIds;
-		var originalFirstCarsArray = new int[carDataArray.Count];
-		carDataArray.CopyTo(originalFirstCarsArray);
+		var openCarIds = _gman.PlayerData.openCarIds;
+		var openCarIdArray = new int[openCarIds.Count];
+		openCarIds.CopyTo(openCarIdArray);
 
 		switch (prize)
 		{
@@ -684,9 +684,9 @@ public class CasinoMenu : MonoBehaviour {
 			
 		}
 
-		int unlockedPrizes = _gman.GetUnlockedItems(Utils.ItemType.Level, Utils.UnlockedBy.SlotMachine).Count - 5
-			+ _gman.GetUnlockedItems(Utils.ItemType.Helmet, Utils.UnlockedBy.SlotMachine).Count - 5
-			+ _gman.GetUnlockedItems(Utils.ItemType.Car, Utils.UnlockedBy.SlotMachine).Count - 5;
+		int unlockedPrizes = _gman.GetUnlockedItems(Utils.ItemType.Level, Utils.UnlockedBy.SlotMachine).Count - _gman.starterLevelCount
+			+ _gman.GetUnlockedItems(Utils.ItemType.Helmet, Utils.UnlockedBy.SlotMachine).Count - _gman.starterHelmetCount
+			+ _gman.GetUnlockedItems(Utils.ItemType.Car, Utils.UnlockedBy.SlotMachine).Count - _gman.starterCarCount;
 
 		List<SlotEntry> lockedContent = new List<SlotEntry>();
 		for (int i = 0; i < unlockableCarIds.Length; i++) {
@@ -714,9 +714,9 @@ public class CasinoMenu : MonoBehaviour {
 	
 	void SetRandomSpritesToSlot(Image[] images, List<SlotEntry> lockedContent) {
 
-		var carDataArray = _gman.PlayerData.openCarIds;
-		var originalFirstCarsArray = new int[carDataArray.Count];
-		carDataArray.CopyTo(originalFirstCarsArray);
+		var openCarIds = _gman.PlayerData.openCarIds;
+		var openCarIdArray = new int[openCarIds.Count];
+		openCarIds.CopyTo(openCarIdArray);
 
 		for (int i = 1; i < images.Length - 1; i++) {
 			int rand = UnityEngine.Random.Range(0, 10);
@@ -736,7 +736,7 @@ public class CasinoMenu : MonoBehaviour {
 					}
 					else
 					{
-						images[i].sprite = GetThumbSprite(Prize.UpgradePoint3, originalFirstCarsArray[UnityEngine.Random.Range(0, GameManager.Instance.PlayerData.openCarIds.Count)]);
+						images[i].sprite = GetThumbSprite(Prize.UpgradePoint3, openCarIdArray[UnityEngine.Random.Range(0, GameManager.Instance.PlayerData.openCarIds.Count)]);
 					}
 				
 					images[i].SetNativeSize();
@@ -753,7 +753,7 @@ public class CasinoMenu : MonoBehaviour {
 				}
 				else
 				{
-					images[i].sprite = GetThumbSprite(Prize.UpgradePoint2, originalFirstCarsArray[UnityEngine.Random.Range(0, GameManager.Instance.PlayerData.openCarIds.Count)]);
+					images[i].sprite = GetThumbSprite(Prize.UpgradePoint2, openCarIdArray[UnityEngine.Random.Range(0, GameManager.Instance.PlayerData.openCarIds.Count)]);
 				}
 				images[i].SetNativeSize();
 			}
@@ -924,8 +924,7 @@ public class CasinoMenu : MonoBehaviour {
 			{
 				upgradePointAmount = 10;
 			}
-			string[] strings = new string[] {upgradePointAmount.ToString()};
-			ShowWinPopUp(_lman.GetFormattedString("x_upgrade_points", strings), 
+			ShowWinPopUp(_lman.GetFormattedString("x_upgrade_points", new string[] {upgradePointAmount.ToString()}), 
 					GetThumbSprite(finalRow[0].prizeType, finalRow[0].id), new Vector2(2, 2));
 			_isSlotAnimRunning = false;
 			}
