@@ -919,13 +919,13 @@ public class GameManager : SingletonBase<GameManager>
 		// Mission unlock logic
 		int missionIndex = 0;
 		bool hardcoreMissionCompleted = false;
-		foreach (Mission u in pool.missions)
+		foreach (Mission poolMission in pool.missions)
 		{
-			if (u.id == m.id)
+			if (poolMission.id == m.id)
 			{
 				break;
 			}
-			if (u.hardcoreVersion != null && u.hardcoreVersion.id == m.id)
+			if (poolMission.hardcoreVersion != null && poolMission.hardcoreVersion.id == m.id)
 			{
 				hardcoreMissionCompleted = true;
 				break;
@@ -1389,10 +1389,10 @@ public class GameManager : SingletonBase<GameManager>
 		int offset = MissionOffsetForDate(date);
 
 		// If the mission type exists for the offset, return it directly
-		Mission onlyMission = _superstarDataObjects.GetDateSpecificMission(offset);
-		if (onlyMission != null)
+		Mission dateSpecificMission = _superstarDataObjects.GetDateSpecificMission(offset);
+		if (dateSpecificMission != null)
 		{
-			return onlyMission;
+			return dateSpecificMission;
 		}
 
 		// If the mission type was not found by offset, generate a new one with the seed
