@@ -1450,7 +1450,7 @@ public class GameManager : SingletonBase<GameManager>
 			}
 			if (mission.carPoolP1 == null)
 			{
-				mission.carPoolP1 = new ArrayList((ICollection)(new int[] { 0 }));
+				mission.carPoolP1 = new ArrayList(new int[] { 0 });
 			}
 		}
 		foreach (SuperstarMissionTheme missionTheme in missionType.p1Themes)
@@ -1473,7 +1473,7 @@ public class GameManager : SingletonBase<GameManager>
 			}
 			if (mission.helmetPoolP1 == null)
 			{
-				mission.helmetPoolP1 = new ArrayList((ICollection)(new int[] { 0 })); 
+				mission.helmetPoolP1 = new ArrayList(new int[] { 0 }); 
 			}
 		}
 		foreach (SuperstarMissionTheme missionTheme in missionType.p2Themes)
@@ -1505,7 +1505,7 @@ public class GameManager : SingletonBase<GameManager>
 			}
 			if (mission.carPoolP2 == null)
 			{
-				mission.carPoolP2 = new ArrayList((ICollection)(new int[] { 0 }));
+				mission.carPoolP2 = new ArrayList(new int[] { 0 });
 			}
 		}
 		foreach (SuperstarMissionTheme missionTheme in missionType.p2Themes)
@@ -1528,7 +1528,7 @@ public class GameManager : SingletonBase<GameManager>
 			}
 			if (mission.helmetPoolP2 == null)
 			{
-				mission.helmetPoolP2 = new ArrayList((ICollection)(new int[] { 0 })); 
+				mission.helmetPoolP2 = new ArrayList(new int[] { 0 }); 
 			}
 		}
 		if (!isLevelPoolLocked)
@@ -1565,7 +1565,7 @@ public class GameManager : SingletonBase<GameManager>
 					}
 					if (mission.levelPool == null)
 					{
-						mission.levelPool = new ArrayList((ICollection)(new int[] { 0 }));
+						mission.levelPool = new ArrayList(new int[] { 0 });
 					}
 				}
 			}
@@ -1939,7 +1939,7 @@ public class GameManager : SingletonBase<GameManager>
 			
 			try
 			{
-				_countryCode = (string)json["country_code"];
+				_countryCode = json["country_code"];
 			}
 			catch (Exception)
 			{
