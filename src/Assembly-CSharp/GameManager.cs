@@ -1379,8 +1379,7 @@ public class GameManager : SingletonBase<GameManager>
 	{
 		DateTime refDate = new DateTime(2016, 4, 26);
 		DateTime nowDate = date.Date;
-		TimeSpan temp = nowDate - refDate;
-		int offset = temp.Days;
+		int offset = (nowDate - refDate).Days;
 		return offset;
 	}
 
@@ -1810,8 +1809,7 @@ public class GameManager : SingletonBase<GameManager>
 
 	internal void GiveRewards(Serializer.Mission mission, bool giveCoins)
 	{
-		Serializer.Mission.Reward[] rewards = mission.rewards;
-		GiveRewards(rewards, giveCoins, mission.missionDescription);
+		GiveRewards(mission.rewards, giveCoins, mission.missionDescription);
 	}
 	
 	internal void GiveRewards(Serializer.Mission.Reward[] rewards, bool giveCoins, string descriptionKey = "")
