@@ -68,14 +68,14 @@ public class CharacterUpgradeMenu : MenuScreenBase
 		InitCharacterData ();
 		SetBarValues ();
 
-		int doton = 0;
+		int startingItemIndex = 0;
 		for (int i = 0; i < scrollViewPortrait.GetComponent<PortraitScrollView> ().ItemCount; i++) {
 			if (scrollViewPortrait.GetComponent<PortraitScrollView> ().ObjectAtIndex (i).GetComponent<CarSelectionScrollViewItem>().objectId == startingCharacterId) {
 				break;
 			}
-			doton += 1;
+			startingItemIndex += 1;
 		}
-		scrollViewPortrait.GetComponent<PortraitScrollView> ().GoToItem (doton);
+		scrollViewPortrait.GetComponent<PortraitScrollView> ().GoToItem (startingItemIndex);
 	}
 
 	void Update() {
@@ -111,43 +111,43 @@ public class CharacterUpgradeMenu : MenuScreenBase
 
 		float pixelPerIncrement = 1.6f;
 
-		RectTransform rt = massBar.GetComponent<RectTransform> ();
+		RectTransform massBarRect = massBar.GetComponent<RectTransform> ();
 
 		float currentMassValue = StaticDataObjects.Cars [manager.activeCharacter - 1].GetCurrentDensityValue(_mass);
 		float minMassValue = StaticDataObjects.Cars [manager.activeCharacter - 1].GetCurrentDensityValue(1);
 		float maxMassValue = StaticDataObjects.Cars [manager.activeCharacter - 1].GetCurrentDensityValue(StaticDataObjects.Cars [manager.activeCharacter - 1].maxDensityLevel);
-		float scaleX = (currentMassValue - minMassValue) / (maxMassValue - minMassValue);
+		float massScaleX = (currentMassValue - minMassValue) / (maxMassValue - minMassValue);
 
-		rt.sizeDelta = new Vector2 (scaleX * pixelPerIncrement * StaticDataObjects.Cars [manager.activeCharacter - 1].maxDensityLevel, rt.sizeDelta.y);
+		massBarRect.sizeDelta = new Vector2 (massScaleX * pixelPerIncrement * StaticDataObjects.Cars [manager.activeCharacter - 1].maxDensityLevel, massBarRect.sizeDelta.y);
 
-		RectTransform rt2 = massBgBar.GetComponent<RectTransform> ();
-		rt2.sizeDelta = new Vector2 (pixelPerIncrement * StaticDataObjects.Cars [manager.activeCharacter - 1].maxDensityLevel, rt2.sizeDelta.y);
+		RectTransform massBgBarRect = massBgBar.GetComponent<RectTransform> ();
+		massBgBarRect.sizeDelta = new Vector2 (pixelPerIncrement * StaticDataObjects.Cars [manager.activeCharacter - 1].maxDensityLevel, massBgBarRect.sizeDelta.y);
 		
 		
-		RectTransform rt3 = velocityBar.GetComponent<RectTransform> ();
+		RectTransform velocityBarRect = velocityBar.GetComponent<RectTransform> ();
 
 		float currentVelocityValue = StaticDataObjects.Cars [manager.activeCharacter - 1].GetCurrentVelocityValue(_acceleration);
 		float minVelocityValue = StaticDataObjects.Cars [manager.activeCharacter - 1].GetCurrentVelocityValue(1);
 		float maxVelocityValue = StaticDataObjects.Cars [manager.activeCharacter - 1].GetCurrentVelocityValue(StaticDataObjects.Cars [manager.activeCharacter - 1].maxVelocityLevel);
-		float scaleX2 = (currentVelocityValue - minVelocityValue) / (maxVelocityValue - minVelocityValue);
+		float velocityScaleX = (currentVelocityValue - minVelocityValue) / (maxVelocityValue - minVelocityValue);
 		
-		rt3.sizeDelta = new Vector2 (scaleX2 * pixelPerIncrement * StaticDataObjects.Cars [manager.activeCharacter - 1].maxVelocityLevel, rt3.sizeDelta.y);
+		velocityBarRect.sizeDelta = new Vector2 (velocityScaleX * pixelPerIncrement * StaticDataObjects.Cars [manager.activeCharacter - 1].maxVelocityLevel, velocityBarRect.sizeDelta.y);
 		
-		RectTransform rt4 = velocityBgBar.GetComponent<RectTransform> ();
-		rt4.sizeDelta = new Vector2 (pixelPerIncrement * StaticDataObjects.Cars [manager.activeCharacter - 1].maxVelocityLevel, rt4.sizeDelta.y);
+		RectTransform velocityBgBarRect = velocityBgBar.GetComponent<RectTransform> ();
+		velocityBgBarRect.sizeDelta = new Vector2 (pixelPerIncrement * StaticDataObjects.Cars [manager.activeCharacter - 1].maxVelocityLevel, velocityBgBarRect.sizeDelta.y);
 
 
-		RectTransform rt5 = handlingBar.GetComponent<RectTransform>();
+		RectTransform handlingBarRect = handlingBar.GetComponent<RectTransform>();
 
-		float currentAirTorqueLevel = StaticDataObjects.Cars [manager.activeCharacter - 1].GetCurrentAirTorqueValue (_handling);
-		float minAirTorqueLevel = StaticDataObjects.Cars [manager.activeCharacter - 1].GetCurrentAirTorqueValue (1);
-		float maxAirTorqueLevel = StaticDataObjects.Cars [manager.activeCharacter - 1].GetCurrentAirTorqueValue(StaticDataObjects.Cars [manager.activeCharacter - 1].maxHandlingLevel);
-		float scaleX3 = (currentAirTorqueLevel - minAirTorqueLevel) / (maxAirTorqueLevel - minAirTorqueLevel);
+		float currentAirTorqueValue = StaticDataObjects.Cars [manager.activeCharacter - 1].GetCurrentAirTorqueValue (_handling);
+		float minAirTorqueValue = StaticDataObjects.Cars [manager.activeCharacter - 1].GetCurrentAirTorqueValue (1);
+		float maxAirTorqueValue = StaticDataObjects.Cars [manager.activeCharacter - 1].GetCurrentAirTorqueValue(StaticDataObjects.Cars [manager.activeCharacter - 1].maxHandlingLevel);
+		float handlingScaleX = (currentAirTorqueValue - minAirTorqueValue) / (maxAirTorqueValue - minAirTorqueValue);
 
-		rt5.sizeDelta = new Vector2 (scaleX3 * pixelPerIncrement * StaticDataObjects.Cars [manager.activeCharacter - 1].maxHandlingLevel, rt5.sizeDelta.y);
+		handlingBarRect.sizeDelta = new Vector2 (handlingScaleX * pixelPerIncrement * StaticDataObjects.Cars [manager.activeCharacter - 1].maxHandlingLevel, handlingBarRect.sizeDelta.y);
 
-		RectTransform rt6 = handlingBgBar.GetComponent<RectTransform> ();
-		rt6.sizeDelta = new Vector2 (pixelPerIncrement * StaticDataObjects.Cars [manager.activeCharacter - 1].maxHandlingLevel, rt6.sizeDelta.y);
+		RectTransform handlingBgBarRect = handlingBgBar.GetComponent<RectTransform> ();
+		handlingBgBarRect.sizeDelta = new Vector2 (pixelPerIncrement * StaticDataObjects.Cars [manager.activeCharacter - 1].maxHandlingLevel, handlingBgBarRect.sizeDelta.y);
 	}
 
 	void InitializeStat(Utils.SerializableDictionary<int,int> dict) {
