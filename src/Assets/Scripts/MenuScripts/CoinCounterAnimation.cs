@@ -51,7 +51,7 @@ public class CoinCounterAnimation : MonoBehaviour {
 			_particleAttraction = _flyingCoins.GetComponent<ParticleAttraction> ();
 		}
 
-		if (_state == 0) {
+		if (_state == CounterState.NotStarted) {
 			_currentValue = SingletonBase<GameManager>.Instance.PlayerData.coins;
 		}
 
@@ -65,7 +65,7 @@ public class CoinCounterAnimation : MonoBehaviour {
 		_text = GetComponent <Text>();
 		ReScaleCoinBar ();
 
-		if (_state == 0) {
+		if (_state == CounterState.NotStarted) {
 			_currentValue = SingletonBase<GameManager>.Instance.PlayerData.coins;
 		}
 
@@ -76,7 +76,7 @@ public class CoinCounterAnimation : MonoBehaviour {
 
 	void UpdateText() {
 		if (_text != null) {
-			_text.text = _currentValue.ToString ().ToString ();
+			_text.text = _currentValue.ToString ();
 		}
 	}
 
@@ -117,7 +117,7 @@ public class CoinCounterAnimation : MonoBehaviour {
 		if(_state == CounterState.CounterStarted) {
 			int coinDiff = Mathf.Abs(_currentValue - _currencyValue);
 			
-			int adjustment = Mathf.Max((int) coinDiff / 26, 1);
+			int adjustment = Mathf.Max(coinDiff / 26, 1);
 
 			if(_currencyValue > _currentValue) {
 				_currentValue += adjustment;
@@ -146,40 +146,40 @@ public class CoinCounterAnimation : MonoBehaviour {
 		if (IAPButton == null || bg == null)
 			return;
 
-		float unit = -baseWidth - 3;
-		Vector3 offest = Vector3.zero;
-		Vector2 temp = new Vector2(20, 15);
+		float baseOffsetX = -baseWidth - 3;
+		Vector3 offset = Vector3.zero;
+		Vector2 bgSize = new Vector2(20, 15);
 		int coinAmount = SingletonBase<GameManager>.Instance.PlayerData.coins;
 
 		if (coinAmount < 1000) 
 		{
-			temp.x = baseWidth;
-			offest.x = unit;
+			bgSize.x = baseWidth;
+			offset.x = baseOffsetX;
 			
 		}
 		else if (coinAmount < 10000)
 		{
-			temp.x = baseWidth + 10f;
-			offest.x = unit - 10;
+			bgSize.x = baseWidth + 10f;
+			offset.x = baseOffsetX - 10;
 		}
 		else if (coinAmount < 100000)
 		{
-			temp.x = baseWidth + 20f;
-			offest.x = unit - 20;
+			bgSize.x = baseWidth + 20f;
+			offset.x = baseOffsetX - 20;
 		}
 		else if (coinAmount < 1000000)
 		{
-			temp.x = baseWidth + 30f;
-			offest.x = unit - 30;
+			bgSize.x = baseWidth + 30f;
+			offset.x = baseOffsetX - 30;
 		}
 		else
 		{
-			temp.x = baseWidth + 40f;
-			offest.x = unit - 40;
+			bgSize.x = baseWidth + 40f;
+			offset.x = baseOffsetX - 40;
 		}
 		
-		bg.sizeDelta = temp;
-		IAPButton.localPosition = offest;
+		bg.sizeDelta = bgSize;
+		IAPButton.localPosition = offset;
 	}
 	
 	private void StopShaking() {
@@ -224,7 +224,7 @@ public class CoinCounterAnimation : MonoBehaviour {
 			
 			ParticleSystem.EmissionModule emission = _particles.emission;
 			ParticleSystem.MinMaxCurve rate = emission.rate;
-			rate.constantMax = (float)coinAmount;
+			rate.constantMax = coinAmount;
 			emission.rate = rate;
 			
 			_particles.Play();
