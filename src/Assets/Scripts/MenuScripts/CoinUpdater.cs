@@ -83,24 +83,24 @@ public class CoinUpdater : MonoBehaviour {
 		if(!_runningGetAnimation) {
 			int currentValue = int.Parse (_text.text);
 
-			int currency = 0;
+			int targetValue = 0;
 
-			if (this.currency == Utils.Currency.Coins) {
-				currency = SingletonBase<GameManager>.Instance.PlayerData.coins;
+			if (currency == Utils.Currency.Coins) {
+				targetValue = SingletonBase<GameManager>.Instance.PlayerData.coins;
 			}
 
-			if (currency != currentValue) {
+			if (targetValue != currentValue) {
 				if (!_updating) {
 					if (!_hasStarted) {
 						ReScaleCoinBar();
 						
 						_hasStarted = true;
 						
-						if(currency > currentValue) {
+						if(targetValue > currentValue) {
 							Invoke( "StartUpdating" , 0.7f);
 							
 							if (_flyingCoins != null) {
-								int diff = currency - currentValue;
+								int diff = targetValue - currentValue;
 								int coinAmount = (int) (diff * coinAmountMultiplier);
 								if(coinAmount > 100) {
 									coinAmount = (int) (100 + Mathf.Sqrt(coinAmount - 100) * coinLargeAmountLimiter);
@@ -114,7 +114,7 @@ public class CoinUpdater : MonoBehaviour {
 								
 								ParticleSystem.EmissionModule emission = _particles.emission;
 								ParticleSystem.MinMaxCurve rate = emission.rate;
-								rate.constantMax = (float)coinAmount;
+								rate.constantMax = coinAmount;
 								emission.rate = rate;
 								
 								if(SingletonBase<GameManager>.Instance.activeScene == Utils.Scenes.Menu) {
@@ -132,7 +132,7 @@ public class CoinUpdater : MonoBehaviour {
 			}
 
 			
-			if (this.currency == Utils.Currency.Keys) {
+			if (currency == Utils.Currency.Keys) {
 				if(!_updating){
 					_updating = true;
 				}
@@ -140,7 +140,7 @@ public class CoinUpdater : MonoBehaviour {
 			
 			if (_updating){
 				if(plusCoinsText != null && !_hasShownPlusCoins) {
-					int diff = currency - currentValue;
+					int diff = targetValue - currentValue;
 					if (diff > 0) {
 						
 						
@@ -157,15 +157,15 @@ public class CoinUpdater : MonoBehaviour {
 				}
 
 
-				int coinDiff = Mathf.Abs (currentValue - currency);
+				int coinDiff = Mathf.Abs (currentValue - targetValue);
 
-				int adjustment = Mathf.Max ((int)coinDiff / 26, 1);
+				int adjustment = Mathf.Max (coinDiff / 26, 1);
 			
 					
-				if (currency > currentValue) {
+				if (targetValue > currentValue) {
 					_text.text = (currentValue + adjustment).ToString();
 				}
-				else if(currency < currentValue) {
+				else if(targetValue < currentValue) {
 					_text.text = (currentValue - adjustment).ToString();
 				} else {
 					_updating = false;
@@ -217,7 +217,7 @@ public class CoinUpdater : MonoBehaviour {
 					itemToGet.SetActive(false);
 				}
 				
-				Vector2 endPosition = (Vector2)GetComponent<RectTransform>().position;
+				Vector2 endPosition = GetComponent<RectTransform>().position;
 				float t = 1 - (_getTimer / _getRunTime);
 				
 				t = 0.5f - Mathf.Cos (t * Mathf.PI) * 0.5f; 
@@ -233,40 +233,40 @@ public class CoinUpdater : MonoBehaviour {
 		if (IAPButton == null || bg == null)
 			return;
 
-		float unit = -baseWidth - 3;
-		Vector3 offest = Vector3.zero;
-		Vector2 temp = new Vector2(60, 15);
+		float baseOffsetX = -baseWidth - 3;
+		Vector3 offset = Vector3.zero;
+		Vector2 bgSize = new Vector2(60, 15);
 		int coinAmount = SingletonBase<GameManager>.Instance.PlayerData.coins;
 
 		if (coinAmount < 1000) 
 		{
-			temp.x = baseWidth;
-			offest.x = unit;
+			bgSize.x = baseWidth;
+			offset.x = baseOffsetX;
 				
 		}
 		else if (coinAmount < 10000)
 		{
-			temp.x = baseWidth + 10f;
-			offest.x = unit - 10;
+			bgSize.x = baseWidth + 10f;
+			offset.x = baseOffsetX - 10;
 		}
 		else if (coinAmount < 100000)
 		{
-			temp.x = baseWidth + 20f;
-			offest.x = unit - 20;
+			bgSize.x = baseWidth + 20f;
+			offset.x = baseOffsetX - 20;
 		}
 		else if (coinAmount < 1000000)
 		{
-			temp.x = baseWidth + 30f;
-			offest.x = unit - 30;
+			bgSize.x = baseWidth + 30f;
+			offset.x = baseOffsetX - 30;
 		}
 		else
 		{
-			temp.x = baseWidth + 40f;
-			offest.x = unit - 40;
+			bgSize.x = baseWidth + 40f;
+			offset.x = baseOffsetX - 40;
 		}
 
-		bg.sizeDelta = temp;
-		IAPButton.localPosition = offest;
+		bg.sizeDelta = bgSize;
+		IAPButton.localPosition = offset;
 	}
 	
 	private void StopShaking() {
