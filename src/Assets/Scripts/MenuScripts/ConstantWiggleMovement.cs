@@ -73,13 +73,13 @@ public class ConstantWiggleMovement : MonoBehaviour {
 		_rt.localEulerAngles = new Vector3 (0, 0, _startRotation - maxRotation + maxRotation * 2 * curve.Evaluate (Mathf.PingPong(_rotationTimer / rotationTime, 1)));
 	}
 	
-	void NewMovementTarget(int direction) {
-		if (direction == 1) {
+	void NewMovementTarget(int axis) {
+		if (axis == 1) {
 			_previous1Target = _move1Target;
 			_move1Target = _startPosition.x - rectSize / 2 + rectSize * UnityEngine.Random.Range (0f, 1f);
 		}
 		
-		if (direction == 2) {
+		if (axis == 2) {
 			_previous2Target = _move2Target;
 			_move2Target = _startPosition.y - rectSize / 2 + rectSize * UnityEngine.Random.Range (0f, 1f);
 		}
