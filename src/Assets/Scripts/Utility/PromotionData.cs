@@ -43,8 +43,8 @@ namespace Utils
                 i.canShow = (() => {
                     GameManager g = SingletonBase<GameManager>.Instance;
                     int myItemsCount = g.PlayerData.openCarIds.Count + g.PlayerData.openLevelIds.Count;
-                    int maxItemsCount = g.GetLockedItems(ItemType.Car, UnlockedBy.SlotMachine).Count + g.GetLockedItems(ItemType.Level, UnlockedBy.SlotMachine).Count + g.GetLockedItems(ItemType.Helmet, UnlockedBy.SlotMachine).Count;
-                    if(g.PlayerData.coins >= 1000 && myItemsCount < maxItemsCount)
+                    int lockedSlotMachineItemsCount = g.GetLockedItems(ItemType.Car, UnlockedBy.SlotMachine).Count + g.GetLockedItems(ItemType.Level, UnlockedBy.SlotMachine).Count + g.GetLockedItems(ItemType.Helmet, UnlockedBy.SlotMachine).Count;
+                    if(g.PlayerData.coins >= 1000 && myItemsCount < lockedSlotMachineItemsCount)
                         return true;
                     return false;
                 });
