@@ -56,13 +56,13 @@ public class DailyChallengeUI : MonoBehaviour
 
             if(SingletonBase<GameManager>.Instance.CurrentDailyChallenge.descriptionReplaceStrings != null)
             {
-                string[] formattedString = new string[SingletonBase<GameManager>.Instance.CurrentDailyChallenge.descriptionReplaceStrings.Length];
+                string[] localizedReplaceStrings = new string[SingletonBase<GameManager>.Instance.CurrentDailyChallenge.descriptionReplaceStrings.Length];
                 for (int i = 0; i < SingletonBase<GameManager>.Instance.CurrentDailyChallenge.descriptionReplaceStrings.Length; ++i)
                 {
                     string toLocalize = SingletonBase<GameManager>.Instance.CurrentDailyChallenge.descriptionReplaceStrings[i];
-                    formattedString[i] = SingletonBase<LocalizationManager>.Instance.GetString(toLocalize);
+                    localizedReplaceStrings[i] = SingletonBase<LocalizationManager>.Instance.GetString(toLocalize);
                 }
-                challengeDescriptionText.SetKey(SingletonBase<GameManager>.Instance.CurrentDailyChallenge.descriptionKey, formattedString);
+                challengeDescriptionText.SetKey(SingletonBase<GameManager>.Instance.CurrentDailyChallenge.descriptionKey, localizedReplaceStrings);
             }
             else
             {
