@@ -39,8 +39,8 @@ public class FpsCounter : MonoBehaviour
 		previousMeasureTime = Time.realtimeSinceStartup;
 		if (accumulatedTime >= measureInterval)
 		{
-			int num = (int)((float)frames / accumulatedTime);
-			label.text = "Fps " + num;
+			int fps = (int)(frames / accumulatedTime);
+			label.text = "Fps " + fps;
 			accumulatedTime = 0f;
 			frames = 0;
 		}
