@@ -11,21 +11,21 @@ public class DroneReward : MonoBehaviour
     {
         if (normalRewardAmountText != null)
         {
-            int amt = 5;
+            int normalRewardPrize = 5;
             if (SingletonBase<GameManager>.Instance.footballScore1 >= SingletonBase<GameManager>.Instance.matchLength && SingletonBase<GameManager>.Instance.matchSettings.p2AIOn)
             {
-                amt = 10;
+                normalRewardPrize = 10;
             }
-            normalRewardAmountText.text = amt.ToString();
+            normalRewardAmountText.text = normalRewardPrize.ToString();
         }
         if (adRewardAmountText != null)
         {
-            int adamt = 45;
+            int bigRewardPrize = 45;
             if (SingletonBase<GameManager>.Instance.footballScore1 >= SingletonBase<GameManager>.Instance.matchLength && SingletonBase<GameManager>.Instance.matchSettings.p2AIOn)
             {
-                adamt = 60;
+                bigRewardPrize = 60;
             }
-            adRewardAmountText.text = adamt.ToString();
+            adRewardAmountText.text = bigRewardPrize.ToString();
         }
     }
 
