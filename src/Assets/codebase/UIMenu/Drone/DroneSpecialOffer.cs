@@ -12,10 +12,10 @@ public class DroneSpecialOffer : MonoBehaviour
     }
     public void Start()
     {
-        GameUI _UI = Object.FindObjectOfType<GameUI>();
-        WatchAd.onClick.AddListener(_UI.OnClickSpecialOffer);
+        GameUI gameUI = Object.FindObjectOfType<GameUI>();
+        WatchAd.onClick.AddListener(gameUI.OnClickSpecialOffer);
         WatchAd.GetComponent<Button>().onClick.AddListener(Hide);
-        Close.onClick.AddListener(_UI.OnClickSpecialOfferClose);
+        Close.onClick.AddListener(gameUI.OnClickSpecialOfferClose);
         Close.onClick.AddListener(Hide);
     }
     public void Show()
