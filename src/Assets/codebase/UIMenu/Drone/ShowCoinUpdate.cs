@@ -49,8 +49,7 @@ public class ShowCoinUpdate : MonoBehaviour
     public void Reset()
     {
         StopCoroutine("ShowCounter");
-        Vector3 scale = Vector3.one;
-        _text.rectTransform.localScale = scale;
+        _text.rectTransform.localScale = Vector3.one;
         _color.a = 0.0f;
         _outlineColor.a = 0.0f;
         _text.color = _color;
