@@ -38,8 +38,8 @@ public class Wheel : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPoi
             image1.sprite = casinoImages[index];
             image1.SetNativeSize();
 
-            int focus = int.Parse(casinoImages[index].name.Replace("title_upgrade_car_", string.Empty));
-            if (SingletonBase<GameManager>.Instance.PlayerData.characterUpgradePoints[focus] > 0)
+            int characterId = int.Parse(casinoImages[index].name.Replace("title_upgrade_car_", string.Empty));
+            if (SingletonBase<GameManager>.Instance.PlayerData.characterUpgradePoints[characterId] > 0)
             {
                 image1.transform.GetChild(0).GetComponent<Image>().enabled = true;
             }
@@ -50,9 +50,9 @@ public class Wheel : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPoi
                 index = 0;
             }
             image2.sprite = casinoImages[index];
-            focus = int.Parse(casinoImages[index].name.Replace("title_upgrade_car_", string.Empty));
+            characterId = int.Parse(casinoImages[index].name.Replace("title_upgrade_car_", string.Empty));
             image2.SetNativeSize();
-            if (SingletonBase<GameManager>.Instance.PlayerData.characterUpgradePoints[focus] > 0)
+            if (SingletonBase<GameManager>.Instance.PlayerData.characterUpgradePoints[characterId] > 0)
             {
                 image2.transform.GetChild(0).GetComponent<Image>().enabled = true;
             }
@@ -129,8 +129,8 @@ public class Wheel : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPoi
         }
         image2.sprite = casinoImages[index];
         image2.SetNativeSize();
-        int focus = int.Parse(casinoImages[index].name.Replace("title_upgrade_car_", string.Empty));
-        if (SingletonBase<GameManager>.Instance.PlayerData.characterUpgradePoints[focus] > 0)
+        int characterId = int.Parse(casinoImages[index].name.Replace("title_upgrade_car_", string.Empty));
+        if (SingletonBase<GameManager>.Instance.PlayerData.characterUpgradePoints[characterId] > 0)
         {
             image2.transform.GetChild(0).GetComponent<Image>().enabled = true;
         }
