@@ -118,7 +118,7 @@ public class Plane : MonoBehaviour
 			push = Vector2.zero;
 
 			currentVelocity = PlaneBody.velocity;
-			direction = (Vector2) (FlightPointContainer.transform.GetChild (currentFlightPoint).position - this.transform.position);
+			direction = FlightPointContainer.transform.GetChild (currentFlightPoint).position - this.transform.position;
 			direction.Normalize ();
 
 			if (direction.x > 0.0f != currentVelocity.x > 0.0f) {
