@@ -33,7 +33,7 @@ public class DailyChallengeSportsUI : MonoBehaviour
 
     private bool runningTimer;
 
-    private string core = string.Empty;
+    private string initialTimeText = string.Empty;
 
     private void Start ()
     {
@@ -78,9 +78,9 @@ public class DailyChallengeSportsUI : MonoBehaviour
         showDetailObjects(SingletonBase<GameManager>.Instance.PlayerData.waitingForNewLevel);
     }
 
-    public void showDetailObjects(bool flag)
+    public void showDetailObjects(bool waitingForNewLevel)
     {
-        if (flag)
+        if (waitingForNewLevel)
         {
             challengeDetialsWaiting.SetActive(true);
             challengeDetailsOnGoing.SetActive(false);
@@ -163,7 +163,7 @@ public class DailyChallengeSportsUI : MonoBehaviour
 
     IEnumerator UpdateTimeField()
     {
-        challengeDetailsTimeText.GetComponent<Text>().text = core;
+        challengeDetailsTimeText.GetComponent<Text>().text = initialTimeText;
 
         runningTimer = true;
 
