@@ -110,16 +110,16 @@ public class FootballScene : ClassicScene
 
     protected void HandleFootballSoundReset()
     {
-        string result;
+        string musicFile;
 
-        result = "condimentconfig";
+        musicFile = "condimentconfig";
 
-        if (result == null)
+        if (musicFile == null)
         {
-            result = AudioManager.Instance.basicMusicFile;
+            musicFile = AudioManager.Instance.basicMusicFile;
         }
 
-        AudioManager.Instance.ChangeMusic(result);
+        AudioManager.Instance.ChangeMusic(musicFile);
 
         _crowdLoop = GetComponent<AudioSource>();
 
