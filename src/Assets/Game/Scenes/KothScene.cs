@@ -157,8 +157,7 @@ public class KothScene : BaseScene
                 spawnTimer = noOpponentsLeftSpawnDelay;
             }
 
-            string[] coinSoundEffects = new string[] { "crowd_cheer", "crowd_cheer2", "crowd_cheer3" };
-            AudioManager.Instance.PlayRandomFXOneShot(coinSoundEffects, 0.3f, 1f, 0f);
+            AudioManager.Instance.PlayRandomFXOneShot(new string[] { "crowd_cheer", "crowd_cheer2", "crowd_cheer3" }, 0.3f, 1f, 0f);
 
             _gman.EveryplayManager.metadata.kothScore = score;
         }
