@@ -9,7 +9,7 @@ public class GoalResizer : MonoBehaviour
     GameObject goal;
     Vector3 position;
     GameObject child;
-    Vector2 vsize;
+    Vector2 colliderSize;
     Vector3 scale;
     float step = 1f;
 
@@ -41,9 +41,9 @@ public class GoalResizer : MonoBehaviour
                 position.y = size / 2;
                 child.transform.localPosition = position;
 
-                vsize = child.GetComponent<BoxCollider2D>().size;
-                vsize.y = size + _height_down + _height_up;
-                child.GetComponent<BoxCollider2D>().size = vsize;
+                colliderSize = child.GetComponent<BoxCollider2D>().size;
+                colliderSize.y = size + _height_down + _height_up;
+                child.GetComponent<BoxCollider2D>().size = colliderSize;
             }
             else if (child.name == "Top")
             {
@@ -76,9 +76,9 @@ public class GoalResizer : MonoBehaviour
                         position.y = CurrentSize / 2;
                         child.transform.localPosition = position;
 
-                        vsize = child.GetComponent<BoxCollider2D>().size;
-                        vsize.y = CurrentSize + _height_down + _height_up;
-                        child.GetComponent<BoxCollider2D>().size = vsize;
+                        colliderSize = child.GetComponent<BoxCollider2D>().size;
+                        colliderSize.y = CurrentSize + _height_down + _height_up;
+                        child.GetComponent<BoxCollider2D>().size = colliderSize;
                     }
                     else if (child.name == "Top")
                     {
