@@ -252,14 +252,14 @@ public class ScoreCounter : MonoBehaviour
         for (var i = 0; i < suddenDeathBalls.Length; i++)
         {
             suddenDeathBalls[i].transform.position = new Vector2((i * 30) - 60, 200);
-            GameObject sdBallInstace = Instantiate(suddenDeathBalls[i]);
+            GameObject sdBallInstance = Instantiate(suddenDeathBalls[i]);
 
             if (ballLauncher != null)
             {
-                ballLauncher.GetComponent<BallLauncher>().AddToLaunchQueue(sdBallInstace);
+                ballLauncher.GetComponent<BallLauncher>().AddToLaunchQueue(sdBallInstance);
             }
 
-            spawnedSuddenDeathBalls[i] = sdBallInstace;
+            spawnedSuddenDeathBalls[i] = sdBallInstance;
         }
     }
 
@@ -291,14 +291,14 @@ public class ScoreCounter : MonoBehaviour
         ballLauncher.GetComponent<BallLauncher>().AddToLaunchQueue(ball);
     }
 
-    public void UseSpecialBall(int indx)
+    public void UseSpecialBall(int index)
     {
         if (ball != null)
         {
             Destroy(ball.gameObject);
         }
 
-        ball = Instantiate(specialBalls[indx], ballSpawn.transform.position, Quaternion.identity);
+        ball = Instantiate(specialBalls[index], ballSpawn.transform.position, Quaternion.identity);
         currentBall = ball;
         ballLauncher.GetComponent<BallLauncher>().AddToLaunchQueue(ball);
     }
