@@ -78,24 +78,24 @@ public class FootballModeUI : MonoBehaviour
 		p2Color = new Color32(255, 44, 51, 255);
 		if (!NetworkServer.active && NetworkClient.active)
 		{
-			GameObject[] sometingElse = p1BlancStars;
+			GameObject[] stars = p1BlancStars;
 			p1BlancStars = p2BlancStars;
-			p2BlancStars = sometingElse;
-			sometingElse = p1ScoreStars;
+			p2BlancStars = stars;
+			stars = p1ScoreStars;
 			p1ScoreStars = p2ScoreStars;
-			p2ScoreStars = sometingElse;
-			string somethingElse = blueWinsText;
+			p2ScoreStars = stars;
+			string textKey = blueWinsText;
 			blueWinsText = redWinsText;
-			redWinsText = somethingElse;
-			somethingElse = blueScoresText;
+			redWinsText = textKey;
+			textKey = blueScoresText;
 			blueScoresText = redScoresText;
-			redScoresText = somethingElse;
-			Color sometingElseColor = p1Color;
+			redScoresText = textKey;
+			Color color = p1Color;
 			p1Color = p2Color;
-			p2Color = sometingElseColor;
-			GameObject derp = blueSpinner;
+			p2Color = color;
+			GameObject spinner = blueSpinner;
 			blueSpinner = redSpinner;
-			redSpinner = derp;
+			redSpinner = spinner;
 		}
 		_myAnimator = GetComponent<Animator>();
 		scoreText.SetActive(false);
@@ -231,56 +231,56 @@ public class FootballModeUI : MonoBehaviour
 
 	private void PlayerScored(int player, int score, bool playerWon)
 	{
-		int num = score - 1;
-		Text text = scoreText.GetComponent<Text>();
-		Text text2 = winText.GetComponent<Text>();
+		int scoreIndex = score - 1;
+		Text scoreLabel = scoreText.GetComponent<Text>();
+		Text winLabel = winText.GetComponent<Text>();
 		if (player == 1)
 		{
 			if (playerWon)
 			{
-				text2.text = _lman.GetString(blueWinsText);
-				text2.color = p1Color;
+				winLabel.text = _lman.GetString(blueWinsText);
+				winLabel.color = p1Color;
 				winText.SetActive(true);
 			}
 			else
 			{
-				text.text = _lman.GetString(blueScoresText);
-				text.color = p1Color;
+				scoreLabel.text = _lman.GetString(blueScoresText);
+				scoreLabel.color = p1Color;
 				scoreText.SetActive(true);
 			}
-			if (num >= 0 && num < p1ScoreStars.Length)
+			if (scoreIndex >= 0 && scoreIndex < p1ScoreStars.Length)
 			{
-				int num2 = ((!NetworkServer.active && NetworkClient.active) ? (p1BlancStars.Length - 1 - num) : num);
-				p1ScoreStars[num2].SetActive(true);
-				p1ScoreStars[num2].GetComponent<Animator>().SetTrigger("Run");
+				int starIndex = ((!NetworkServer.active && NetworkClient.active) ? (p1BlancStars.Length - 1 - scoreIndex) : scoreIndex);
+				p1ScoreStars[starIndex].SetActive(true);
+				p1ScoreStars[starIndex].GetComponent<Animator>().SetTrigger("Run");
 			}
 		}
 		else if (player == 2)
 		{
-			GameManager instance = GameManager.Instance;
-			if (instance.currentMission != null && instance.currentMission.active && instance.currentMission.Failed())
+			GameManager gameManager = GameManager.Instance;
+			if (gameManager.currentMission != null && gameManager.currentMission.active && gameManager.currentMission.Failed())
 			{
-				text.text = _lman.GetString("whoops");
-				text.color = p2Color;
+				scoreLabel.text = _lman.GetString("whoops");
+				scoreLabel.color = p2Color;
 				scoreText.SetActive(true);
 			}
 			else if (playerWon)
 			{
-				text2.text = _lman.GetString(redWinsText);
-				text2.color = p2Color;
+				winLabel.text = _lman.GetString(redWinsText);
+				winLabel.color = p2Color;
 				winText.SetActive(true);
 			}
 			else
 			{
-				text.text = _lman.GetString(redScoresText);
-				text.color = p2Color;
+				scoreLabel.text = _lman.GetString(redScoresText);
+				scoreLabel.color = p2Color;
 				scoreText.SetActive(true);
 			}
-			if (num >= 0 && num < p2ScoreStars.Length)
+			if (scoreIndex >= 0 && scoreIndex < p2ScoreStars.Length)
 			{
-				int num3 = ((!NetworkServer.active && NetworkClient.active) ? num : (p2BlancStars.Length - 1 - num));
-				p2ScoreStars[num3].SetActive(true);
-				p2ScoreStars[num3].GetComponent<Animator>().SetTrigger("Run");
+				int starIndex = ((!NetworkServer.active && NetworkClient.active) ? scoreIndex : (p2BlancStars.Length - 1 - scoreIndex));
+				p2ScoreStars[starIndex].SetActive(true);
+				p2ScoreStars[starIndex].GetComponent<Animator>().SetTrigger("Run");
 			}
 		}
 		Invoke("HideScoreText", 2f);
@@ -288,34 +288,34 @@ public class FootballModeUI : MonoBehaviour
 		{
 			if (player == 1)
 			{
-				int num4 = ((!NetworkServer.active && NetworkClient.active) ? (p1BlancStars.Length - 1 - num) : num);
-				ShowSpinnerAtPosition(blueSpinner, p1ScoreStars[num4].transform.position);
+				int starIndex = ((!NetworkServer.active && NetworkClient.active) ? (p1BlancStars.Length - 1 - scoreIndex) : scoreIndex);
+				ShowSpinnerAtPosition(blueSpinner, p1ScoreStars[starIndex].transform.position);
 			}
 			else if (player == 2)
 			{
-				int num5 = ((!NetworkServer.active && NetworkClient.active) ? num : (p2BlancStars.Length - 1 - num));
-				ShowSpinnerAtPosition(redSpinner, p2ScoreStars[num5].transform.position);
+				int starIndex = ((!NetworkServer.active && NetworkClient.active) ? scoreIndex : (p2BlancStars.Length - 1 - scoreIndex));
+				ShowSpinnerAtPosition(redSpinner, p2ScoreStars[starIndex].transform.position);
 			}
 		}
 		if (!playerWon)
 		{
 			return;
 		}
-		string empty = string.Empty;
+		string mode = string.Empty;
 		if (NetworkServer.active)
 		{
-			empty = "Wifi Soccer";
+			mode = "Wifi Soccer";
 		}
 		else if (!NetworkClient.active)
 		{
-			empty = ((!_gman.matchSettings.p2AIOn) ? "2p Soccer" : "1p Soccer");
+			mode = ((!_gman.matchSettings.p2AIOn) ? "2p Soccer" : "1p Soccer");
 		}
-		if (!empty.Equals(string.Empty))
+		if (!mode.Equals(string.Empty))
 		{
-			string value = ((player != 1) ? "p2" : "p1");
-			AnalyticsController.Event(empty + " Completed", new string[] { "Game" }, new System.Collections.Generic.Dictionary<string, string>
+			string winner = ((player != 1) ? "p2" : "p1");
+			AnalyticsController.Event(mode + " Completed", new string[] { "Game" }, new System.Collections.Generic.Dictionary<string, string>
 			{
-				{ "winner", value }
+				{ "winner", winner }
 			});
 		}
 		if (player == 1)
@@ -337,8 +337,8 @@ public class FootballModeUI : MonoBehaviour
 		spinner.transform.position = position;
 		spinner.SetActive(true);
 		_activeSpinner = spinner;
-		Image component = _activeSpinner.GetComponent<Image>();
-		component.color = new Color(1f, 1f, 1f, 1f);
+		Image spinnerImage = _activeSpinner.GetComponent<Image>();
+		spinnerImage.color = new Color(1f, 1f, 1f, 1f);
 		_fadeOutSpinner = true;
 	}
 
@@ -351,11 +351,11 @@ public class FootballModeUI : MonoBehaviour
 	{
 		if (_fadeOutSpinner)
 		{
-			Image component = _activeSpinner.GetComponent<Image>();
-			if (component != null)
+			Image spinnerImage = _activeSpinner.GetComponent<Image>();
+			if (spinnerImage != null)
 			{
-				component.color = new Color(1f, 1f, 1f, component.color.a - 0.005f);
-				if (component.color.a <= 0f)
+				spinnerImage.color = new Color(1f, 1f, 1f, spinnerImage.color.a - 0.005f);
+				if (spinnerImage.color.a <= 0f)
 				{
 					_activeSpinner.SetActive(false);
 					_fadeOutSpinner = false;
@@ -366,15 +366,13 @@ public class FootballModeUI : MonoBehaviour
 
 	private void ResetScores()
 	{
-		GameObject[] array = p1ScoreStars;
-		foreach (GameObject gameObject in array)
+		foreach (GameObject star in p1ScoreStars)
 		{
-			gameObject.SetActive(false);
+			star.SetActive(false);
 		}
-		array = p2ScoreStars;
-		foreach (GameObject gameObject2 in array)
+		foreach (GameObject star in p2ScoreStars)
 		{
-			gameObject2.SetActive(false);
+			star.SetActive(false);
 		}
 	}
 }
