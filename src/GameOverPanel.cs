@@ -55,10 +55,10 @@ public class GameOverPanel : MonoBehaviour
 		if (GameManager.Instance.currentMission == null || !GameManager.Instance.currentMission.completed)
 		{
 			buttonPanelObj.SetActive(true);
-			GameObject gameObject = buttonPanelObj.transform.Find("Setup").gameObject;
+			GameObject setupButton = buttonPanelObj.transform.Find("Setup").gameObject;
 			if (GameManager.Instance.currentMission != null && GameManager.Instance.currentMission.active)
 			{
-				gameObject.SetActive(false);
+				setupButton.SetActive(false);
 			}
 		}
 		coinCountLabel.text = GameManager.Instance.PlayerData.coins.ToString();
@@ -75,9 +75,9 @@ public class GameOverPanel : MonoBehaviour
 		Multiplayer.OpponentReady -= OpponentReady;
 		shineObj.SetActive(false);
 		buttonPanelObj.SetActive(false);
-		RectTransform component = buttonPanelObj.GetComponent<RectTransform>();
-		component.anchorMin = new Vector2(0f, -1f);
-		component.anchorMax = new Vector2(1f, 0f);
+		RectTransform buttonPanelRect = buttonPanelObj.GetComponent<RectTransform>();
+		buttonPanelRect.anchorMin = new Vector2(0f, -1f);
+		buttonPanelRect.anchorMax = new Vector2(1f, 0f);
 	}
 
 	public void OnClickBack()
@@ -99,8 +99,7 @@ public class GameOverPanel : MonoBehaviour
 
 	public void OnClickWatchReplay()
 	{
-		BaseScene component = GameObject.Find(Loader.SCENE_MANAGER_NAME).GetComponent<BaseScene>();
-		component.PlayReplay();
+		GameObject.Find(Loader.SCENE_MANAGER_NAME).GetComponent<BaseScene>().PlayReplay();
 	}
 
 	public void OnClickRetry()
