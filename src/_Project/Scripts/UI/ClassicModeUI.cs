@@ -218,7 +218,7 @@ public class ClassicModeUI : MonoBehaviour
         {
             if (_gman.matchSettings.gameMode != Utils.GameMode.Multiplayer)
             {
-                Slider.BtnDelegate btnDelagate      = new Slider.BtnDelegate(_sceneScript.PlayReplay);
+                Slider.BtnDelegate btnDelegate      = new Slider.BtnDelegate(_sceneScript.PlayReplay);
                 Debug.LogError("Round End");
             }
             
