@@ -502,7 +502,7 @@ public class GameManager : SingletonBase<GameManager>
 			PlayerData.coins = 200;
 		}
 
-		PlayerData.openCarIds.UnionWith(new HashSet<int>(new int[] { 5 }));
+		PlayerData.openCarIds.UnionWith(new HashSet<int>(new int[] { (int)CarID.formula }));
 		PlayerData.openLevelIds.UnionWith(new HashSet<int>(new int[] { 51, 95 }));
 
 		if(Debug.isDebugBuild)
